@@ -1,0 +1,18 @@
+using VELRINIX.PEIS.Core.Entities.TJ.Visit.Dto;
+using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace VELRINIX.PEIS.PEClient.View.PEAdministration
+{
+    /// <summary>
+    /// ProjectDetailedResults.xaml 的交互逻辑
+    /// </summary>
+    public partial class ProjectDetailedResults : Window
+    {
+        public ProjectDetailedResults()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using VELRINIX.PEIS.Core.Entities.TJ.Schedule.Dto;
+using VELRINIX.PEIS.PEClient.ViewModel.HealthConsulting.DTO;
+using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
+using System.Windows;
+
+namespace VELRINIX.PEIS.PEClient.View.PEAdministration
+{
+    /// <summary>
+    /// Selectdiagnosis.xaml 的交互逻辑
+    /// </summary>
+    public partial class SelectdiagnosisView : Window
+    {
+        public SelectdiagnosisView()
+        {
+            InitializeComponent();
+        }
+        
+    }
+}

@@ -1,0 +1,18 @@
+using VELRINIX.PEIS.Core.Entities.TJ.Schedule.Dto;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace VELRINIX.PEIS.PEClient.View.PEAdministration
+{
+    /// <summary>
+    /// SuggestedDescription.xaml 的交互逻辑
+    /// </summary>
+    public partial class SuggestedDescriptionView : Window
+    {
+        public SuggestedDescriptionView()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

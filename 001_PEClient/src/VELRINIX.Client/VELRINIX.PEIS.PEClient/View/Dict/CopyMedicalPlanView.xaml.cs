@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using DevExpress.Xpf.Grid;
+using VELRINIX.PEIS.PEClient.Core;
+using VELRINIX.PEIS.PEClient.ViewModel.Common;
+using VELRINIX.PEIS.PEClient.ViewModel.Dict;
+
+namespace VELRINIX.PEIS.PEClient.View.Dict
+{
+    /// <summary>
+    /// CopyMedicalPlanView.xaml 的交互逻辑
+    /// </summary>
+    public partial class CopyMedicalPlanView : Window
+    {
+        public CopyMedicalPlanView()
+        {
+            InitializeComponent();
+        }
+    }
+}

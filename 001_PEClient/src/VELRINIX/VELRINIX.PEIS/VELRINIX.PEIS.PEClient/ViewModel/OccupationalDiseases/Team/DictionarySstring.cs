@@ -1,0 +1,6 @@
+namespace VELRINIX.PEIS.PEClient.ViewModel.OccupationalDiseases.Team
+{
+    class DictionarySstring
+    {
+    }
+}

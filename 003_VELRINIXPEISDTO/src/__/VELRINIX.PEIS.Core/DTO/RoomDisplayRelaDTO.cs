@@ -1,0 +1,80 @@
+using System;
+
+namespace VELRINIX.PEIS.DTO
+{
+    public class RoomDisplayRelaDTO
+	{
+		/// <summary>
+		/// Id
+		/// </summary>				
+		public string Id
+		{ get; set; }
+
+		/// <summary>
+		/// 显示设备Id
+		/// </summary>				
+		public string EquipmentId
+		{ get; set; }
+
+		/// <summary>
+		/// 诊室Id
+		/// </summary>				
+		public string RoomId
+		{ get; set; }
+
+		/// <summary>
+		/// 诊室名称
+		/// </summary>				
+		public string RoomName
+		{ get; set; }
+
+        /// <summary>
+        /// 诊室是否选中
+        /// </summary>
+
+        public bool LAY_CHECKED { get; set; }
+
+		/// <summary>
+		/// 分检排序
+		/// </summary>				
+		public int Sort
+		{ get; set; }
+
+		/// <summary>
+		/// 是否删除
+		/// </summary>				
+		public int IsDel
+		{ get; set; }
+
+		/// <summary>
+		/// 创建人Id
+		/// </summary>				
+		public string CreateBy
+		{ get; set; }
+
+		/// <summary>
+		/// 创建时间
+		/// </summary>				
+		public DateTime CreateDate
+		{ get; set; }
+
+		/// <summary>
+		/// 最后修改人Id
+		/// </summary>				
+		public string ModifiedBy
+		{ get; set; }
+
+		/// <summary>
+		/// 最后修改时间
+		/// </summary>				
+		public DateTime ModifiedDate
+		{ get; set; }
+
+		/// <summary>
+		/// 备注
+		/// </summary>				
+		public string Remark
+		{ get; set; }
+
+    }
+}
