@@ -4,7 +4,6 @@ using VELRINIX.PEIS.DTO.BookingSystem.PE.System;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Windows.Controls;
 
 namespace VELRINIX.PEIS.ClientInfrastructure.ClientServices.System
 {

@@ -20,7 +20,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases
         /// 保存
         /// </summary>
         /// <returns></returns>
-        public async System.Threading.Tasks.Task<JsonDataResult> SavePersonalHistoryRecord(List<PersonalHistoryRecordDTO> personalHistoryRecordDto)
+        public async global::System.Threading.Tasks.Task<JsonDataResult> SavePersonalHistoryRecord(List<PersonalHistoryRecordDTO> personalHistoryRecordDto)
         {
             return await BasePostInfoAsync<JsonDataResult>(FullService, "SavePersonalHistoryRecord", ToJsonStr(personalHistoryRecordDto));
         }

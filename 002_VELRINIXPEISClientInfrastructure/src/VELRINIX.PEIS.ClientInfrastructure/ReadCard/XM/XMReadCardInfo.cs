@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
-using VELRINIX.Infrastructure.Logging;
 
 namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.XM
 {

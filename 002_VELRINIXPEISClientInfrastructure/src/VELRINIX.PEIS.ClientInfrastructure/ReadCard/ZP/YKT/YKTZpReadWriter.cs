@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
-using VELRINIX.Infrastructure.Tools;
 using NLog;
 namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.ZP.YKT
 {

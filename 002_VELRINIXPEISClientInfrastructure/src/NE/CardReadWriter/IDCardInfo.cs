@@ -1,0 +1,6 @@
+namespace NE.CardReadWriter
+{
+    public class IDCardInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace VELRINIX.PEIS.DTO.BookingSystem.PE
+{
+    public class RegisterInfoDiseaseSituationDTOs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace VELRINIX.PEIS.DTO
+{
+    public class MedicalAppointmentSearchDTO
+    {
+    }
+}
