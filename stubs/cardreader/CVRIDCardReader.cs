@@ -1,0 +1,63 @@
+// Stand-in for the CVR ID-card reader's driver class (NE.CardReadWriter.CVRIDCardReader): no device,
+// it reads the ID card from the card file that PEIS_CARD_FILE names, the file the native stand-in
+// (cardreader.c) reads: "key=value" lines; the ID card uses name, sex (1 male, 2 female), birth
+// (yyyyMMdd), address and id. No file, or one without id: no card on the reader.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace NE.CardReadWriter
+{
+    public class CVRIDCardReader : IIDCardReader
+    {
+        /// <summary>
+        /// 无卡时的提示
+        /// </summary>
+        public const string NoCard = "读卡失败:未检测到卡片";
+
+        public string Msg { get; private set; }
+
+        public bool Init()
+        {
+            Msg = null;
+            return true;
+        }
+
+        public IDCardInfo ReadCard()
+        {
+            var path = Environment.GetEnvironmentVariable("PEIS_CARD_FILE");
+            var card = new Dictionary<string, string>();
+            if (!string.IsNullOrEmpty(path) && File.Exists(path))
+            {
+                foreach (var line in File.ReadAllLines(path))
+                {
+                    var index = line.IndexOf('=');
+                    if (index > 0)
+                    {
+                        card[line.Substring(0, index)] = line.Substring(index + 1);
+                    }
+                }
+            }
+            if (!card.TryGetValue("id", out var id) || id.Length == 0)
+            {
+                Msg = NoCard;
+                return new IDCardInfo();
+            }
+            Msg = null;
+            card.TryGetValue("sex", out var sex);
+            return new IDCardInfo
+            {
+                readSuccess = true,
+                cardID = id,
+                name = card.GetValueOrDefault("name"),
+                sex = int.TryParse(sex, out var value) ? value : 0,
+                birthday = card.GetValueOrDefault("birth"),
+                address = card.GetValueOrDefault("address")
+            };
+        }
+
+        public void CloseComm()
+        {
+        }
+    }
+}
