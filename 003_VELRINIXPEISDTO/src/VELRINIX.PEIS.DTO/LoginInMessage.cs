@@ -6,13 +6,13 @@ namespace VELRINIX.PEIS.DTO
     public class LoginInMessage
     {
         /// <summary>
-        /// 登录账户
+        /// 用户工号
         /// </summary>
-        public string LoginName { get; set; }
+        public string UserCode { get; set; }
 
         /// <summary>
         /// 密码
         /// </summary>
-        public string Password { get; set; }
+        public string UserPassword { get; set; }
     }
 }

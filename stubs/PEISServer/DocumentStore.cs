@@ -1,0 +1,126 @@
+// Stand-in for the PEIS database: a JSON document store, one collection of records per record type,
+// kept in one data file; a new data file starts from the seed file. A record's identity is its Id, else
+// the key fields that routes.json names for its type, else its first key field (…Number, …Code, …No, …Id).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace PEISServer
+{
+    public class DocumentStore
+    {
+        private readonly string _file;
+        private readonly JsonObject _collections;
+        private static JsonObject _keys = new JsonObject();
+
+        public DocumentStore(string file, string seedFile, JsonObject keys)
+        {
+            _file = file;
+            _keys = keys ?? new JsonObject();
+            var source = File.Exists(file) ? file : seedFile;
+            _collections = File.Exists(source) ? JsonNode.Parse(File.ReadAllText(source)).AsObject() : new JsonObject();
+        }
+
+        public object Sync { get; } = new object();
+
+        public JsonArray Collection(string name)
+        {
+            if (_collections[name] is not JsonArray records)
+            {
+                records = new JsonArray();
+                _collections[name] = records;
+            }
+            return records;
+        }
+
+        public void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_file)));
+            File.WriteAllText(_file, _collections.ToJsonString());
+        }
+
+        /// <summary>Inserts a record, or replaces the stored one with the same identity; returns the stored record.</summary>
+        public JsonObject Upsert(string collection, JsonObject record)
+        {
+            var records = Collection(collection);
+            var existing = records.OfType<JsonObject>().FirstOrDefault(r => SameIdentity(r, record, collection));
+            var idName = record.Select(p => p.Key).FirstOrDefault(k => k.Equals("Id", StringComparison.OrdinalIgnoreCase)) ?? "Id";
+            if (existing != null && IsEmpty(record[idName]))
+            {
+                record[idName] = existing[idName]?.DeepClone();
+            }
+            if (IsEmpty(record[idName]))
+            {
+                record[idName] = record[idName] is JsonValue value && value.TryGetValue(out decimal _)
+                    ? JsonValue.Create(records.OfType<JsonObject>().Select(r => Number(r[idName])).DefaultIfEmpty(0).Max() + 1)
+                    : JsonValue.Create(Guid.NewGuid().ToString("N"));
+            }
+            if (existing != null)
+            {
+                records[records.IndexOf(existing)] = record;
+            }
+            else
+            {
+                records.Add(record);
+            }
+            return record;
+        }
+
+        public static JsonNode Id(JsonObject record)
+        {
+            return record.FirstOrDefault(p => p.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        public static List<(string Path, string Value)> Identity(JsonObject record, string collection)
+        {
+            var id = record.FirstOrDefault(p => p.Key.Equals("Id", StringComparison.OrdinalIgnoreCase));
+            if (!IsEmpty(id.Value))
+            {
+                return new List<(string, string)> { (id.Key, Text(id.Value)) };
+            }
+            if (_keys[collection] is JsonArray keys)
+            {
+                var values = keys.Select(k => ((string)k, Text(Find(record, (string)k)))).ToList();
+                return values.All(v => !string.IsNullOrWhiteSpace(v.Item2)) ? values : new List<(string, string)>();
+            }
+            var first = record.FirstOrDefault(p => p.Value is JsonValue && !IsEmpty(p.Value)
+                && (p.Key.EndsWith("Number") || p.Key.EndsWith("Code") || p.Key.EndsWith("No") || p.Key.EndsWith("Id")));
+            return first.Key == null ? new List<(string, string)>() : new List<(string, string)> { (first.Key, Text(first.Value)) };
+        }
+
+        public static bool SameIdentity(JsonObject stored, JsonObject record, string collection)
+        {
+            var identity = Identity(record, collection);
+            return identity.Count > 0 && identity.All(k => string.Equals(Text(Find(stored, k.Path)), k.Value, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>A field by name (any case), or a nested one by "Outer.Inner".</summary>
+        public static JsonNode Find(JsonObject record, string path)
+        {
+            JsonNode node = record;
+            foreach (var part in path.Split('.'))
+            {
+                node = (node as JsonObject)?.FirstOrDefault(p => p.Key.Equals(part, StringComparison.OrdinalIgnoreCase)).Value;
+            }
+            return node;
+        }
+
+        public static bool IsEmpty(JsonNode node)
+        {
+            var text = Text(node);
+            return string.IsNullOrWhiteSpace(text) || text == "0";
+        }
+
+        public static string Text(JsonNode node)
+        {
+            return node is JsonValue value ? (value.TryGetValue(out string s) ? s : value.ToJsonString()) : null;
+        }
+
+        public static decimal Number(JsonNode node)
+        {
+            return decimal.TryParse(Text(node), out var number) ? number : 0;
+        }
+    }
+}

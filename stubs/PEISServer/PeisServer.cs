@@ -1,0 +1,288 @@
+// Stand-in for the PEIS web API. Every route that a client service calls is listed in routes.json
+// ({prefix}api/{service}/{method}: verb, query parameters or body, the record type, the answer's kind);
+// each answer is computed from the document store and the request:
+// - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
+//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record;
+// - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed;
+// - code: a new physical-examination code, today's date and the next number.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace PEISServer
+{
+    public static class PeisServer
+    {
+        public static WebApplication Build(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
+            var app = builder.Build();
+            var routes = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "routes.json"))).AsObject();
+            var dataFile = Path.Combine(Path.GetFullPath(builder.Configuration["DataFolder"] ?? "data", Directory.GetCurrentDirectory()), "store.json");
+            var store = new DocumentStore(dataFile, Path.Combine(AppContext.BaseDirectory, "seed.json"), routes["keys"] as JsonObject);
+            app.MapMethods("/{**path}", new[] { "GET", "POST" }, context => Handle(context, routes, store));
+            return app;
+        }
+
+        private static async Task Handle(HttpContext context, JsonObject routes, DocumentStore store)
+        {
+            var path = context.Request.Path.Value.Trim('/');
+            if (routes[path] is not JsonObject route || (string)route["verb"] != context.Request.Method)
+            {
+                context.Response.StatusCode = StatusCodes.Status404NotFound;
+                return;
+            }
+            var fields = new JsonObject();
+            foreach (var pair in context.Request.Query)
+            {
+                fields[pair.Key] = pair.Value.ToString();
+            }
+            JsonNode body = null;
+            if ((string)route["body"] == "form")
+            {
+                foreach (var pair in await context.Request.ReadFormAsync())
+                {
+                    fields[pair.Key] = pair.Value.ToString();
+                }
+                body = fields.DeepClone();
+            }
+            else if ((string)route["body"] == "json")
+            {
+                var text = await new StreamReader(context.Request.Body).ReadToEndAsync();
+                body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text);
+                if (body is JsonObject bodyObject)
+                {
+                    AddFields(fields, bodyObject);
+                }
+                else if (body is JsonValue)
+                {
+                    fields[path.Split('/').Last()] = body.DeepClone();
+                }
+            }
+            var controller = path.Split('/')[^2];
+            var type = (string)route["type"] ?? controller;
+            JsonNode answer;
+            lock (store.Sync)
+            {
+                answer = (string)route["op"] switch
+                {
+                    "write" => Write(store, route, type, body, fields),
+                    "delete" => Delete(store, route, type, body, fields),
+                    "code" => GenerateCode(store, route),
+                    _ => Query(store, route, type, fields)
+                };
+            }
+            context.Response.ContentType = "application/json; charset=utf-8";
+            await context.Response.WriteAsync(answer?.ToJsonString() ?? "null");
+        }
+
+        /// <summary>The body's scalar fields, and those of its nested records, as request fields.</summary>
+        private static void AddFields(JsonObject fields, JsonObject body)
+        {
+            foreach (var pair in body)
+            {
+                if (pair.Value is JsonValue && !fields.ContainsKey(pair.Key))
+                {
+                    fields[pair.Key] = pair.Value.DeepClone();
+                }
+                else if (pair.Value is JsonObject nested)
+                {
+                    AddFields(fields, nested);
+                }
+            }
+        }
+
+        private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields)
+        {
+            var exact = (bool?)route["exact"] == true;
+            var records = store.Collection((string)route["from"] ?? type).OfType<JsonObject>()
+                .Where(r => Matches(r, fields, exact))
+                .Select(r => route["pick"] != null ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r) : r)
+                .Where(r => r != null).Select(r => r.DeepClone()).ToList();
+            if (route["group"] is JsonObject group)
+            {
+                records = records.GroupBy(r => DocumentStore.Text(DocumentStore.Find((JsonObject)r, (string)group["by"])))
+                    .Select(g => (JsonNode)new JsonObject { [(string)group["as"]] = g.Key, [(string)group["count"]] = g.Count().ToString() })
+                    .ToList();
+            }
+            return Answer(route, records, records.Count, records.Count > 0);
+        }
+
+        private static JsonNode Write(DocumentStore store, JsonObject route, string type, JsonNode body, JsonObject fields)
+        {
+            var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
+            if (items.Count == 0)
+            {
+                var matched = store.Collection(type).OfType<JsonObject>().Count(r => fields.Count > 0 && Matches(r, fields, false));
+                return Answer(route, new List<JsonNode>(), matched, matched > 0);
+            }
+            if (route["pick"] != null)
+            {
+                return WriteNested(store, route, type, items);
+            }
+            var saved = items.Select(item => store.Upsert(type, (JsonObject)item.DeepClone()).DeepClone()).ToList();
+            store.Save();
+            var ids = saved.Select(r => DocumentStore.Id(r.AsObject())?.DeepClone()).ToList();
+            return Answer(route, saved, ids.Count, true, ids.Count == 1 ? ids[0] : new JsonArray(ids.ToArray()));
+        }
+
+        /// <summary>Replaces, in the records of "from", the nested record ("pick") that has the identity of each item.</summary>
+        private static JsonNode WriteNested(DocumentStore store, JsonObject route, string type, List<JsonObject> items)
+        {
+            var pick = (string)route["pick"];
+            var updated = 0;
+            foreach (var item in items)
+            {
+                foreach (var record in store.Collection((string)route["from"]).OfType<JsonObject>())
+                {
+                    if (DocumentStore.Find(record, pick) is JsonObject nested && DocumentStore.SameIdentity(nested, item, type))
+                    {
+                        record[record.First(p => p.Key.Equals(pick, StringComparison.OrdinalIgnoreCase)).Key] = item.DeepClone();
+                        updated++;
+                    }
+                }
+            }
+            store.Save();
+            return Answer(route, items.Cast<JsonNode>().Select(i => i.DeepClone()).ToList(), updated, updated > 0);
+        }
+
+        private static JsonNode Delete(DocumentStore store, JsonObject route, string type, JsonNode body, JsonObject fields)
+        {
+            var records = store.Collection(type);
+            var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
+            var removed = records.OfType<JsonObject>()
+                .Where(r => items.Count > 0
+                    ? items.Any(item => DocumentStore.Identity(item, type).Count > 0 ? DocumentStore.SameIdentity(r, item, type) : Matches(r, item, false))
+                    : fields.Count > 0 && Matches(r, fields, false))
+                .ToList();
+            foreach (var record in removed)
+            {
+                records.Remove(record);
+            }
+            store.Save();
+            return Answer(route, new List<JsonNode>(), removed.Count, removed.Count > 0);
+        }
+
+        private static JsonNode GenerateCode(DocumentStore store, JsonObject route)
+        {
+            var prefix = DateTime.Now.ToString("yyyyMMdd");
+            var taken = store.Collection((string)route["from"]).OfType<JsonObject>()
+                .Select(r => DocumentStore.Text(DocumentStore.Find(r, (string)route["pick"])))
+                .Count(code => code != null && code.StartsWith(prefix));
+            return JsonValue.Create(prefix + (taken + 1).ToString("0000"));
+        }
+
+        private static JsonNode Answer(JsonObject route, List<JsonNode> records, int count, bool success, JsonNode data = null)
+        {
+            switch ((string)route["answer"])
+            {
+                case "list":
+                    return new JsonArray(records.ToArray());
+                case "object":
+                    return records.FirstOrDefault();
+                case "number":
+                    return JsonValue.Create(count);
+                case "bool":
+                    return JsonValue.Create(success);
+                case "string":
+                    var text = route["field"] != null
+                        ? DocumentStore.Text(DocumentStore.Find(records.FirstOrDefault() as JsonObject ?? new JsonObject(), (string)route["field"]))
+                        : data != null ? DocumentStore.Text(data) : new JsonArray(records.ToArray()).ToJsonString();
+                    return JsonValue.Create(text);
+                case "map":
+                    var map = new JsonObject();
+                    foreach (var record in records.OfType<JsonObject>())
+                    {
+                        map[DocumentStore.Text(DocumentStore.Find(record, (string)route["key"])) ?? ""] = DocumentStore.Find(record, (string)route["value"])?.DeepClone();
+                    }
+                    return map;
+                default:
+                    return new JsonObject
+                    {
+                        ["Success"] = success,
+                        ["Code"] = success ? 1 : 0,
+                        ["Message"] = success ? "成功" : "没有符合条件的记录",
+                        ["Data"] = data ?? (records.Count > 0 ? new JsonArray(records.ToArray()) : JsonValue.Create(count))
+                    };
+            }
+        }
+
+        /// <summary>The record's fields with those of its nested records, for an answer of another record type.</summary>
+        private static JsonObject Flatten(JsonObject record)
+        {
+            var flat = new JsonObject();
+            AddFields(flat, record);
+            return flat;
+        }
+
+        /// <summary>Whether the record agrees with each request field that it holds (at its top or in a nested record).</summary>
+        private static bool Matches(JsonObject record, JsonObject fields, bool exact)
+        {
+            foreach (var field in fields)
+            {
+                var wanted = DocumentStore.Text(field.Value) ?? "";
+                if (!exact && (DocumentStore.IsEmpty(field.Value) || wanted == "false" || wanted.StartsWith("0001-01-01")))
+                {
+                    continue;
+                }
+                var name = field.Key;
+                var bound = name.StartsWith("start", StringComparison.OrdinalIgnoreCase) || name.StartsWith("begin", StringComparison.OrdinalIgnoreCase) ? 1
+                    : name.StartsWith("end", StringComparison.OrdinalIgnoreCase) ? -1 : 0;
+                if (bound != 0 && DateTime.TryParse(wanted, out var limit))
+                {
+                    var dates = Dates(record).ToList();
+                    if (dates.Count > 0 && !dates.Any(d => bound > 0 ? d >= limit : d <= limit))
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                var stored = Fields(record).Where(p => p.Key.Equals(name, StringComparison.OrdinalIgnoreCase)).Select(p => DocumentStore.Text(p.Value)).ToList();
+                if (stored.Count == 0)
+                {
+                    if (exact)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                var byPart = name.EndsWith("Name", StringComparison.OrdinalIgnoreCase) && !exact;
+                if (!stored.Any(s => s != null && (byPart ? s.Contains(wanted, StringComparison.OrdinalIgnoreCase) : s.Trim().Equals(wanted.Trim(), StringComparison.OrdinalIgnoreCase))))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        private static IEnumerable<KeyValuePair<string, JsonNode>> Fields(JsonObject record)
+        {
+            foreach (var pair in record)
+            {
+                if (pair.Value is JsonObject nested)
+                {
+                    foreach (var inner in nested.Where(p => p.Value is JsonValue))
+                    {
+                        yield return inner;
+                    }
+                }
+                else if (pair.Value is JsonValue)
+                {
+                    yield return pair;
+                }
+            }
+        }
+
+        private static IEnumerable<DateTime> Dates(JsonObject record)
+        {
+            return Fields(record).Where(p => p.Key.Contains("Date") || p.Key.Contains("Time"))
+                .Select(p => DateTime.TryParse(DocumentStore.Text(p.Value), out var d) ? d : (DateTime?)null)
+                .Where(d => d.HasValue && d.Value.Year > 1).Select(d => d.Value);
+        }
+    }
+}

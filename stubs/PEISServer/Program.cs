@@ -1,0 +1,2 @@
+// Stand-in for the PEIS web API (see PeisServer.cs).
+PEISServer.PeisServer.Build(args).Run();
