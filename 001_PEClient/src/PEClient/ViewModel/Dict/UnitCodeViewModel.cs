@@ -6,6 +6,7 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Basic;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BasicData;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
+using UnitClientServices = VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit.UnitClientServices;
 using VELRINIX.PEIS.Core.Entities.TJ.Medical;
 using System.Collections.ObjectModel;
 using System.Linq;

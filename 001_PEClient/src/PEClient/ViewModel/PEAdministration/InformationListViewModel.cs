@@ -12,6 +12,7 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Picture;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
+using UnitClientServices = VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit.UnitClientServices;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
