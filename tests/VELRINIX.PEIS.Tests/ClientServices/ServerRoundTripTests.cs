@@ -58,7 +58,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         {
             var menus = new SysMenuClientServices(_http, _log).GetMenus();
 
-            var tops = menus.Where(m => m.MenuType == "pe_client_menu" && m.ParentId == "").ToList();
+            var tops = menus.Where(m => m.MenuType == "clientmenu" && m.ParentId == "").ToList();
             Assert.NotEmpty(tops);
             Assert.All(tops, top => Assert.Contains(menus, leaf => leaf.ParentId == top.Id && leaf.MenuUrl.EndsWith(".xaml")));
         }

@@ -261,7 +261,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
         public void GetTopMenus()
         {
             User = LoginUserInstanceModel.UserName;
-            TopMenus = Menus.Where(q => q.MenuType == "pe_client_menu" && q.ParentId == "").ToList();
+            TopMenus = Menus.Where(q => q.MenuType == "clientmenu" && q.ParentId == "").ToList();
         }
         /// <summary>
         /// 获取本地二级三级菜单根据名称
