@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 using VELRINIX.PEIS.PEClient.Model.Menu;
-using VELRINIX.PEIS.PEClient.Model.Sys;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Xpf.WindowsUI;
 using System.Windows;

@@ -1,0 +1,9 @@
+namespace VELRINIX.PEIS.PEClient.Model.Menu
+{
+    /// <summary>
+    /// 子菜单项
+    /// </summary>
+    public class SubItemModel
+    {
+    }
+}
