@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using VELRINIX.PEIS.Core.Entities.LisDict;
+using VELRINIX.PEIS.PEClient.Reference;
+using Xunit;
+
+namespace VELRINIX.PEIS.Tests.Client
+{
+    public class ReferenceCalculatorTests
+    {
+        private static readonly ReferenceCalculator Calculator = new ReferenceCalculator(new List<LisDictItemSpec>(), new List<LisDictItemRef>
+        {
+            new LisDictItemRef { itm_id = "HB", itm_sex = 1, itm_ref_l = "130", itm_ref_u = "175", itm_pan_l = "60", itm_pan_u = "200" },
+            new LisDictItemRef { itm_id = "HB", itm_sex = 0, itm_age_l = "14岁", itm_ref_l = "115", itm_ref_u = "150", itm_pan_l = "60", itm_pan_u = "200" },
+            new LisDictItemRef { itm_id = "HB", itm_sex = 0, itm_age_u = "14岁", itm_ref_l = "110", itm_ref_u = "160" },
+            new LisDictItemRef { itm_id = "HIV", itm_sex = 0, itm_ref_l = "阴性" }
+        });
+
+        [Theory]
+        [InlineData("HB", 2, "120", 0)]      // inside the range
+        [InlineData("HB", 2, "100", 11)]     // below
+        [InlineData("HB", 2, "160", 4)]      // above
+        [InlineData("HB", 2, "50", 13)]      // below and panic
+        [InlineData("HB", 2, "210", 6)]      // above and panic
+        [InlineData("HB", 1, "120", 11)]     // a man's own range is taken before the common one
+        [InlineData("HB", 2, ">150", 4)]     // a bound just above the upper limit
+        [InlineData("HB", 2, "〉150", 4)]
+        [InlineData("HB", 2, ">=150", 0)]
+        [InlineData("HB", 2, "≥150", 0)]
+        [InlineData("HB", 2, "<115", 11)]    // just below the lower limit
+        [InlineData("HB", 2, "〈115", 11)]
+        [InlineData("HB", 2, "<=115", 0)]
+        [InlineData("HB", 2, "≤115", 0)]
+        [InlineData("HIV", 2, "阳性", 1)]    // text results
+        [InlineData("HIV", 2, "弱阳性", 2)]
+        [InlineData("HIV", 2, "±", 2)]
+        public void Calculate_JudgesTheValueAgainstTheReferenceOfSexAndAge(string item, int sex, string value, int judged)
+        {
+            var result = Calculator.Calculate(new ReferenceCalculateArg { ItemID = item, Sex = sex, AgeHour = 30 * 365 * 24, Value = value });
+
+            Assert.Equal(judged, result.JudgedResult.GetJudgedValue());
+        }
+
+        [Fact]
+        public void Calculate_TakesTheRangeOfTheAge()
+        {
+            var child = Calculator.Calculate(new ReferenceCalculateArg { ItemID = "HB", Sex = 2, AgeHour = 10 * 365 * 24, Value = "112" });
+
+            Assert.Equal("110", child.Reference.itm_ref_l);
+            Assert.Equal(0, child.JudgedResult.GetJudgedValue());
+        }
+    }
+}
