@@ -2,8 +2,13 @@
 // ({prefix}api/{service}/{method}: verb, query parameters or body, the record type, the answer's kind);
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
-//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record;
-// - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed;
+//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record,
+//   "fields" adds answer fields taken from other fields or from a linked record, "distinct" keeps one record per
+//   value of a field, "last" answers the last stored first, "parts" answers an object of several such answers
+//   (a part may read an earlier part, "of", or keep the records whose field is among an earlier part's, "within");
+// - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
+//   matching records; - delete: the matching records are removed;
+// - "alias" names the record field that a request field stands for;
 // - code: a new physical-examination code, today's date and the next number.
 using System;
 using System.Collections.Generic;
@@ -64,6 +69,19 @@ namespace PEISServer
                     fields[path.Split('/').Last()] = body.DeepClone();
                 }
             }
+            if (route["alias"] is JsonObject alias)
+            {
+                foreach (var pair in alias)
+                {
+                    var key = fields.Select(p => p.Key).FirstOrDefault(k => k.Equals(pair.Key, StringComparison.OrdinalIgnoreCase));
+                    if (key != null)
+                    {
+                        var value = fields[key];
+                        fields.Remove(key);
+                        fields[(string)pair.Value] = value;
+                    }
+                }
+            }
             var controller = path.Split('/')[^2];
             var type = (string)route["type"] ?? controller;
             JsonNode answer;
@@ -97,13 +115,47 @@ namespace PEISServer
             }
         }
 
-        private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields)
+        private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields, JsonObject composed = null)
         {
+            if (route["parts"] is JsonObject parts)
+            {
+                var answer = new JsonObject();
+                foreach (var part in parts)
+                {
+                    answer[part.Key] = Query(store, (JsonObject)part.Value, type, fields, answer);
+                }
+                return answer;
+            }
             var exact = (bool?)route["exact"] == true;
-            var records = store.Collection((string)route["from"] ?? type).OfType<JsonObject>()
+            var source = route["of"] != null ? composed[(string)route["of"]].AsArray().OfType<JsonObject>() : store.Collection((string)route["from"] ?? type).OfType<JsonObject>();
+            var records = source
                 .Where(r => Matches(r, fields, exact))
                 .Select(r => route["pick"] != null ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r) : r)
                 .Where(r => r != null).Select(r => r.DeepClone()).ToList();
+            if (route["within"] is JsonArray within)
+            {
+                var field = (string)within[1];
+                var keys = composed[(string)within[0]].AsArray().OfType<JsonObject>().Select(r => DocumentStore.Text(DocumentStore.Find(r, field))).ToHashSet();
+                records = records.Where(r => keys.Contains(DocumentStore.Text(DocumentStore.Find((JsonObject)r, field)))).ToList();
+            }
+            if (route["fields"] is JsonObject names)
+            {
+                foreach (var record in records.OfType<JsonObject>())
+                {
+                    foreach (var name in names)
+                    {
+                        record[name.Key] = Lookup(store, record, (string)name.Value)?.DeepClone();
+                    }
+                }
+            }
+            if (route["distinct"] != null)
+            {
+                records = records.GroupBy(r => DocumentStore.Text(DocumentStore.Find((JsonObject)r, (string)route["distinct"]))).Select(g => g.First()).ToList();
+            }
+            if ((bool?)route["last"] == true)
+            {
+                records.Reverse();
+            }
             if (route["group"] is JsonObject group)
             {
                 records = records.GroupBy(r => DocumentStore.Text(DocumentStore.Find((JsonObject)r, (string)group["by"])))
@@ -118,8 +170,19 @@ namespace PEISServer
             var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
             if (items.Count == 0)
             {
-                var matched = store.Collection(type).OfType<JsonObject>().Count(r => fields.Count > 0 && Matches(r, fields, false));
-                return Answer(route, new List<JsonNode>(), matched, matched > 0);
+                var matched = store.Collection(type).OfType<JsonObject>().Where(r => fields.Count > 0 && Matches(r, fields, false)).ToList();
+                if (route["set"] is JsonObject set && matched.Count > 0)
+                {
+                    foreach (var record in matched)
+                    {
+                        foreach (var pair in set)
+                        {
+                            record[pair.Key] = pair.Value?.DeepClone();
+                        }
+                    }
+                    store.Save();
+                }
+                return Answer(route, new List<JsonNode>(), matched.Count, matched.Count > 0);
             }
             if (route["pick"] != null)
             {
@@ -210,6 +273,25 @@ namespace PEISServer
                         ["Data"] = data ?? (records.Count > 0 ? new JsonArray(records.ToArray()) : JsonValue.Create(count))
                     };
             }
+        }
+
+        /// <summary>
+        /// An answer field: another field of the record ("CreateDate"), or a field of the record of another collection
+        /// that one of its fields points at ("EFormTemplateDTO.Name@TemplateId" by its Id, "RegisterInfoDTO.MedicalArchiveDto.Name@CertificatesNo=MedicalArchiveDto.IdCardNo").
+        /// </summary>
+        private static JsonNode Lookup(DocumentStore store, JsonObject record, string source)
+        {
+            var at = source.Split('@');
+            if (at.Length == 1)
+            {
+                return DocumentStore.Find(record, source);
+            }
+            var dot = at[0].IndexOf('.');
+            var link = at[1].Split('=');
+            var key = DocumentStore.Text(DocumentStore.Find(record, link[0]));
+            var linked = store.Collection(at[0][..dot]).OfType<JsonObject>()
+                .FirstOrDefault(r => key != null && DocumentStore.Text(DocumentStore.Find(r, link.Length > 1 ? link[1] : "Id")) == key);
+            return linked == null ? null : DocumentStore.Find(linked, at[0][(dot + 1)..]);
         }
 
         /// <summary>The record's fields with those of its nested records, for an answer of another record type.</summary>

@@ -172,7 +172,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
             set
             {
                 _startDateTime = value;
-                RaisePropertyChanged(() => Batch);
+                RaisePropertyChanged(() => StartDateTime);
             }
         }
 

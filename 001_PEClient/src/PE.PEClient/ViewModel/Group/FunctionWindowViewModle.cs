@@ -15,7 +15,6 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
-using VELRINIX.PEIS.ClientInfrastructure.Events.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.Model.HIS;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
@@ -27,7 +26,6 @@ using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.PEClient.View;
 using VELRINIX.PEIS.WebFramework.Enums;
 using System.Threading.Tasks;
-using VELRINIX.PEIS.DTO.Common;
 
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.Group
@@ -263,6 +261,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                         }
                     }
                     //自选项目
+                    ProjectCodeKeepList = new ObservableCollection<PEItemCodeDTO>(_medicalPlanClientServices.GetAllCombinationListDto());
                     ObservableCollection<PEItemCodeDTO> projectCodeListKeep = new ObservableCollection<PEItemCodeDTO>(ProjectCodeKeepList);
                     foreach (var SelectedProjectCode in RegisterInfoRecordDto.SelectedProjectCodes)
                     {

@@ -1,4 +1,3 @@
-using AngleSharp.Text;
 using DevExpress.Mvvm;
 using GalaSoft.MvvmLight.Command;
 using VELRINIX.Infrastructure.Common.Extensions;

@@ -175,7 +175,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                        (_forcedEndCmd = new RelayCommand(
                            async () =>
                            {
-                               if (DevExpress.Xpf.Core.DXMessageBox.Show("是否全部强制结束了?", "对话框标题", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.OK)
+                               if (DevExpress.Xpf.Core.DXMessageBox.Show("是否全部强制结束了?", "对话框标题", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                                {
                                    var mainWindowViewModel = ViewModelLocator.MainWindowViewModel;
                                    mainWindowViewModel.WaitIndicator(true, "数据加载中");

@@ -7,7 +7,6 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.EFrom;
 using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.WebFramework.HqToken;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

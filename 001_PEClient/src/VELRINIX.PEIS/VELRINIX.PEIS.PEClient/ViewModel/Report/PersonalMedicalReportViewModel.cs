@@ -217,15 +217,17 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
         /// </summary>
         private async Task SearchCmdExecute()
         {
+            var unit = Unit;
+            var department = RegisterInfoSearchDto.MedicalRegisterDto.Department;
             await InitOccupationalDiseaseSearch();
-            if (Unit != null && Unit != "")
+            if (unit != null && unit != "")
             {
                 ReportInformation = new ObservableCollection<ReportInformationDTO>(ReportInformation.Where(q => q.UnitNumber != null).ToList());
-                ReportInformation = new ObservableCollection<ReportInformationDTO>(ReportInformation.Where(q => q.UnitNumber == Unit).ToList());
+                ReportInformation = new ObservableCollection<ReportInformationDTO>(ReportInformation.Where(q => q.UnitNumber == unit).ToList());
             }
 
-            if (RegisterInfoSearchDto.MedicalRegisterDto.Department != null &&
-                RegisterInfoSearchDto.MedicalRegisterDto.Department != "")
+            if (department != null &&
+                department != "")
             {
                 ReportInformation =
                     new ObservableCollection<ReportInformationDTO>(
@@ -233,7 +235,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 ReportInformation =
                     new ObservableCollection<ReportInformationDTO>(
                         ReportInformation.Where(q =>
-                            q.Department == RegisterInfoSearchDto.MedicalRegisterDto.Department)
+                            q.Department == department)
                             .ToList());
             }
         }
@@ -462,7 +464,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 return _searchSelectedItemsCmd ?? (_searchSelectedItemsCmd = new RelayCommand<string>(
                                (SelectedItemsName) =>
                                {
-                                   new ObservableCollection<PEItemCodeDTO>(SelectedItems
+                                   SelectedItems = new ObservableCollection<PEItemCodeDTO>(SelectedItems
                                        .Where(q => q.EntryName.Contains(SelectedItemsName)).ToList());
                                }));
             }
