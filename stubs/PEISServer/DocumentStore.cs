@@ -1,6 +1,7 @@
 // Stand-in for the PEIS database: a JSON document store, one collection of records per record type,
 // kept in one data file; a new data file starts from the seed file. A record's identity is its Id, else
 // the key fields that routes.json names for its type, else its first key field (…Number, …Code, …No, …Id).
+// A new record gets an Id, and a number in its key field when routes.json names one key field that it leaves empty.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,9 +54,12 @@ namespace PEISServer
             }
             if (IsEmpty(record[idName]))
             {
-                record[idName] = record[idName] is JsonValue value && value.TryGetValue(out decimal _)
-                    ? JsonValue.Create(records.OfType<JsonObject>().Select(r => Number(r[idName])).DefaultIfEmpty(0).Max() + 1)
-                    : JsonValue.Create(Guid.NewGuid().ToString("N"));
+                record[idName] = NewValue(records, idName, record[idName]);
+            }
+            if (existing == null && _keys[collection] is JsonArray keys && keys.Count == 1 && IsEmpty(Find(record, (string)keys[0])) && !((string)keys[0]).Contains('.'))
+            {
+                var keyName = record.Select(p => p.Key).FirstOrDefault(k => k.Equals((string)keys[0], StringComparison.OrdinalIgnoreCase)) ?? (string)keys[0];
+                record[keyName] = NewValue(records, keyName, record[keyName]);
             }
             if (existing != null)
             {
@@ -66,6 +70,14 @@ namespace PEISServer
                 records.Add(record);
             }
             return record;
+        }
+
+        /// <summary>The next number of the field among the records when the field holds a number, else a new Guid.</summary>
+        private static JsonNode NewValue(JsonArray records, string name, JsonNode current)
+        {
+            return current is JsonValue value && value.TryGetValue(out decimal _)
+                ? JsonValue.Create(records.OfType<JsonObject>().Select(r => Number(r[name])).DefaultIfEmpty(0).Max() + 1)
+                : JsonValue.Create(Guid.NewGuid().ToString("N"));
         }
 
         public static JsonNode Id(JsonObject record)
@@ -83,7 +95,7 @@ namespace PEISServer
             if (_keys[collection] is JsonArray keys)
             {
                 var values = keys.Select(k => ((string)k, Text(Find(record, (string)k)))).ToList();
-                return values.All(v => !string.IsNullOrWhiteSpace(v.Item2)) ? values : new List<(string, string)>();
+                return values.All(v => !IsEmpty(Find(record, v.Item1))) ? values : new List<(string, string)>();
             }
             var first = record.FirstOrDefault(p => p.Value is JsonValue && !IsEmpty(p.Value)
                 && (p.Key.EndsWith("Number") || p.Key.EndsWith("Code") || p.Key.EndsWith("No") || p.Key.EndsWith("Id")));
@@ -110,7 +122,7 @@ namespace PEISServer
         public static bool IsEmpty(JsonNode node)
         {
             var text = Text(node);
-            return string.IsNullOrWhiteSpace(text) || text == "0";
+            return string.IsNullOrWhiteSpace(text) || text == "0" || (node is JsonValue value && value.GetValueKind() == System.Text.Json.JsonValueKind.Number && Number(node) == 0);
         }
 
         public static string Text(JsonNode node)

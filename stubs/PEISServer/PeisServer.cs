@@ -4,6 +4,8 @@
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
 //   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record;
 // - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed;
+// - "by" selects the records by the request fields it names, under the records' field names ({"workUnit":"UnitNumber"}),
+//   "where" adds fixed fields that the records must hold;
 // - code: a new physical-examination code, today's date and the next number.
 using System;
 using System.Collections.Generic;
@@ -64,6 +66,11 @@ namespace PEISServer
                     fields[path.Split('/').Last()] = body.DeepClone();
                 }
             }
+            if (route["by"] is JsonObject by)
+            {
+                fields = Select(fields, by);
+                body = null;
+            }
             var controller = path.Split('/')[^2];
             var type = (string)route["type"] ?? controller;
             JsonNode answer;
@@ -97,11 +104,22 @@ namespace PEISServer
             }
         }
 
+        /// <summary>The request fields that "by" names, under the names of the records' fields.</summary>
+        private static JsonObject Select(JsonObject fields, JsonObject by)
+        {
+            var selected = new JsonObject();
+            foreach (var pair in by)
+            {
+                selected[(string)pair.Value] = fields.FirstOrDefault(f => f.Key.Equals(pair.Key, StringComparison.OrdinalIgnoreCase)).Value?.DeepClone();
+            }
+            return selected;
+        }
+
         private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields)
         {
             var exact = (bool?)route["exact"] == true;
             var records = store.Collection((string)route["from"] ?? type).OfType<JsonObject>()
-                .Where(r => Matches(r, fields, exact))
+                .Where(r => Matches(r, fields, exact) && (route["where"] is not JsonObject where || Matches(r, where, true)))
                 .Select(r => route["pick"] != null ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r) : r)
                 .Where(r => r != null).Select(r => r.DeepClone()).ToList();
             if (route["group"] is JsonObject group)
@@ -158,7 +176,7 @@ namespace PEISServer
             var removed = records.OfType<JsonObject>()
                 .Where(r => items.Count > 0
                     ? items.Any(item => DocumentStore.Identity(item, type).Count > 0 ? DocumentStore.SameIdentity(r, item, type) : Matches(r, item, false))
-                    : fields.Count > 0 && Matches(r, fields, false))
+                    : fields.Count > 0 && Matches(r, fields, (bool?)route["exact"] == true))
                 .ToList();
             foreach (var record in removed)
             {

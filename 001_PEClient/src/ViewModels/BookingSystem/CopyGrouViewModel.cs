@@ -4,17 +4,12 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE.Project;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.DTO.TJ.Order;
-using VELRINIX.PEIS.DTO.TJ.Project;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.BookingSystem;
-using VELRINIX.PEIS.PEClient.Response;
-using VELRINIX.PEIS.PEClient.View.Dialogs;
 using DevExpress.Mvvm;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.Dict

@@ -2,12 +2,9 @@ using System;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Basic;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BasicData;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
 using UnitClientServices = VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit.UnitClientServices;
-using VELRINIX.PEIS.Core.Entities.TJ.Medical;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -17,10 +14,8 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.DTO.BookingSystem.PE.Basic;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.DTO.SummaryReport;
 using VELRINIX.PEIS.PEClient.Model;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
@@ -114,7 +109,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             {
                 unitCodeDto.UnitNumber = "10001";
             }
-            UnitDto = unitCodeDto;
+            UnitDto = unitCodeDto; UnitName = null;
             AddUnitDept();
             UnitRecordDto = new UnitRecordDTO();
             UnitDeptSearchList = new ObservableCollection<UnitDeptCodeDTO>();
@@ -213,7 +208,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
 
         private async Task AddUnitDept()
         {
-            UnitName = null;PinyinAbbreviation = null;
+            DeptName = null;DeptPinyinAbbreviation = null;
             var unitDeptDto = new UnitDeptCodeDTO();
             unitDeptDto.UnitNumber = UnitDto.UnitNumber;
             var maxDeptCode = (await _unitDeptCodeClientServices.GetUnitDeptCode(UnitDto.UnitNumber)).Max(q => q.DeptCode);

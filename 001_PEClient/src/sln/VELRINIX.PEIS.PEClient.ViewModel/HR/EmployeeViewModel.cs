@@ -23,10 +23,8 @@ using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.System;
 using VELRINIX.PEIS.DTO.BookingSystem.Picture;
-using VELRINIX.PEIS.PEClient.Helper;
 using VELRINIX.PEIS.PEClient.Model;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using NE.Common.Helper;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.HR
 {

@@ -10,5 +10,9 @@ namespace VELRINIX.PEIS.PEClient.Model.HIS
         /// 拼音码
         /// </summary>
         public string SpellCode { get; set; }
+        /// <summary>
+        /// 执行科室编码
+        /// </summary>
+        public string DeptCode { get; set; }
     }
 }

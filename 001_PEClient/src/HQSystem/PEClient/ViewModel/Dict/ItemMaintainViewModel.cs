@@ -158,7 +158,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                             projectCodeDto.PinyinAbbreviation = selectHisCombinationViewModel.HisCombination.SpellCode;
                             EntryName = selectHisCombinationViewModel.HisCombination.ItemName;
                             PinyinAbbreviation = selectHisCombinationViewModel.HisCombination.SpellCode;
-                            projectCodeDto.UnitPrice = selectHisCombinationViewModel.HisCombination.Price;
+                            projectCodeDto.UnitPrice = selectHisCombinationViewModel.HisCombination.Price.ToDecimal();
                             hISContrast.ChargeItemCode = selectHisCombinationViewModel.HisCombination.ItemCode;
                             hISContrast.ExecDeptCode=selectHisCombinationViewModel.HisCombination.DeptCode;
                             hISContrast.ProjectNumber=projectCodeDto.ItemNumber;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows;
 using System.Linq;
-using VELRINIX.PEIS.PEClient.Common;
 using VELRINIX.Infrastructure.Common.AutoMapper;
 using MessageBox = System.Windows.MessageBox;
 using CheckBox = System.Windows.Controls.CheckBox;
