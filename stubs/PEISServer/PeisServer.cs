@@ -8,7 +8,8 @@
 //   (a part may read an earlier part, "of", or keep the records whose field is among an earlier part's, "within");
 // - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
 //   matching records; - delete: the matching records are removed;
-// - "alias" names the record field that a request field stands for;
+// - "by" selects the records by the request fields it names, under the records' field names ({"workUnit":"UnitNumber"}),
+//   "where" adds fixed fields that the records must hold;
 // - code: a new physical-examination code, today's date and the next number.
 using System;
 using System.Collections.Generic;
@@ -69,18 +70,10 @@ namespace PEISServer
                     fields[path.Split('/').Last()] = body.DeepClone();
                 }
             }
-            if (route["alias"] is JsonObject alias)
+            if (route["by"] is JsonObject by)
             {
-                foreach (var pair in alias)
-                {
-                    var key = fields.Select(p => p.Key).FirstOrDefault(k => k.Equals(pair.Key, StringComparison.OrdinalIgnoreCase));
-                    if (key != null)
-                    {
-                        var value = fields[key];
-                        fields.Remove(key);
-                        fields[(string)pair.Value] = value;
-                    }
-                }
+                fields = Select(fields, by);
+                body = null;
             }
             var controller = path.Split('/')[^2];
             var type = (string)route["type"] ?? controller;
@@ -115,6 +108,17 @@ namespace PEISServer
             }
         }
 
+        /// <summary>The request fields that "by" names, under the names of the records' fields.</summary>
+        private static JsonObject Select(JsonObject fields, JsonObject by)
+        {
+            var selected = new JsonObject();
+            foreach (var pair in by)
+            {
+                selected[(string)pair.Value] = fields.FirstOrDefault(f => f.Key.Equals(pair.Key, StringComparison.OrdinalIgnoreCase)).Value?.DeepClone();
+            }
+            return selected;
+        }
+
         private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields, JsonObject composed = null)
         {
             if (route["parts"] is JsonObject parts)
@@ -129,7 +133,7 @@ namespace PEISServer
             var exact = (bool?)route["exact"] == true;
             var source = route["of"] != null ? composed[(string)route["of"]].AsArray().OfType<JsonObject>() : store.Collection((string)route["from"] ?? type).OfType<JsonObject>();
             var records = source
-                .Where(r => Matches(r, fields, exact))
+                .Where(r => Matches(r, fields, exact) && (route["where"] is not JsonObject where || Matches(r, where, true)))
                 .Select(r => route["pick"] != null ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r) : r)
                 .Where(r => r != null).Select(r => r.DeepClone()).ToList();
             if (route["within"] is JsonArray within)
@@ -221,7 +225,7 @@ namespace PEISServer
             var removed = records.OfType<JsonObject>()
                 .Where(r => items.Count > 0
                     ? items.Any(item => DocumentStore.Identity(item, type).Count > 0 ? DocumentStore.SameIdentity(r, item, type) : Matches(r, item, false))
-                    : fields.Count > 0 && Matches(r, fields, false))
+                    : fields.Count > 0 && Matches(r, fields, (bool?)route["exact"] == true))
                 .ToList();
             foreach (var record in removed)
             {
