@@ -3,6 +3,7 @@
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
 //   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record;
+//   "as" names the record field that a request field is compared with (e.g. workUnit as UnitNumber);
 // - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed;
 // - code: a new physical-examination code, today's date and the next number.
 using System;
@@ -64,6 +65,10 @@ namespace PEISServer
                     fields[path.Split('/').Last()] = body.DeepClone();
                 }
             }
+            if (route["as"] is JsonObject names)
+            {
+                Rename(fields, names);
+            }
             var controller = path.Split('/')[^2];
             var type = (string)route["type"] ?? controller;
             JsonNode answer;
@@ -93,6 +98,21 @@ namespace PEISServer
                 else if (pair.Value is JsonObject nested)
                 {
                     AddFields(fields, nested);
+                }
+            }
+        }
+
+        /// <summary>The request fields under the names of the record fields they are compared with.</summary>
+        private static void Rename(JsonObject fields, JsonObject names)
+        {
+            foreach (var name in names)
+            {
+                var key = fields.Select(p => p.Key).FirstOrDefault(k => k.Equals(name.Key, StringComparison.OrdinalIgnoreCase));
+                if (key != null)
+                {
+                    var value = fields[key];
+                    fields.Remove(key);
+                    fields[(string)name.Value] = value;
                 }
             }
         }

@@ -80,8 +80,10 @@ namespace VELRINIX.PEIS.Tests.ClientInfrastructure
             var reader = new CVRIDCardReader();
 
             Assert.True(reader.Init());
+            File.Delete(Path.Combine(Environment.CurrentDirectory, CVRIDCardReader.PhotoFile));
             var info = reader.ReadCard();
             Assert.Equal((true, "陈小红", 2, "19850601", Address, Id), (info.readSuccess, info.name, info.sex, info.birthday, info.address, info.cardID));
+            Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(Environment.CurrentDirectory, CVRIDCardReader.PhotoFile)), 0, 2));
         }
 
         [Theory]

@@ -25,10 +25,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
     {
         #region 自定义属性
 
-        /// <summary>
-        /// 查询条件
-        /// </summary>
-        public virtual RegisterInfoDTO RegisterInfoSearchDto { get; set; }
 
 
         /// <summary>

@@ -15,10 +15,6 @@ using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Project;
-using VELRINIX.PEIS.DTO.BookingSystem.Unit;
-using VELRINIX.PEIS.DTO.HIS;
-using VELRINIX.PEIS.PEClient.ClientServices.PEAdministration;
-using VELRINIX.PEIS.PEClient.ClientServices.ReportSummary;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.WebFramework.Enums;
@@ -349,7 +345,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             }
         }
 
-        private System.Windows.Media.ImageSource _headPicture;
 
         public virtual System.Windows.Media.ImageSource HeadPicture
         {

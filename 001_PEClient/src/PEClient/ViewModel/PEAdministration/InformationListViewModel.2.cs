@@ -140,6 +140,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                        if (unitCodeDto != null)
                        {
                            this.GetAllUnitGroup(unitCodeDto.UnitNumber);
+                           this.GetAllDepartment(unitCodeDto.UnitNumber);
                        }
                    });
             }

@@ -36,11 +36,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using VELRINIX.PEIS.Core.Utils;
 using System.Windows.Controls;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices;
 using Newtonsoft.Json;
-using WpfApp1.ViewModel.Dict;
 using DevExpress.Xpf.Core;
 using NPOI.SS.UserModel;
 

@@ -2,19 +2,12 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using VELRINIX.Infrastructure.Common.AutoMapper;
 using VELRINIX.Infrastructure.Common.Extensions;
-using VELRINIX.Infrastructure.Common.TimeManage;
 using VELRINIX.Infrastructure.Common.Valid;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.Picture;
-using VELRINIX.PEIS.DTO.Dict;
-using VELRINIX.PEIS.DTO.ReportData;
-using VELRINIX.PEIS.PEClient.ClientServices.BookingSystem.Charge;
-using VELRINIX.PEIS.PEClient.ClientServices.BookingSystem.Dict;
-using VELRINIX.PEIS.PEClient.ClientServices.BookingSystem.Picture;
-using VELRINIX.PEIS.PEClient.ClientServices.DictionaryManage;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.WebFramework.Enums;
@@ -23,11 +16,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static VELRINIX.PEIS.DTO.ReportData.PrintInBulkDataDTO;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Drawing;
-using NE.DAC;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -42,10 +33,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
     public partial class ODInformationListViewModel : ViewModelBase
     {
         #region Public Routine Command
-        /// <summary>
-        /// 保存
-        /// </summary>
-        RelayCommand _saveCmd;
         public RelayCommand SaveCmd
         {
             get
@@ -436,7 +423,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     }
                                 }
                             }
-                            OperationResult createOperationResult = await _patientRegisterClientServices.SavePatientRegister(RegisterInfoRecordDto);
+                            var createOperationResult = await _patientRegisterClientServices.SavePatientRegister(RegisterInfoRecordDto);
                             if (createOperationResult.Success == true)
                             {
                                 var medicalRegisterDto = await _patientRegisterClientServices.GetMedicalRegisterByIdPECode(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
@@ -488,7 +475,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     DepartmentCodeList = DepartmentCodeList,
                                     medicalSummaryList = medicalSummaryList,
                                     ProjectCodeKeepList = ProjectCodeKeepList,
-                                    chargeDetailedList = chargeDetailedList,
+                                    chargeDetailedList = chargeDetailedList.ToList(),
                                     UserName = LoginUserInstanceModel.UserName,
                                     UserCode = LoginUserInstanceModel.UserCode,
                                     PEType = PEType ? 1 : 2

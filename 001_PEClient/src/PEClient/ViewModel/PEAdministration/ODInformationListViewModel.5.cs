@@ -6,16 +6,12 @@ using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.Infrastructure.Common.Valid;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
-using VELRINIX.PEIS.DTO.BookingSystem.Finance;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.Picture;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.Model.PE;
-using VELRINIX.PEIS.WebFramework.ClientServices.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.WebFramework.ClientServices.TJ.Unit;
 using NE.Common.RMI;
 using NE.Reports;
 using NLog.Fluent;
@@ -31,9 +27,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using VELRINIX.PEIS.WebFramework.ClientServices.BookingSystem.Client.Picture;
 using VELRINIX.PEIS.WebFramework.Enums;
-using ScanCodeGunSupport;
 using Size = System.Drawing.Size;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration

@@ -5,21 +5,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
     using GalaSoft.MvvmLight.Command;
     using VELRINIX.Infrastructure.Common.AutoMapper;
     using VELRINIX.Infrastructure.Common.Extensions;
-    using VELRINIX.Infrastructure.Logging;
     using VELRINIX.PEIS.Core.Entities.TJ.Unit;
-    using VELRINIX.PEIS.Core.Interface;
-    using VELRINIX.PEIS.Core.Interface.BasicData.PE.Project;
     using VELRINIX.PEIS.DTO;
     using VELRINIX.PEIS.DTO.BookingSystem;
     using VELRINIX.PEIS.DTO.BookingSystem.Charge;
     using VELRINIX.PEIS.DTO.BookingSystem.PE;
     using VELRINIX.PEIS.DTO.BookingSystem.PE.Project;
-    using VELRINIX.PEIS.DTO.BookingSystem.Unit;
-    using VELRINIX.PEIS.PEClient.Services;
-    using VELRINIX.PEIS.PEClient.ViewModel.Draw;
-    using VELRINIX.PEIS.PEClient.ViewModel.PEResult;
-    using VELRINIX.PEIS.PEClient.ViewModel.Version;
-    using VELRINIX.PEIS.PEClient.ViewModel.View.BookingSystem;
     using VELRINIX.PEIS.WebFramework.Enums;
     using Newtonsoft.Json;
     using NPOI.HSSF.Util;
@@ -355,7 +346,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             batch = UnitRecordDto.UnitRecordNo.ToString();
                         }
                          var unitGroupDtos = await _unitGroupClientServices.GetAllUnitGroup(uintNumber);
-                        foreach (var unitGroupDTO in unitGroupDtos.Where(q=>q.Batch==batch).ToList())
+                        foreach (var unitGroupDTO in unitGroupDtos.Where(q=>q.UnitRecordNo==batch).ToList())
                         {
                             SearchUnitGroupDTOList.Add(unitGroupDTO);
                         }
@@ -383,6 +374,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                                await Task.Run(async () =>
                                {
+                                   await SaveChargeDetailedDtos();
                                });
 
                                mainWindowViewModel.WaitIndicator(false, "数据加载中");
@@ -405,7 +397,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         }
 
 
-        private string _packageWidth;
         public virtual string PackageWidth
         {
             get { return _packageWidth; }

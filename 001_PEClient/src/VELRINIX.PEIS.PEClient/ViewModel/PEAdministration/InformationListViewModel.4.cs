@@ -9,26 +9,16 @@ using System.Windows.Forms;
 using System.Windows.Media.Imaging;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
-using GalaSoft.MvvmLight.CommandWpf;
 using VELRINIX.Infrastructure.Common.DataResult;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.Infrastructure.Common.Valid;
-using VELRINIX.PEIS.ClientInfrastructure.Interface;
-using VELRINIX.PEIS.ClientInfrastructure.Interface.BookingSystem.PE.Dentistry;
-using VELRINIX.PEIS.ClientInfrastructure.Interface.BookingSystem.Picture;
-using VELRINIX.PEIS.ClientInfrastructure.Interface.HIS;
 using VELRINIX.PEIS.ClientInfrastructure.Model.HIS;
-using VELRINIX.PEIS.ClientInfrastructure.Model.ViewModelParameter;
-using VELRINIX.PEIS.ClientInfrastructure.Resources;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
-using VELRINIX.PEIS.DTO.BookingSystem.PE.Dentistry;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.Picture;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.View.PEAdministration.Window;
-using VELRINIX.PEIS.PEClient.ViewModel.PeRegisterManager.BaseInformation;
 using VELRINIX.PEIS.WebFramework.Enums;
 using Newtonsoft.Json;
 using NLog;
@@ -41,6 +31,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {
     public partial class InformationListViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
+        /// <summary>
+        /// 主窗口（加载指示）
+        /// </summary>
+        private MainWindowViewModel mainWindowViewModel => ViewModelLocator.MainWindowViewModel;
+
         public async Task SaveChargeDetailedDtos()
         {
             int error = 0;
@@ -364,7 +359,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         BitmapSource image = null;
                         if (HeadPicture != null)
                         {
-                            image = HeadPicture;
+                            image = (BitmapSource)HeadPicture;
                         }
 
                         // BitmapSource 转 Bitmap
@@ -460,7 +455,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 if (chargeDetailedDto.HisApplyNo == null)
                                 {
                                     var itemCode = this.HISContrast
-                                        .FirstOrDefault(q => q.PEItemCode == chargeDetailedDto.ItemCode)?.ChargeItemCode;
+                                        .FirstOrDefault(q => q.ProjectNumber == chargeDetailedDto.ItemCode)?.ChargeItemCode;
 
                                     if (itemCode != null)
                                     {
@@ -485,7 +480,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         checkAppInfoAddModel.UnitNumber = this.RegisterInfoRecordDto.MedicalRegisterDto.UnitNumber;
                                         checkAppInfoAddModel.PEItemCode = chargeDetailedDto.ItemCode;
                                         checkAppInfoAddModel.StatusCode = "FD";
-                                        if (DepartmentCodeList.FirstOrDefault(q => q.Code == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检查科室.EnumValueToString())
+                                        if (DepartmentCodeList.FirstOrDefault(q => q.DeptCode == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检查科室.EnumValueToString())
                                         {
                                             var data = await _hisApplyClientServices.ExamAppInfoAdd(checkAppInfoAddModel);
                                             if (data.Code != 1)
@@ -499,7 +494,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             }
                                         }
 
-                                        if (DepartmentCodeList.FirstOrDefault(q => q.Code == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检验科室.EnumValueToString())
+                                        if (DepartmentCodeList.FirstOrDefault(q => q.DeptCode == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检验科室.EnumValueToString())
                                         {
                                             var data = await _hisApplyClientServices.CheckAppInfoAdd(checkAppInfoAddModel);
                                             if (data.Code != 1)
@@ -524,7 +519,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 if (chargeDetailedDto.HisApplyNo == null)
                                 {
                                     var itemCode = this.HISContrast
-                                            .FirstOrDefault(q => q.PEItemCode == chargeDetailedDto.ItemCode)?.ChargeItemCode;
+                                            .FirstOrDefault(q => q.ProjectNumber == chargeDetailedDto.ItemCode)?.ChargeItemCode;
 
                                     if (itemCode != null)
                                     {
@@ -550,7 +545,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         checkAppInfoAddModel.UnitNumber = this.RegisterInfoRecordDto.MedicalRegisterDto.UnitNumber;
                                         checkAppInfoAddModel.PEItemCode = chargeDetailedDto.ItemCode;
                                         checkAppInfoAddModel.StatusCode = "FD";
-                                        if (DepartmentCodeList.FirstOrDefault(q => q.Code == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检查科室.EnumValueToString())
+                                        if (DepartmentCodeList.FirstOrDefault(q => q.DeptCode == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检查科室.EnumValueToString())
                                         {
                                             var data = await _hisApplyClientServices.ExamAppInfoAdd(checkAppInfoAddModel);
                                             if (data.Code != 1)
@@ -564,7 +559,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             }
                                         }
 
-                                        if (DepartmentCodeList.FirstOrDefault(q => q.Code == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检验科室.EnumValueToString())
+                                        if (DepartmentCodeList.FirstOrDefault(q => q.DeptCode == chargeDetailedDto.DeptCode).DeptType == DeptTypeEnum.检验科室.EnumValueToString())
                                         {
                                             var data = await _hisApplyClientServices.CheckAppInfoAdd(checkAppInfoAddModel);
                                             if (data.Code != 1)
@@ -589,7 +584,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             foreach (var medicalSummary in medicalSummaryDtos)
                             {
                                 var itemCode = this.HISContrast
-                                    .FirstOrDefault(q => q.PEItemCode == medicalSummary.CombinationNumber)?.ChargeItemCode;
+                                    .FirstOrDefault(q => q.ProjectNumber == medicalSummary.CombinationNumber)?.ChargeItemCode;
                                 var chargeDetailed = chargeDetaileds.FirstOrDefault(q => q.ItemCode == medicalSummary.CombinationNumber);
                                 if (itemCode != null)
                                 {
@@ -617,7 +612,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     checkAppInfoAddModel.PEItemCode = medicalSummary.CombinationNumber;
                                     checkAppInfoAddModel.StatusCode = "CA";
                                     checkAppInfoAddModel.DocumentNo = chargeDetailed.HisApplyNo;
-                                    var departmentCode = DepartmentCodeList.FirstOrDefault(q => q.Code == medicalSummary.DepartmentCode);
+                                    var departmentCode = DepartmentCodeList.FirstOrDefault(q => q.DeptCode == medicalSummary.DepartmentCode);
                                     if (departmentCode.DeptType == DeptTypeEnum.检查科室.EnumValueToString())
                                     {
                                         var data = await _hisApplyClientServices.ExamAppInfoAdd(checkAppInfoAddModel);
@@ -657,7 +652,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 if (chargeDetailedDto.HisApplyNo == null)
                                 {
                                     var itemCode = this.HISContrast
-                                        .FirstOrDefault(q => q.PEItemCode == chargeDetailedDto.ItemCode)?.ChargeItemCode;
+                                        .FirstOrDefault(q => q.ProjectNumber == chargeDetailedDto.ItemCode)?.ChargeItemCode;
 
                                     if (itemCode != null)
                                     {
@@ -692,7 +687,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 if (medicalSummaryDto == null || chargeDetailedDto.HisApplyNo == null)
                                 {
                                     var itemCode = this.HISContrast
-                                        .FirstOrDefault(q => q.PEItemCode == chargeDetailedDto.ItemCode)?.ChargeItemCode;
+                                        .FirstOrDefault(q => q.ProjectNumber == chargeDetailedDto.ItemCode)?.ChargeItemCode;
 
                                     if (itemCode != null)
                                     {

@@ -9,16 +9,11 @@ using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.DTO.Dict;
-using VELRINIX.PEIS.DTO.InspectionItemMaintenance;
-using VELRINIX.PEIS.DTO.Occupational;
-using VELRINIX.PEIS.PEClient.ClientService;
 using GalaSoft.MvvmLight.Command;
 using VELRINIX.PEIS.WebFramework.Enums;
 using NLog;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using System.Windows.Threading;
-using VELRINIX.PEIS.DTO.FIRM;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {

@@ -17,15 +17,12 @@ using VELRINIX.PEIS.ClientInfrastructure.Extensions;
 using System.Windows.Media;
 using System.Linq.Expressions;
 using VELRINIX.Infrastructure.Common.DataResult;
-using NE.DAC;
 using System.Data.Common;
 using VELRINIX.PEIS.DTO;
 using System.Windows.Threading;
-using VELRINIX.PEIS.PEClient.Model.OnlineExam;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using System.IO.Compression;
-using VELRINIX.PEIS.PEClient.UserControls;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Project;
@@ -419,7 +416,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 {
                                     Application.Current.Dispatcher.Invoke(() =>
                                     {
-                                        MessageBoxExtensions.Warn("提示", update.Message);
+                                        MessageBoxExtensions.Warn("提示", update.Message, MessageBoxButton.OK);
                                         NotificationExtensions.SuccessNotificationWindow("提示", update.Message);
                                     });
 
@@ -433,7 +430,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 {
                                     Application.Current.Dispatcher.Invoke(() =>
                                     {
-                                        MessageBoxExtensions.Warn("提示", update.Message);
+                                        MessageBoxExtensions.Warn("提示", update.Message, MessageBoxButton.OK);
                                         NotificationExtensions.FailNotificationWindow("提示","同步价格："+ update.Message);
                                     });
                                 }

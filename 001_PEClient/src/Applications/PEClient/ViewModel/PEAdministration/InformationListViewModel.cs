@@ -1,5 +1,4 @@
 using VELRINIX.PEIS.ClientInfrastructure;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Charge.ChargeCombination;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -11,12 +10,7 @@ using System.Linq.Expressions;
 using System.Collections.ObjectModel;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
-using VELRINIX.PEIS.DTO.BookingSystem.ComboFee;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.DTO.Charge.ChargePreferentialProject;
-using VELRINIX.PEIS.DTO.Conditional;
-using VELRINIX.PEIS.DTO.Dict;
-using VELRINIX.PEIS.DTO.PE;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using DevExpress.Xpf.Core;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.ObjectModel;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.PEClient.MessageHandler.Common;
 using DevExpress.Xpf.Grid;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight;

@@ -352,6 +352,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         public DelegateCommand<UnitCodeDTO> GetAllUnitGroupCmd => _getAllUnitGroupCmd = new DelegateCommand<UnitCodeDTO>(async (unitCodeDto) =>
         {
+            if (unitCodeDto != null)
+            {
+                await GetAllUnitGroup(unitCodeDto.UnitNumber);
+                await GetAllDepartment(unitCodeDto.UnitNumber);
+            }
         });
         /// <summary>
         /// 查询自定义部门

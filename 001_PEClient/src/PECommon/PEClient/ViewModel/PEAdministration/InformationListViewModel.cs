@@ -2,9 +2,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using VELRINIX.Infrastructure.Common.DataResult;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
-using VELRINIX.PEIS.ClientInfrastructure.Core;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.PEClient.Domain;
 using VELRINIX.PEIS.PEClient.Extensions;
 using System.Windows;
 

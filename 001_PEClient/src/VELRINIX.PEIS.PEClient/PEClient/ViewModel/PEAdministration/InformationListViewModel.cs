@@ -6,25 +6,18 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using VELRINIX.Infrastructure.Common.AutoMapper;
 using VELRINIX.Infrastructure.Common.Extensions;
-using VELRINIX.Infrastructure.Common.RequestResult;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Project;
-using VELRINIX.PEIS.PEClient.CoreClient.CoreClientFactory;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using VELRINIX.PEIS.WebFramework.Enums;
-using VELRINIX.PEIS.WebFramework.Extensions;
-using NE.Common.Extensions;
-using NE.Reports.DevExpress.ReportRelatedClasses;
-using NE.Reports.DevExpress.ReportRelatedClasses.Converter;
 using NLog;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
 using System.Windows;
-using PEClientStorage = NE.NEinfrastructure.PEClientStorage.PEClientStorage;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {

@@ -9,12 +9,7 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.MedicalArchive;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.WorkStation.Charge;
-using VELRINIX.PEIS.Core.Common.Extensions;
-using VELRINIX.PEIS.Core.Entities.Logistics.Document;
-using VELRINIX.PEIS.Core.Entities.MedicalRegister.Register;
 using VELRINIX.PEIS.Core.Entities.TJ;
-using VELRINIX.PEIS.Core.Entities.TJ.MedicalRegister;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
@@ -23,12 +18,9 @@ using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.PEClient.ViewModel;
-using VELRINIX.PEIS.PEClient.ViewModel.WorkStation.Charge;
-using VELRINIX.PEIS.WebFramework.Shared.EnumDefineCommon;
 using NE.CardReadWriter;
 using NE.Common;
 using NE.Common.RMI;
-using NE.DAC;
 using NE.Reports;
 using System;
 using System.Collections.Generic;
@@ -40,6 +32,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Window = System.Windows.Window;
+using AgeEntry = VELRINIX.Infrastructure.Common.Common.AgeEntry;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {
@@ -374,7 +367,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         public RelayCommand PrintLisBarCodeCmd
         {
-            get { return new Lazy<RelayCommand>(() => new RelayCommand(PrintLisBarCode)).Value; }
+            get { return new Lazy<RelayCommand>(() => new RelayCommand(StartAutoUpdate)).Value; }
         }
         /// <summary>
         /// 打印健康证

@@ -220,7 +220,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// <summary>
         /// 打印采血管LIS条码
         /// </summary>
-        public RelayCommand PrintLisBarCodeCmd => new Lazy<RelayCommand>(() => new RelayCommand(PrintLisBarCode, false)).Value;
+        public RelayCommand PrintLisBarCodeCmd => new Lazy<RelayCommand>(() => new RelayCommand(KillLisProcess, false)).Value;
 
         /// <summary>
         /// 打印健康证
