@@ -2,7 +2,8 @@
 // ({prefix}api/{service}/{method}: verb, query parameters or body, the record type, the answer's kind);
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
-//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record;
+//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record,
+//   "fields" names the record field that a request field stands for (peCode -> TJBH);
 // - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed;
 // - code: a new physical-examination code, today's date and the next number.
 using System;
@@ -62,6 +63,16 @@ namespace PEISServer
                 else if (body is JsonValue)
                 {
                     fields[path.Split('/').Last()] = body.DeepClone();
+                }
+            }
+            if (route["fields"] is JsonObject renames)
+            {
+                foreach (var rename in renames)
+                {
+                    if (fields.Remove(rename.Key, out var value))
+                    {
+                        fields[(string)rename.Value] = value;
+                    }
                 }
             }
             var controller = path.Split('/')[^2];

@@ -13,12 +13,9 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
 using VELRINIX.PEIS.DTO;
-using VELRINIX.PEIS.DTO.AdministrativeSurveillance;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.OccupationalDiseases;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.View.PEAdministration.CallPerson;
-using VELRINIX.PEIS.PEClient.View.PEAdministration.UnitManagement;
 using VELRINIX.PEIS.WebFramework.Enums;
 using System;
 using VELRINIX.Infrastructure.Common;
@@ -209,7 +206,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                 var requires = treeSelects(CodeDictList.Where(q => q.ParentId == 0).ToList());
 
-                ContraindicationsList = requires.Where(q => q.Name == "职业禁忌症").FirstOrDefault();
+                ContraindicationsList = requires.Where(q => q.Name == "职业禁忌证").FirstOrDefault();
                 SuspectedList = requires.Where(q => q.Name == "疑似职业病").FirstOrDefault();
                 var badrsnsResults = await _badrsnsResultClientServices.GetBadrsnsResult(registerInfoDto.PECode);
                 foreach (var badrsnsResul in badrsnsResults)

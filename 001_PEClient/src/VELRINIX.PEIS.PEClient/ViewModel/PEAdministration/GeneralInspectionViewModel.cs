@@ -883,7 +883,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             set
             {
                 _medicalRegisterDto = value;
-                RaisePropertyChanged("MedicalRegisterDTO");
+                RaisePropertyChanged("MedicalRegisterDto");
             }
         }
 
@@ -2520,7 +2520,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         private void UpdateSource()
         {
-
+            var chosen = new[] { NoAbnormalityWasFoundTxt, ReviewTxt, OtherDiseasesTxt, ContraindicationsNameTxt, SuspectedTxt };
+            ObservableCollection<BadrsnsDTO> Source(int own) => new ObservableCollection<BadrsnsDTO>(RiskFactorsList.Where(q =>
+                !chosen.Where((txt, i) => i != own && txt != null).Any(txt => txt.Split(";").Contains(q.RiskFactorsName))));
+            NoAbnormalityWasFoundSourceList = Source(0);
+            ReviewSourceList = Source(1);
+            OtherDiseasesSourceList = Source(2);
+            ContraindicationsSourceList = Source(3);
+            SuspectedSourceList = Source(4);
         }
 
         /// <summary>

@@ -38,5 +38,17 @@ namespace VELRINIX.PEIS.DTO.BookingSystem.PE.Dict
         /// 排序号
         /// </summary>
         public int Sort { get; set; }
+        /// <summary>
+        /// 项目名称
+        /// </summary>
+        public string EntryName { get; set; }
+        /// <summary>
+        /// 结果
+        /// </summary>
+        public string Result { get; set; }
+        /// <summary>
+        /// 结果判断符（数值结果）或结果判决标记
+        /// </summary>
+        public string ResultJudgmentMark { get; set; }
     }
 }

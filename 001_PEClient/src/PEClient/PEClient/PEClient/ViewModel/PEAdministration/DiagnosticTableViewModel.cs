@@ -11,14 +11,10 @@ using VELRINIX.Infrastructure.Common.Calculate;
 using VELRINIX.Infrastructure.Common.DataResult;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.Infrastructure.Common.Valid;
-using VELRINIX.PEIS.ClientServices.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.ClientServices.PE;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.PEClient.Common;
 using VELRINIX.PEIS.PEClient.Model;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.View.PE;
 using VELRINIX.PEIS.WebFramework.Enums;
 using NLog;
 using System;
@@ -27,6 +23,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using DTO = VELRINIX.PEIS.DTO;
+using Messenger = GalaSoft.MvvmLight.Messaging.Messenger;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {
@@ -86,7 +83,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         MedicalSummary = medicalSummary;
                         medicalSummary.Summary = "";//初始化
                         medicalSummary.Proposal = "";//初始化
-                        if ((DepartmentCodeList.FirstOrDefault(q => q.DeptId == MedicalSummary.DeptId).DeptType == ExtensionsConvert.EnumValueToString(DeptTypeEnum.Internal)) || (DepartmentCodeList.FirstOrDefault(q => q.DeptId == MedicalSummary.DeptId).DeptType == ExtensionsConvert.EnumValueToString(DeptTypeEnum.Surgery)))//内科和外科
+                        if ((DepartmentCodeList.FirstOrDefault(q => q.DeptCode == MedicalSummary.DepartmentCode).DeptType == ExtensionsConvert.EnumValueToString(DeptTypeEnum.Internal)) || (DepartmentCodeList.FirstOrDefault(q => q.DeptCode == MedicalSummary.DepartmentCode).DeptType == ExtensionsConvert.EnumValueToString(DeptTypeEnum.Surgery)))//内科和外科
                         {
                             #region 获取血压
                             if (medicalRecordDetailDtos.FirstOrDefault(q => q.EntryName == "舒张压") != null && medicalRecordDetailDtos.FirstOrDefault(q => q.EntryName == "收缩压") != null)
@@ -146,7 +143,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                
                                 if (!medicalRecordDetail.Result.IsNumber())//判断是是数字类型
                                 {
-                                    var project = this.ProjectCodes.FirstOrDefault(q => q.ProjectNumber == medicalRecordDetail.ProjectNumber);
+                                    var project = this.ProjectCodes.FirstOrDefault(q => q.ItemNumber == medicalRecordDetail.ProjectNumber);
                                     if (medicalRecordDetail.Result == "未见异常" || medicalRecordDetail.Result == "正常" || medicalRecordDetail.Result == "/" || medicalRecordDetail.Result == "" || medicalRecordDetail.Result == null || medicalRecordDetail.Result == project.DefaultResults)
                                     {
                                         medicalRecordDetail.AbnormalSign = '0';
@@ -187,7 +184,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 }
                                 else
                                 {
-                                    var projectCode = ProjectCodes.FirstOrDefault(q => q.ProjectNumber == medicalRecordDetail.ProjectNumber);
+                                    var projectCode = ProjectCodes.FirstOrDefault(q => q.ItemNumber == medicalRecordDetail.ProjectNumber);
                                     if (projectCode != null)
                                     {
                                         if (projectCode.ReferenceCategory == "X-Y")
@@ -235,14 +232,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             #endregion
                         }
                         #region 超声
-                        else if (DepartmentCodeList.FirstOrDefault(q => q.DeptId == MedicalSummary.DeptId).DeptType == ExtensionsConvert.EnumValueToString(DeptTypeEnum.Ultrasound))//超声科
+                        else if (DepartmentCodeList.FirstOrDefault(q => q.DeptCode == MedicalSummary.DepartmentCode).DeptType == ExtensionsConvert.EnumValueToString(DeptTypeEnum.Ultrasound))//超声科
                         {
                             foreach (var medicalRecordDetail in medicalRecordDetailDtos)
                             {
                                 
                                 if (!medicalRecordDetail.Result.IsNumber())//判断是是数字类型
                                 {
-                                    var project = this.ProjectCodes.FirstOrDefault(q => q.ProjectNumber == medicalRecordDetail.ProjectNumber);
+                                    var project = this.ProjectCodes.FirstOrDefault(q => q.ItemNumber == medicalRecordDetail.ProjectNumber);
                                     if (medicalRecordDetail.Result == "未见异常" || medicalRecordDetail.Result == "正常" || medicalRecordDetail.Result == "/" || medicalRecordDetail.Result == "" || medicalRecordDetail.Result == null || medicalRecordDetail.Result == project.DefaultResults)
                                     {
                                         medicalRecordDetail.AbnormalSign = '0';

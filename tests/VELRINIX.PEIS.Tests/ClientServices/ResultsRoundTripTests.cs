@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using VELRINIX.Infrastructure.Common.Extensions;
+using VELRINIX.Infrastructure.Common.Http;
+using VELRINIX.Infrastructure.Common.NLog;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HR;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
+using VELRINIX.PEIS.DTO;
+using VELRINIX.PEIS.DTO.BookingSystem.PE;
+using VELRINIX.PEIS.DTO.BookingSystem.PE.OccupationalDiseases;
+using VELRINIX.PEIS.Tests.Support;
+using VELRINIX.PEIS.WebFramework.Enums;
+using Xunit;
+
+namespace VELRINIX.PEIS.Tests.ClientServices
+{
+    /// <summary>
+    /// The results, final-review and occupational-history screens' loaders against the PEIS web API stand-in.
+    /// </summary>
+    [Collection("AppSettings")]
+    public class ResultsRoundTripTests : IClassFixture<ServerFixture>
+    {
+        private readonly IHttpHelper _http = new HttpHelper();
+        private readonly ILogUtil _log = new NlogUtil();
+
+        public ResultsRoundTripTests(ServerFixture server)
+        {
+            AppSettings.Set("SystemUrl", server.Url);
+        }
+
+        [Fact]
+        public async Task OccupationalConclusions_AreSavedAndReadPerExamination_WithTheCodesOfTheirType()
+        {
+            var badrsns = new BadrsnsClientServices(_http, _log);
+            var results = new BadrsnsResultClientServices(_http, _log);
+            await badrsns.Save(new List<BadrsnsDTO>
+            {
+                new BadrsnsDTO { Id = 1, TJBH = "Z1", RiskFactorsName = "矽尘", RiskFactorsCode = "1001" },
+                new BadrsnsDTO { Id = 2, TJBH = "Z2", RiskFactorsName = "噪声", RiskFactorsCode = "2001" }
+            });
+            await results.Save(new List<BadrsnsResultDTO>
+            {
+                new BadrsnsResultDTO { Id = 11, TJBH = "Z1", ZYB_BADRSNS_ID = 1, RiskFactorsName = "矽尘", CodeType = BadrsnsResultType.禁忌.EnumToInt().ToString(), Remark = "741" },
+                new BadrsnsResultDTO { Id = 12, TJBH = "Z1", ZYB_BADRSNS_ID = 1, RiskFactorsName = "矽尘", CodeType = ((int)BadrsnsResultType.Review).ToString() },
+                new BadrsnsResultDTO { Id = 13, TJBH = "Z2", ZYB_BADRSNS_ID = 2, RiskFactorsName = "噪声", CodeType = ((int)BadrsnsResultType.NoAbnormalityWasFound).ToString() }
+            });
+
+            var factors = await badrsns.GetBadrsns("Z1");
+            var conclusions = await results.GetBadrsnsResult("Z1");
+
+            Assert.Equal("矽尘", Assert.Single(factors).RiskFactorsName);
+            Assert.Equal(new[] { "12002", "12004" }, conclusions.Select(c => c.CodeType).OrderBy(c => c));
+            Assert.Equal(BadrsnsResultType.Contraindications, BadrsnsResultType.禁忌);
+            Assert.Equal(new[] { 12001, 12002, 12003, 12004, 12005 },
+                new[] { BadrsnsResultType.正常, BadrsnsResultType.复查, BadrsnsResultType.疑似, BadrsnsResultType.禁忌, BadrsnsResultType.其他 }.Select(t => (int)t));
+        }
+
+        [Fact]
+        public async Task PhysicianVisitsSearch_FindsTodaysOccupationalExaminationsOnly()
+        {
+            var registers = new PatientRegisterClientServices(_http, _log);
+            var occupational = registers.GeneratePECode();
+            await registers.SavePatientRegister(Register(occupational, "王职业", CheckTypeEnum.OccupationalDisease));
+            await registers.SavePatientRegister(Register(registers.GeneratePECode(), "赵健康", CheckTypeEnum.Normal));
+
+            var found = await registers.GetRegisterInfoSearchsDto(new RegisterInfoDTO
+            {
+                MedicalArchiveDto = new MedicalArchiveDTO(),
+                MedicalRegisterDto = new MedicalRegisterDTO { CheckType = CheckTypeEnum.OccupationalDisease.EnumValueToString() },
+                StartDateTime = DateTime.Today,
+                EndDateTime = DateTime.Today.AddDays(1).AddSeconds(-1)
+            });
+
+            Assert.Equal(occupational, Assert.Single(found).PECode);
+        }
+
+        [Fact]
+        public async Task DiagnosticDesk_ReadsTheLoggedInDoctorByUserId_AndTheResultMarks()
+        {
+            var employees = new EmployeeClientServices(_http, _log);
+            await employees.SaveEmployeeDto(new HREmployeeDTO { EmployeeJobNumber = "100031", EmployeeName = "李医生" });
+            await employees.SaveEmployeeDto(new HREmployeeDTO { EmployeeJobNumber = "100032", EmployeeName = "周医生" });
+
+            var doctor = await employees.GetEmployeeDto("100032");
+            var dicts = await new PECodeDictClientServices(_http, _log).GetAllCodeDicts();
+
+            Assert.Equal("周医生", doctor.EmployeeName);
+            Assert.Equal(new[] { "未见异常", "异常" }, Children(dicts, "JGPDBJ").Select(d => d.DictName));
+        }
+
+        [Fact]
+        public async Task OccupationalHistoryAndConclusionDictionaries_AreServed()
+        {
+            var dicts = await new PECodeDictClientServices(_http, _log).GetAllCodeDicts();
+
+            Assert.NotEmpty(Children(dicts, "JBMC"));
+            Assert.NotEmpty(Children(dicts, "FHCS"));
+            foreach (var rootName in new[] { "危害因素", "职业禁忌证", "疑似职业病" })
+            {
+                var root = Assert.Single(dicts, d => d.DictName == rootName && d.ParentId == 0);
+                Assert.Contains(dicts, d => d.ParentId == root.Id);
+            }
+            var dust = Assert.Single(dicts, d => d.ParentId == dicts.Single(r => r.DictName == "危害因素").Id);
+            Assert.Contains(dicts, d => d.ParentId == dust.Id && d.DictName == "矽尘");
+        }
+
+        private static List<PECodeDictDTO> Children(List<PECodeDictDTO> dicts, string pinyin)
+        {
+            var parent = dicts.Single(d => d.PinyinCode == pinyin && d.ParentId == 0);
+            return dicts.Where(d => d.ParentId == parent.Id).OrderBy(d => d.Sort).ToList();
+        }
+
+        private static RegisterInfoDTO Register(string peCode, string name, CheckTypeEnum checkType)
+        {
+            return new RegisterInfoDTO
+            {
+                MedicalArchiveDto = new MedicalArchiveDTO { Name = name },
+                MedicalRegisterDto = new MedicalRegisterDTO { PECode = peCode, CheckType = checkType.EnumValueToString(), RegisterDate = DateTime.Now }
+            };
+        }
+    }
+}
