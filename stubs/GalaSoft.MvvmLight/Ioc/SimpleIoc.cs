@@ -24,7 +24,7 @@ namespace GalaSoft.MvvmLight.Ioc
         {
             lock (_sync)
             {
-                if (_registrations.ContainsKey(typeof(TInterface)))
+                if (_registrations.TryGetValue(typeof(TInterface), out var registered) && registered != typeof(TClass))
                 {
                     throw new InvalidOperationException("There is already a class registered for " + typeof(TInterface).FullName);
                 }

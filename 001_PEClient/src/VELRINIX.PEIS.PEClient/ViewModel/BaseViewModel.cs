@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows;
 using GalaSoft.MvvmLight;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel
@@ -7,5 +9,36 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
     /// </summary>
     public class BaseViewModel : ViewModelBase
     {
+        private Window _window;
+
+        /// <summary>
+        /// 视图模型所在的窗口（未指定时取 DataContext 为本视图模型的窗口）；窗口关闭时调用 OnWindowClosed
+        /// </summary>
+        public Window Window
+        {
+            get
+            {
+                if (_window == null)
+                {
+                    Window = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == this);
+                }
+                return _window;
+            }
+            set
+            {
+                _window = value;
+                if (value != null)
+                {
+                    value.Closed += (sender, e) => OnWindowClosed();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 窗口关闭时
+        /// </summary>
+        public virtual void OnWindowClosed()
+        {
+        }
     }
 }
