@@ -110,7 +110,8 @@ namespace PEISServer
         public static bool IsEmpty(JsonNode node)
         {
             var text = Text(node);
-            return string.IsNullOrWhiteSpace(text) || text == "0";
+            // a zero number is empty however it is written: 0, or 0.0 for a decimal Id
+            return string.IsNullOrWhiteSpace(text) || text == "0" || node is JsonValue value && value.TryGetValue(out decimal number) && number == 0;
         }
 
         public static string Text(JsonNode node)

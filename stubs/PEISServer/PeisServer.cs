@@ -2,8 +2,11 @@
 // ({prefix}api/{service}/{method}: verb, query parameters or body, the record type, the answer's kind);
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
-//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record;
-// - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed;
+//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record,
+//   "match" names the stored field that a query parameter of another name selects, "each" answers for each
+//   record of a list body the stored record whose field equals the item's;
+// - write: the body's records are upserted (new records get an Id); - delete: the matching records are removed
+//   (a body of codes: the records whose field "by" has one of them);
 // - code: a new physical-examination code, today's date and the next number.
 using System;
 using System.Collections.Generic;
@@ -42,6 +45,16 @@ namespace PEISServer
             {
                 fields[pair.Key] = pair.Value.ToString();
             }
+            if (route["match"] is JsonObject match)
+            {
+                // a query parameter that names a stored field otherwise, e.g. groupNumber -> FollowUpNumber
+                foreach (var pair in match.Where(p => fields.ContainsKey(p.Key)).ToList())
+                {
+                    var value = fields[pair.Key].DeepClone();
+                    fields.Remove(pair.Key);
+                    fields[(string)pair.Value] = value;
+                }
+            }
             JsonNode body = null;
             if ((string)route["body"] == "form")
             {
@@ -74,6 +87,7 @@ namespace PEISServer
                     "write" => Write(store, route, type, body, fields),
                     "delete" => Delete(store, route, type, body, fields),
                     "code" => GenerateCode(store, route),
+                    _ when route["each"] is JsonObject => Each(store, route, type, body),
                     _ => Query(store, route, type, fields)
                 };
             }
@@ -110,6 +124,18 @@ namespace PEISServer
                     .Select(g => (JsonNode)new JsonObject { [(string)group["as"]] = g.Key, [(string)group["count"]] = g.Count().ToString() })
                     .ToList();
             }
+            return Answer(route, records, records.Count, records.Count > 0);
+        }
+
+        /// <summary>For each record of the body (a list), in order, the stored record whose field ("each": body field to stored field) equals the item's.</summary>
+        private static JsonNode Each(DocumentStore store, JsonObject route, string type, JsonNode body)
+        {
+            var pair = ((JsonObject)route["each"]).First();
+            var stored = store.Collection(type).OfType<JsonObject>().ToList();
+            var records = (body as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Select(item => DocumentStore.Text(DocumentStore.Find(item, pair.Key))?.Trim())
+                .Select(code => stored.FirstOrDefault(r => code != null && string.Equals(DocumentStore.Text(DocumentStore.Find(r, (string)pair.Value))?.Trim(), code, StringComparison.OrdinalIgnoreCase)))
+                .Where(r => r != null).Select(r => r.DeepClone()).ToList();
             return Answer(route, records, records.Count, records.Count > 0);
         }
 
@@ -155,6 +181,12 @@ namespace PEISServer
         {
             var records = store.Collection(type);
             var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
+            if (route["by"] != null && body is JsonArray codes)
+            {
+                // a list of codes, each naming the records whose field "by" (a path, Outer.Inner) has it
+                items = codes.OfType<JsonValue>().Select(code => (JsonObject)((string)route["by"]).Split('.').Reverse()
+                    .Aggregate(code.DeepClone(), (node, part) => new JsonObject { [part] = node })).ToList();
+            }
             var removed = records.OfType<JsonObject>()
                 .Where(r => items.Count > 0
                     ? items.Any(item => DocumentStore.Identity(item, type).Count > 0 ? DocumentStore.SameIdentity(r, item, type) : Matches(r, item, false))

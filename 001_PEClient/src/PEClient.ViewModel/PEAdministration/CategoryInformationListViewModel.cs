@@ -11,59 +11,22 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using DevExpress.Xpf.Core;
 using DevExpress.Data.Filtering;
-using VELRINIX.Infrastructure.Common.Models;
 using VELRINIX.Infrastructure.Common.Extensions;
-using VELRINIX.Infrastructure.Common.OperationResult;
-using VELRINIX.Infrastructure.Common.Wpf.Extensions;
 using VELRINIX.Infrastructure.Common.Valid;
 using VELRINIX.Infrastructure.Common.AutoMapper;
 using VELRINIX.PEIS.DTO;
-using VELRINIX.PEIS.DTO.Bus;
 using VELRINIX.PEIS.DTO.BookingSystem;
-using VELRINIX.PEIS.DTO.BookingSystem.PEAdmin.Dict;
-using VELRINIX.PEIS.DTO.BookingSystem.Booking;
-using VELRINIX.PEIS.DTO.BookingSystem.Statistics;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.DTO.BookingSystem.PEManager;
-using VELRINIX.PEIS.DTO.BookingSystem.BaseManager;
 using VELRINIX.PEIS.DTO.BookingSystem.SystemConfig;
-using VELRINIX.PEIS.DTO.BookingSystem.POS;
 using VELRINIX.PEIS.DTO.BookingSystem.Picture;
-using VELRINIX.PEIS.DTO.SampleBarCode;
 using VELRINIX.PEIS.PEClient.Model;
 using VELRINIX.PEIS.PEClient.Model.BookingSystem;
-using VELRINIX.PEIS.PEClient.Model.BookingSystem.Charges;
-using VELRINIX.PEIS.PEClient.Bootstraper;
-using VELRINIX.PEIS.PEClient.Communication;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.WebFramework;
 using VELRINIX.PEIS.WebFramework.Enums;
-using VELRINIX.PEIS.PEClient.Messages;
-using VELRINIX.PEIS.PEClient.Model.BookingSystem.RoomManagement;
-using VELRINIX.PEIS.PEClient.Model.HISContrastModel;
-using VELRINIX.PEIS.PEClient.Communication.Bus;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.PEAdmin.Dict;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.Booking;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.Statistics;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.PosCharge;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.Charge;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.PE;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.PEManager;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.BaseManager;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.SystemConfig;
-using VELRINIX.PEIS.PEClient.BPManager;
-using VELRINIX.PEIS.PEClient.Communication.Communication.BookingSystem.Picture;
-using VELRINIX.PEIS.PEClient.ViewModel.BookingSystemVM;
-using VELRINIX.PEIS.Core.ServerWideContext;
-using VELRINIX.PEIS.PEClient.Communication.Communication.SampleBarCode;
-using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration.Report;
-using VELRINIX.PEIS.PEClient.ViewModel.DictionaryMaintenance;
-using VELRINIX.PEIS.PEClient.ViewModel.Accounting;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -552,7 +515,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                             if (LoginUserInstanceModel.Hospital == "BRIVOTIA")
                             {
-                                _hisApplyClientServices.Order(new OrderDTO
+                                await _hisApplyClientServices.Order(new OrderDTO
                                 {
                                     RegisterInfoRecordDto = RegisterInfoRecordDto,
                                     HISContrastList = HISContrast,

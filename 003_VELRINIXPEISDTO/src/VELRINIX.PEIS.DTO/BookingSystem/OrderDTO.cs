@@ -14,7 +14,7 @@ namespace VELRINIX.PEIS.DTO.BookingSystem
         public RegisterInfoDTO RegisterInfoRecordDto { get; set; }
         public List<HISContrastDTO> HISContrastList { get; set; }
         public List<ChargeDetailedDTO> ChargeDetailedDtos { get; set; }
-        public List<ChargeDetailedDTO> chargeDetailedList { get; set; }
+        public IEnumerable<ChargeDetailedDTO> chargeDetailedList { get; set; }
         public List<DepartmentCodeDTO> DepartmentCodeList { get; set; }
         public List<MedicalSummaryDTO> medicalSummaryList { get; set; }
         public MedicalSummaryDTO medicalSummary { get; set; }

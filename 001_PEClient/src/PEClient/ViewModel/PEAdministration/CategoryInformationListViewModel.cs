@@ -2,12 +2,7 @@ using VELRINIX.Infrastructure.Common.AutoMapper;
 using AutoMapper;
 using DevExpress.Mvvm;
 using GalaSoft.MvvmLight.Command;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
-using VELRINIX.PEIS.ClientInfrastructure.Messages.BookingSystem.PE;
-using VELRINIX.PEIS.Core.Entities.TJ.Charge;
-using VELRINIX.PEIS.Core.Entities.ZL.PE;
-using VELRINIX.PEIS.Core.Entities.ZL.PE.Project;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
@@ -18,12 +13,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem.Charge;
-using VELRINIX.PEIS.Core.Entities.TJ.Withdrawed;
-using VELRINIX.Infrastructure.Common.Constants;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
-using VELRINIX.PEIS.DTO.BookingSystem.Preview;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {

@@ -9,12 +9,10 @@ using VELRINIX.PEIS.DTO.BookingSystem;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.DTO.BookingSystem.PE.HIS;
 using VELRINIX.PEIS.ClientInfrastructure.Model.HIS;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.Notification.POPUP.AutoClosePopup;
 using VELRINIX.PEIS.PEClient.View.PEAdministration;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
@@ -48,7 +46,6 @@ using NE.Common.RMI;
 using System.Configuration;
 using System.Runtime.CompilerServices;
 using VELRINIX.PEIS.ClientInfrastructure;
-using VELRINIX.PEIS.DTO.Dict;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {

@@ -81,8 +81,8 @@ public partial class CategoryInformationListViewModel : ViewModelBase
             if (!string.IsNullOrEmpty(RegisterInfoRecordDto.MedicalRegisterDto.PECode))
             {
                 medicalRegisterDto =
-                    _patientRegisterClientServices.GetMedicalRegisterByIdPECode(RegisterInfoRecordDto
-                        .MedicalRegisterDto.PECode).Result;
+                    await _patientRegisterClientServices.GetMedicalRegisterByIdPECode(RegisterInfoRecordDto
+                        .MedicalRegisterDto.PECode);
                 if (RegisterInfoRecordDto.MedicalRegisterDto.RegisterType2 != null &&
                     medicalRegisterDto.GroupNumber == group.GroupNumber)
                 {

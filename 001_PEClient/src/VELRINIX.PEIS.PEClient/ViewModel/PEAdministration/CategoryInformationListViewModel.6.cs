@@ -4,15 +4,10 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
 using GalaSoft.MvvmLight;
-using VELRINIX.Infrastructure.Log;
 using VELRINIX.Infrastructure.Common;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.Infrastructure.Common.Common;
-using VELRINIX.PEIS.PEClient.ViewModel.BookingSystem;
-using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration.PEAppointment;
-using VELRINIX.PEIS.Core.Entities.TJ.PEAdministration.PEAppointment;
 using System.Windows;
-using VELRINIX.Infrastructure.Common.DT;
 using VELRINIX.Infrastructure.Common.AutoMapper;
 using System.Configuration;
 using VELRINIX.PEIS.DTO.BookingSystem;
@@ -21,20 +16,8 @@ using VELRINIX.PEIS.DTO.BookingSystem.SystemConfig;
 using VELRINIX.PEIS.WebFramework;
 using VELRINIX.PEIS.WebFramework.Enums;
 using VELRINIX.PEIS.PEClient.ViewModel.Report;
-using VELRINIX.PEIS.PEClient.WpfApplication;
-using VELRINIX.PEIS.Service.Client.Base;
-using VELRINIX.PEIS.PEClient.Service.BookingSystem;
-using VELRINIX.PEIS.PEClient.Service.PEServices.Dict;
 using VELRINIX.PEIS.DTO;
-using VELRINIX.PEIS.PEClient.WCFFactory.BookingSystem.PE;
-using VELRINIX.PEIS.PEClient.WCFFactory.BookingSystem.Unit;
-using VELRINIX.PEIS.PEClient.WCFFactory.PEServices.Person;
-using VELRINIX.PEIS.PEClient.WCFFactory.PEServices;
-using VELRINIX.PEIS.PEClient.WCFFactory.PEServices.HealthStatus;
-using VELRINIX.PEIS.PEClient.WCFFactory.PEServices.HIS;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.Model.Project;
-using VELRINIX.PEIS.DTO.BookingSystem.Project;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {

@@ -21,5 +21,9 @@ namespace VELRINIX.PEIS.PEClient.Model.HIS
         public string FamilyPhone { get; set; }
         public decimal PoliclinicCashBala { get; set; }
         public string CprNo { get; set; }
+        /// <summary>
+        /// 证件类型（HIS 编码）
+        /// </summary>
+        public string CertificatesType { get; set; }
     }
 }

@@ -24,21 +24,11 @@ using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Project;
 using VELRINIX.PEIS.DTO.BookingSystem.SystemConfig;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
-using VELRINIX.PEIS.PEClient.Common;
-using VELRINIX.PEIS.PEClient.Common.EventMessages;
-using VELRINIX.PEIS.PEClient.Common.PEEnums;
-using VELRINIX.PEIS.PEClient.Common.PEEnums.BookingSystem;
-using VELRINIX.PEIS.PEClient.Common.Utilities;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.PEClient.Model.HIS;
-using VELRINIX.PEIS.PEClient.Model.PE;
-using VELRINIX.PEIS.PEClient.ModelType;
 using VELRINIX.PEIS.PEClient.View;
 using VELRINIX.PEIS.PEClient.View.Statistics;
-using VELRINIX.PEIS.PEClient.ViewModel.ClientStation;
 using VELRINIX.PEIS.PEClient.ViewModel.Dict;
-using VELRINIX.PEIS.PEClient.ViewModel.HIS;
-using VELRINIX.PEIS.PEClient.ViewModel.Reception;
 using Microsoft.Win32;
 using NLog;
 using System;
@@ -229,22 +219,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         }
         #region 指令绑定
         /// <summary>
-        /// 读取个人登记号
-        /// </summary>
-        private RelayCommand<KeyEventArgs> _getPECodeDetailsCmd;
-        /// <summary>
-        /// 检索单位字典
-        /// </summary>
-        private RelayCommand<UnitCodeDTO> _getAllUnitGroupCmd;
-        /// <summary>
-        /// 清空单位
-        /// </summary>
-        private RelayCommand _clearUnitCmd;
-        /// <summary>
-        /// 选择职业
-        /// </summary>
-        private RelayCommand<PECodeDictDTO> _getOccupationalSubclassCmd;
-        /// <summary>
         /// 是否为职业
         /// </summary>
         private RelayCommand<PECodeDictDTO> _isOccupationalCmd;
@@ -317,10 +291,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         private RelayCommand<PECodeDictDTO> _calculationAgeCmd;
         /// <summary>
-        /// 重置
-        /// </summary>
-        private RelayCommand _addNewCmd;
-        /// <summary>
         /// 取消项目
         /// </summary>
         private RelayCommand<PEItemCodeDTO> _cancelItemCmd;
@@ -332,10 +302,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// 保存
         /// </summary>
         private RelayCommand _saveInformationCmd;
-        /// <summary>
-        /// 是否是新增
-        /// </summary>
-        bool IsAdd;
         #endregion
         #region  登记租件
         /// <summary>

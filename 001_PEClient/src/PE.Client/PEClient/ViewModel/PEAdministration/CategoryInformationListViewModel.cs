@@ -11,15 +11,10 @@ using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using VELRINIX.Infrastructure.Common.AutoMapper;
 using VELRINIX.Infrastructure.Common.Extensions;
-using VELRINIX.PEIS.ClientServices.PatientRegister;
-using VELRINIX.PEIS.ClientServices.PEAdministration;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.DTO.PEAdministration;
 using VELRINIX.PEIS.PEClient.View.PEAdministration;
-using VELRINIX.PEIS.ServerInterfaces.HelpCode;
-using VELRINIX.PEIS.ServerInterfaces.PEAdministration;
 using VELRINIX.PEIS.WebFramework.Enums;
 using MessageBox = System.Windows.MessageBox;
 
@@ -53,9 +48,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 {
                     if (!string.IsNullOrEmpty(PECode))
                     {
-                        medicalRegisterDto = _patientRegisterClientServices
+                        medicalRegisterDto = System.Threading.Tasks.Task.Run(() => _patientRegisterClientServices
                             .GetMedicalRegisterByIdPECode(RegisterInfoRecordDto.
-                                MedicalRegisterDto.PECode)
+                                MedicalRegisterDto.PECode))
                             .Result;
                         if (RegisterInfoRecordDto.MedicalRegisterDto.RegisterType2 != null &&
                             RegisterInfoRecordDto.MedicalPlanTypeDto.MedicalPlanCode == medicalPlanTypeDto.MedicalPlanCode)

@@ -229,6 +229,34 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         public RelayCommand PrintLisBarCodeCmd => new Lazy<RelayCommand>(() => new RelayCommand(PrintLisBarCode)).Value;
 
         /// <summary>
+        /// 打印Lis条码：由检验客户端打印当前登记人员的采血管条码
+        /// </summary>
+        private void PrintLisBarCode()
+        {
+            try
+            {
+                if (process == null)
+                {
+                    process = new System.Diagnostics.Process();
+                    process.StartInfo.FileName = "C:\\Program Files\\LisClient\\AutoUpdate.exe";
+                    process.StartInfo.Arguments = "Bar;TJ;" + RegisterInfoRecordDto.MedicalRegisterDto.PECode + ";" + LoginUserInstanceModel.UserName + ";" + LoginUserInstanceModel.UserCode + ";";
+                    process.Start();
+                }
+                else if (process.HasExited)
+                {
+                    process.StartInfo.CreateNoWindow = true;
+                    process.StartInfo.Arguments = "Bar;TJ;" + RegisterInfoRecordDto.MedicalRegisterDto.PECode + ";" + LoginUserInstanceModel.UserName + ";" + LoginUserInstanceModel.UserCode + ";";
+                    process.Start();
+                }
+                process.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
+            }
+            catch (Exception)
+            {
+                NotificationExtensions.WarningNotificationWindow("提示", "打印Lis条码失败");
+            }
+        }
+
+        /// <summary>
         /// 打印健康证
         /// </summary>
         public RelayCommand PrintHealthCertificateCmd => new Lazy<RelayCommand>(() => new RelayCommand(PrintHealthCertificate)).Value;

@@ -105,6 +105,14 @@ namespace VELRINIX.PEIS.Core.Entities.TJ.Unit
         /// 质控医师id
         /// </summary>
         public string RegisterType2 { get; set; }
+        /// <summary>
+        /// 状态（1 启用，0 停用）
+        /// </summary>
+        public string Status { get; set; } = "1";
+        /// <summary>
+        /// 批次号（单位登记编号，n/a 为不分批次）
+        /// </summary>
+        public string BatchNumber { get; set; } = "n/a";
 
     }
   

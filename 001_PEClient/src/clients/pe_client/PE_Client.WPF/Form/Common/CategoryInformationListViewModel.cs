@@ -2,25 +2,16 @@ using DevExpress.Mvvm.Native;
 using DevExpress.XtraPrinting;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using VELRINIX.Infrastructure.Common.StringHandle;
-using VELRINIX.Infrastructure.WorkContexts;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.PEClient.Context;
 using VELRINIX.PEIS.PEClient.Model.Dict;
-using VELRINIX.PEIS.PEClient.ViewModel.BookingSystem;
-using VELRINIX.PEIS.PEClient.WebFramework;
 using VELRINIX.PEIS.WebFramework;
-using VELRINIX.UI.WPFCore;
 using Microsoft.Win32;
-using NE.DAC.DAO.Common.Write;
 using NE.Common;
-using NE.Reports.Common;
-using NE.Reports.PrintFramework;
 using Newtonsoft.Json.Linq;
 using NPOI.POIFS.Properties;
 using System;
@@ -39,44 +30,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {
     public partial class CategoryInformationListViewModel : ViewModelBase
     {
-        private PatientRegisterClientServices _patientRegisterClientServices;
-        private MedicalPlanClientServices _medicalPlanClientServices;
         //搜索栏
-        public virtual System.Windows.Media.ImageSource HeadPicture { get; set; }
-        public virtual string SearchPackageList { get; set; }
-        public virtual string SearchItemsList { get; set; }
-        public virtual string SearchSelectedItemsList { get; set; }
-        public RegisterInfoDTO RegisterInfoRecordDto { get; set; }
-        public virtual System.Collections.ObjectModel.ObservableCollection<PEItemCodeDTO> ProjectCodeKeepList { get; set; }//保存在表中取出的
-        public virtual System.Collections.ObjectModel.ObservableCollection<PEItemCodeDTO> CombinationList { get; set; }//所有组合列表
-        public virtual System.Collections.ObjectModel.ObservableCollection<PEItemCodeDTO> CombinationKeepList { get; set; }//所有组合列表
-        public virtual System.Collections.ObjectModel.ObservableCollection<PEItemCodeDTO> SelectedItemsKeep { get; set; }
-        public virtual System.Collections.ObjectModel.ObservableCollection<PEItemCodeDTO> SelectedItems { get; set; }//已选择项目
-        public virtual System.Collections.ObjectModel.ObservableCollection<MedicalPlanTypeDTO> MedicalPlanDtos { get; set; }
-        public virtual string RiskFactorsText { get; set; }//危害因素
-        /// <summary>
-        /// true、取默认套餐
-        /// </summary>
-        public virtual bool IsDefaultPackage { get; set; }
-        /// <summary>
-        /// true、复检； false 不是复检
-        /// </summary>
-        public virtual bool IsRecheck { get; set; }
-
-        public virtual MedicalAppointmentDTO MedicalAppointmentDto { get; set; }
-        public virtual List<PECodeDictDTO> CodeDictList { get; set; }
-
-        public ObservableCollection<PECodeDictDTO> SecrecyLevelList { get; set; }
-
-        public virtual CodeDictTreeModel RiskFactorsList { get; set; }
-        public virtual string PECode { get; set; }
 
 
-        public DateTime Birthday { get; set; }
+
+
+
         private RelayCommand _addNewCmd;
 
         private bool IsAdd;//用于判断添加页面是否已经初始化
-        private List<ChargeDetailedDTO> ChargeDetailedDtos;
 
         public RelayCommand AddNewCmd
         {
