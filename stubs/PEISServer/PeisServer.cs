@@ -9,7 +9,8 @@
 // - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
 //   matching records; - delete: the matching records are removed;
 // - "by" selects the records by the request fields it names, under the records' field names ({"workUnit":"UnitNumber"}),
-//   "where" adds fixed fields that the records must hold;
+//   "where" adds fixed fields that the records must hold; "each" answers for each record of a list body the
+//   stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
 // - code: a new physical-examination code, today's date and the next number.
 using System;
 using System.Collections.Generic;
@@ -85,6 +86,7 @@ namespace PEISServer
                     "write" => Write(store, route, type, body, fields),
                     "delete" => Delete(store, route, type, body, fields),
                     "code" => GenerateCode(store, route),
+                    _ when route["each"] is JsonObject => Each(store, route, type, body),
                     _ => Query(store, route, type, fields)
                 };
             }
@@ -169,6 +171,18 @@ namespace PEISServer
             return Answer(route, records, records.Count, records.Count > 0);
         }
 
+        /// <summary>For each record of the body (a list), in order, the stored record whose field ("each": body field to stored field) equals the item's.</summary>
+        private static JsonNode Each(DocumentStore store, JsonObject route, string type, JsonNode body)
+        {
+            var pair = ((JsonObject)route["each"]).First();
+            var stored = store.Collection(type).OfType<JsonObject>().ToList();
+            var records = (body as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Select(item => DocumentStore.Text(DocumentStore.Find(item, pair.Key))?.Trim())
+                .Select(code => stored.FirstOrDefault(r => code != null && string.Equals(DocumentStore.Text(DocumentStore.Find(r, (string)pair.Value))?.Trim(), code, StringComparison.OrdinalIgnoreCase)))
+                .Where(r => r != null).Select(r => r.DeepClone()).ToList();
+            return Answer(route, records, records.Count, records.Count > 0);
+        }
+
         private static JsonNode Write(DocumentStore store, JsonObject route, string type, JsonNode body, JsonObject fields)
         {
             var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
@@ -222,6 +236,12 @@ namespace PEISServer
         {
             var records = store.Collection(type);
             var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
+            if (route["codes"] != null && body is JsonArray codes)
+            {
+                // a list of codes, each naming the records whose field "codes" (a path, Outer.Inner) has it
+                items = codes.OfType<JsonValue>().Select(code => (JsonObject)((string)route["codes"]).Split('.').Reverse()
+                    .Aggregate(code.DeepClone(), (node, part) => new JsonObject { [part] = node })).ToList();
+            }
             var removed = records.OfType<JsonObject>()
                 .Where(r => items.Count > 0
                     ? items.Any(item => DocumentStore.Identity(item, type).Count > 0 ? DocumentStore.SameIdentity(r, item, type) : Matches(r, item, false))
