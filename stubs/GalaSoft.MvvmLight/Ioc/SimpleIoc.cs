@@ -1,5 +1,5 @@
 // Stand-in for MvvmLight's SimpleIoc: a small container with constructor injection,
-// default (cached) instances, keyed instances and uncached instances.
+// default (cached) instances, keyed instances and uncached instances; registering a class again is a no-op.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,8 +42,18 @@ namespace GalaSoft.MvvmLight.Ioc
             return (TService)GetInstance(typeof(TService), key, true);
         }
 
+        /// <summary>
+        /// The default instance if one was made already; else a new one, which is not kept.
+        /// </summary>
         public TService GetInstanceWithoutCaching<TService>()
         {
+            lock (_sync)
+            {
+                if (_instances.TryGetValue(typeof(TService), out var keyed) && keyed.TryGetValue(string.Empty, out var existing))
+                {
+                    return (TService)existing;
+                }
+            }
             return (TService)GetInstance(typeof(TService), string.Empty, false);
         }
 

@@ -6,7 +6,6 @@ using GalaSoft.MvvmLight.Command;
 using VELRINIX.PEIS.ClientInfrastructure;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BasicSettings;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Common;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.PEClient.Model.Dict;
@@ -82,6 +81,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
         private void Init()
         {
             MaskVisibility = Visibility.Collapsed;
+            User = LoginUserInstanceModel.UserName;
             var sysMenuDTOs = _menuService.GetMenus().OrderBy(q => q.Sort).ToList();
             foreach (var q in sysMenuDTOs)
             {
