@@ -6,7 +6,6 @@ using VELRINIX.PEIS.PEClient.ViewModel.Report;
 using System.Windows;
 using System.Windows.Controls;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
-using VELRINIX.PEIS.PEClient.ServiceModel;
 
 namespace VELRINIX.PEIS.PEClient.View.Report
 {

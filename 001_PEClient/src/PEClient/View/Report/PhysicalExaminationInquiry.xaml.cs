@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using VELRINIX.PEIS.PEClient.ServiceModel;
 using VELRINIX.PEIS.PEClient.ViewModel;
 using VELRINIX.PEIS.PEClient.ViewModel.Report;
 using System.Windows;
