@@ -1,4 +1,3 @@
-using VELRINIX.PEIS.Core.Entities.TJ.Visit.Dto;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using System.Windows;
 using System.Windows.Controls;

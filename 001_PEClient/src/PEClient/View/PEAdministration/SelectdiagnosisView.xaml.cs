@@ -1,5 +1,3 @@
-using VELRINIX.PEIS.Core.Entities.TJ.Schedule.Dto;
-using VELRINIX.PEIS.PEClient.ViewModel.HealthConsulting.DTO;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using System.Windows;
 

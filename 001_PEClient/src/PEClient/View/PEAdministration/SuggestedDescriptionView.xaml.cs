@@ -1,4 +1,3 @@
-using VELRINIX.PEIS.Core.Entities.TJ.Schedule.Dto;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,4 @@
 using GalaSoft.MvvmLight;
-using VELRINIX.PEIS.CommonLibrary;
-using VELRINIX.PEIS.Core.Entities.TJ.Visit.Dto;
-using VELRINIX.PEIS.PEClient.Core;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 using VELRINIX.PEIS.PEClient.ViewModel;
 using System.Collections.ObjectModel;

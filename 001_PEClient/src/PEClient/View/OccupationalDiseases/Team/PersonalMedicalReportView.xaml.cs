@@ -9,6 +9,7 @@ namespace VELRINIX.PEIS.PEClient.View.OccupationalDiseases.Team
     {
         public PersonalMedicalReport()
         {
+            InitializeComponent();
         }
     }
 }

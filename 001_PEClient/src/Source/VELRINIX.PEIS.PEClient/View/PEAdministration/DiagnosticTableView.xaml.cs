@@ -96,6 +96,18 @@ namespace VELRINIX.PEIS.PEClient.View.PEAdministration
             textEditor.PreviewMouseDown += PART_Editor_PreviewMouseDown;
         }
 
+        /// <summary>
+        /// 获得焦点后的第一次点击不取消全选
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void PART_Editor_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var textEditor = sender as TextEdit;
+            textEditor.PreviewMouseDown -= PART_Editor_PreviewMouseDown;
+            e.Handled = true;
+        }
+
         private void grid_Loaded(object sender, RoutedEventArgs e)
         {
 
