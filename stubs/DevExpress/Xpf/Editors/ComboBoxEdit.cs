@@ -1,6 +1,7 @@
 // Stand-in for DevExpress.Xpf.Editors.ComboBoxEdit: WPF's ComboBox, text-editable by default (the
 // files read the typed text from EditCore, its text box), whose EditValue is its SelectedValue (the
-// selected item, or its SelectedValuePath member), raising EditValueChanged.
+// selected item, or its SelectedValuePath member), raising EditValueChanged; DisplayMember and
+// ValueMember name the items' shown and value members (DisplayMemberPath, SelectedValuePath).
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,6 +23,24 @@ namespace DevExpress.Xpf.Editors
         {
             get { return GetValue(EditValueProperty); }
             set { SetValue(EditValueProperty, value); }
+        }
+
+        /// <summary>
+        /// The items' member that the editor shows.
+        /// </summary>
+        public string DisplayMember
+        {
+            get { return DisplayMemberPath; }
+            set { DisplayMemberPath = value; }
+        }
+
+        /// <summary>
+        /// The items' member that EditValue holds.
+        /// </summary>
+        public string ValueMember
+        {
+            get { return SelectedValuePath; }
+            set { SelectedValuePath = value; }
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.LookUp;
 using VELRINIX.PEIS.Core;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
-using VELRINIX.PEIS.PEClient.ServiceModel;
 using VELRINIX.PEIS.PEClient.ViewModel;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using System.Windows;

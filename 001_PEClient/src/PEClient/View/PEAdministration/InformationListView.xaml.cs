@@ -1,9 +1,6 @@
-using VELRINIX.PEIS.CommonLibrary;
 using VELRINIX.PEIS.Core;
 using VELRINIX.PEIS.Core.Entities.TJ;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
-using VELRINIX.PEIS.Core.Entities.TJ.Visit.Dto;
-using VELRINIX.PEIS.PEClient.Common.Control;
 using VELRINIX.PEIS.PEClient.ViewModel;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using System.Windows.Controls;

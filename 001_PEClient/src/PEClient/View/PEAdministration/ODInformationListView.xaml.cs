@@ -1,13 +1,8 @@
-using VELRINIX.PEIS.CommonLibrary;
 using VELRINIX.PEIS.Core;
 using VELRINIX.PEIS.Core.Entities.TJ;
-using VELRINIX.PEIS.Core.Entities.TJ.Index.Dto;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
-using VELRINIX.PEIS.Core.Entities.TJ.Visit.Dto;
-using VELRINIX.PEIS.PEClient.Common.Control;
 using VELRINIX.PEIS.PEClient.ViewModel;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
-using VELRINIX.PEIS.PEClient.WebApiShare;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using VELRINIX.PEIS.Core.Entities.UD;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using System.Windows;
 

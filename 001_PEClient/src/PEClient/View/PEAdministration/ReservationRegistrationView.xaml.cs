@@ -1,4 +1,3 @@
-using VELRINIX.PEIS.PEClient.Common.Control;
 using VELRINIX.PEIS.PEClient.ViewModel;
 using VELRINIX.PEIS.PEClient.ViewModel.PEAdministration;
 using System.Windows.Controls;
