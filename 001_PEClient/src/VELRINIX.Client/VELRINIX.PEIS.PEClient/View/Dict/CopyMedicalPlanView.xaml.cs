@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Grid;
-using VELRINIX.PEIS.PEClient.Core;
-using VELRINIX.PEIS.PEClient.ViewModel.Common;
 using VELRINIX.PEIS.PEClient.ViewModel.Dict;
 
 namespace VELRINIX.PEIS.PEClient.View.Dict

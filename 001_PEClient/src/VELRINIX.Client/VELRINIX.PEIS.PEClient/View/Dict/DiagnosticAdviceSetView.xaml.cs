@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Grid;
-using VELRINIX.PEIS.PEClient.Core;
 using VELRINIX.PEIS.PEClient.ViewModel;
-using VELRINIX.PEIS.PEClient.ViewModel.Common;
 using VELRINIX.PEIS.PEClient.ViewModel.Dict;
 
 namespace VELRINIX.PEIS.PEClient.View.Dict

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using VELRINIX.PEIS.PEClient.Core;
 
 namespace VELRINIX.PEIS.PEClient.View.DocumentManagement
 {

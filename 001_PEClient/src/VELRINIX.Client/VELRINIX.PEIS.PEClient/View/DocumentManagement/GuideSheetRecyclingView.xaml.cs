@@ -2,9 +2,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using VELRINIX.PEIS.PEClient.Core;
 using VELRINIX.PEIS.PEClient.ViewModel;
-using VELRINIX.PEIS.PEClient.ViewModel.Common;
 using VELRINIX.PEIS.PEClient.ViewModel.DocumentManagement;
 
 namespace VELRINIX.PEIS.PEClient.View.DocumentManagement

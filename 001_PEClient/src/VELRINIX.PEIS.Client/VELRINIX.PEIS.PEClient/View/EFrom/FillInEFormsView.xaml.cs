@@ -1,8 +1,6 @@
 using DevExpress.Mvvm.Native;
 using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
-using VELRINIX.PEIS.PEClient.Core;
 using VELRINIX.PEIS.PEClient.Model.EForm;
-using VELRINIX.PEIS.PEClient.ViewModel.Common;
 using VELRINIX.PEIS.PEClient.ViewModel.EFrom;
 using System.Windows;
 using System.Windows.Controls;

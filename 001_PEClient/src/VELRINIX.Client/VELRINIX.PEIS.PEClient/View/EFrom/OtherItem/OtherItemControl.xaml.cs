@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Grid;
 using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
-using VELRINIX.PEIS.PEClient.Core;
 using VELRINIX.PEIS.PEClient.Model.EForm;
-using VELRINIX.PEIS.PEClient.ViewModel.Common;
 using VELRINIX.PEIS.PEClient.ViewModel.EFrom;
 
 namespace VELRINIX.PEIS.PEClient.View.EFrom.OtherItem

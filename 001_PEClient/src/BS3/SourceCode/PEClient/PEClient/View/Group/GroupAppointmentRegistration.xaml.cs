@@ -6,7 +6,6 @@ using DevExpress.Xpf.Grid.LookUp;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.PEClient.ViewModel.Group;
 using System.Windows;
-using VELRINIX.PEIS.DTO.BookingSystem.Hospital;
 
 namespace VELRINIX.PEIS.PEClient.View.Group
 {

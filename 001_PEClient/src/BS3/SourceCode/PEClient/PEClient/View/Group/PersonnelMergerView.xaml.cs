@@ -1,12 +1,9 @@
-using BusinessObjects.DevEx.Exam;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.PEClient.ViewModel.Group;
 using System.Collections.Generic;
 using System.Windows;
-using VELRINIX.PEIS.PEClient.Common;
 using System.Linq;
 using DevExpress.Xpf.Grid;
-using VELRINIX.PEIS.PEClient.Tools;
 using VELRINIX.PEIS.PEClient.Model.Dict;
 
 namespace VELRINIX.PEIS.PEClient.View.Group

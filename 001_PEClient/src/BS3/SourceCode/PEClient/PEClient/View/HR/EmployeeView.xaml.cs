@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using NLog.Targets;
-using VELRINIX.PEIS.PEClient.Tools;
 
 namespace VELRINIX.PEIS.PEClient.View.HR
 {
