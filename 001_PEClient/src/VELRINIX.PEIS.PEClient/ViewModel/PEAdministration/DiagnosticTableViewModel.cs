@@ -12,6 +12,7 @@ using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.PEClient.Model.Dict;
+using VELRINIX.PEIS.PEClient.View.PEAdministration;
 
 namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {
@@ -105,6 +106,53 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// 查看超声图像
         /// </summary>
         public RelayCommand ViewImages => _viewImages ??= new RelayCommand(() => PreviewMouseLeftAsync());
+
+        /// <summary>
+        /// 打开总检诊台（当前体检者）
+        /// </summary>
+        public RelayCommand OpenGeneralInspectionViewCmd => _openGeneralInspectionViewCmd ??= new RelayCommand(() => ADDMenus(PECode));
+
+        /// <summary>
+        /// 打开体检者的登记画面
+        /// </summary>
+        public RelayCommand<object> OpenRegisterCmd => _openRegisterCmd ??= new RelayCommand<object>(_ => ODAddMenus());
+
+        /// <summary>
+        /// 查看体检者的全部项目结果
+        /// </summary>
+        public RelayCommand AllProjectresultsCmd => _allProjectresultsCmd ??= new RelayCommand(() =>
+        {
+            if (string.IsNullOrEmpty(PECode))
+            {
+                return;
+            }
+            var view = new AllProjectresults();
+            ViewModelLocator.Resolve<AllProjectresultsModel>().Init(PECode);
+            view.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            view.ShowDialog();
+        });
+
+        /// <summary>
+        /// 选择诊断，加入当前组合的小结
+        /// </summary>
+        public RelayCommand OpenSelectdiagnosisViewCmd => _openSelectdiagnosisViewCmd ??= new RelayCommand(async () =>
+        {
+            if (MedicalSummary == null)
+            {
+                return;
+            }
+            var view = new SelectdiagnosisView();
+            var selectdiagnosisViewModel = ViewModelLocator.Resolve<SelectdiagnosisViewModel>();
+            await selectdiagnosisViewModel.Init(MedicalSummary.DepartmentCode);
+            view.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            view.ShowDialog();
+            var medicalAdvice = selectdiagnosisViewModel.SelectMedicalAdvice;
+            if (medicalAdvice?.Name != null && MedicalSummary.Summary?.Contains(medicalAdvice.Name) != true)
+            {
+                MedicalSummary.Summary += medicalAdvice.Name + "\n";
+                RaisePropertyChanged(nameof(MedicalSummary));
+            }
+        });
 
         #endregion
 
