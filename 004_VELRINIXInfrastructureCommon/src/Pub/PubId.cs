@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Threading;
 
 namespace VELRINIX.Infrastructure.Common.Pub
@@ -24,7 +23,7 @@ namespace VELRINIX.Infrastructure.Common.Pub
 
         private static readonly object SyncRoot = new object();
 
-        private static readonly long WorkerId = ReadWorkerId();
+        private static readonly long WorkerId = MachineWorkerId();
 
         private static long _lastTimestamp = -1L;
 
@@ -32,7 +31,7 @@ namespace VELRINIX.Infrastructure.Common.Pub
 
         /// <summary>
         /// 取一个新的雪花 ID（每次读取都不同，按时间递增）：41 位毫秒时间戳 + 10 位机器号 + 12 位序号
-        /// 机器号取配置项 WorkerId（0~1023），未配置时由机器名计算
+        /// 机器号由机器名计算
         /// </summary>
         public static long SnowflakeId
         {
@@ -64,6 +63,19 @@ namespace VELRINIX.Infrastructure.Common.Pub
             }
         }
 
+        /// <summary>
+        /// 机器号：由机器名散列得出，各工作站生成的编号互不相同
+        /// </summary>
+        private static long MachineWorkerId()
+        {
+            int hash = 17;
+            foreach (char c in Environment.MachineName ?? string.Empty)
+            {
+                hash = unchecked(hash * 31 + c);
+            }
+            return (hash & int.MaxValue) % (MaxWorkerId + 1);
+        }
+
         private static long CurrentTimestamp()
         {
             return (long)(DateTime.UtcNow - Epoch).TotalMilliseconds;
@@ -78,20 +90,6 @@ namespace VELRINIX.Infrastructure.Common.Pub
                 timestamp = CurrentTimestamp();
             }
             return timestamp;
-        }
-
-        private static long ReadWorkerId()
-        {
-            if (long.TryParse(ConfigurationManager.AppSettings["WorkerId"], out long configured) && configured >= 0 && configured <= MaxWorkerId)
-            {
-                return configured;
-            }
-            int hash = 17;
-            foreach (char c in Environment.MachineName ?? string.Empty)
-            {
-                hash = unchecked(hash * 31 + c);
-            }
-            return (hash & int.MaxValue) % (MaxWorkerId + 1);
         }
     }
 }
