@@ -10,6 +10,7 @@ namespace VELRINIX.Infrastructure.Common.Http
     /// <summary>
     /// 客户端服务基类：拼接 WebAPI 地址，发送请求，把应答 JSON 转为调用方要的类型
     /// 地址：{服务地址}/api/{服务名}/{方法名}（TJ 服务为 {服务地址}/TJ/api/...，体检接口为 {服务地址}/PEInterface/api/...）
+    /// 异步方法不回到调用方的同步上下文（界面线程等待 .Result 时不会互相等待）
     /// </summary>
     public abstract class InterfaceBase
     {
@@ -95,7 +96,7 @@ namespace VELRINIX.Infrastructure.Common.Http
 
         protected async Task<T> BaseGetInfoByNoParamAsync<T>(string fullService, string methodName)
         {
-            return ToObj<T>(await HttpHelper.HttpGetAsync(string.Format(NoParamStringFormat, fullService, methodName)));
+            return ToObj<T>(await HttpHelper.HttpGetAsync(string.Format(NoParamStringFormat, fullService, methodName)).ConfigureAwait(false));
         }
 
         protected T BaseGetInfo<T>(string fullService, string methodName, string paramName, object paramValue)
@@ -105,7 +106,7 @@ namespace VELRINIX.Infrastructure.Common.Http
 
         protected async Task<T> BaseGetInfoAsync<T>(string fullService, string methodName, string paramName, object paramValue)
         {
-            return ToObj<T>(await HttpHelper.HttpGetAsync(fullService + Query(methodName, paramName, paramValue)));
+            return ToObj<T>(await HttpHelper.HttpGetAsync(fullService + Query(methodName, paramName, paramValue)).ConfigureAwait(false));
         }
 
         protected T BasePostInfo<T>(string fullService, string methodName, string json)
@@ -115,7 +116,7 @@ namespace VELRINIX.Infrastructure.Common.Http
 
         protected async Task<T> BasePostInfoAsync<T>(string fullService, string methodName, string json)
         {
-            return ToObj<T>(await HttpHelper.HttpPostAsync(string.Format(NoParamStringFormat, fullService, methodName), json));
+            return ToObj<T>(await HttpHelper.HttpPostAsync(string.Format(NoParamStringFormat, fullService, methodName), json).ConfigureAwait(false));
         }
 
         protected Task<T> BasePostInfoJsonAsync<T>(string fullService, string methodName, string json)
@@ -144,7 +145,7 @@ namespace VELRINIX.Infrastructure.Common.Http
         /// </summary>
         protected async Task<T> BasePostInfoByParamAsync<T>(string fullService, string methodName, string formParams)
         {
-            return ToObj<T>(await HttpHelper.HttpPostAsync(string.Format(NoParamStringFormat, fullService, methodName), formParams, Http.HttpHelper.FormContentType));
+            return ToObj<T>(await HttpHelper.HttpPostAsync(string.Format(NoParamStringFormat, fullService, methodName), formParams, Http.HttpHelper.FormContentType).ConfigureAwait(false));
         }
     }
 }

@@ -28,8 +28,8 @@ namespace NE.Reports
 
         /// <summary>
         /// The report document for a viewer or an export (the callers cast it to
-        /// DevExpress.XtraReports.UI.XtraReport): a new report of that type when a loaded assembly defines
-        /// it, otherwise this prepared report.
+        /// DevExpress.XtraReports.UI.XtraReport): a new report of that type, holding this prepared report,
+        /// when a loaded assembly defines it, otherwise this prepared report.
         /// </summary>
         public object ReportObject
         {
@@ -93,14 +93,22 @@ namespace NE.Reports
             }
         }
 
-        private static object CreateReportDocument()
+        /// <summary>
+        /// A new report document whose data (DataSource) is this prepared report as "Name=Value" lines: its own
+        /// fields (template, deploy mode, data, ...) and then each parameter.
+        /// </summary>
+        private object CreateReportDocument()
         {
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 var type = assembly.GetType("DevExpress.XtraReports.UI.XtraReport", false);
                 if (type != null && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
                 {
-                    return Activator.CreateInstance(type);
+                    var document = Activator.CreateInstance(type);
+                    var lines = Describe().Where(p => p.Key != "Parameters").Select(p => p.Key + "=" + p.Value).ToList();
+                    lines.AddRange(_parameters.Select(p => p.Name + "=" + FormatValue(p.Value)));
+                    type.GetProperty("DataSource")?.SetValue(document, lines);
+                    return document;
                 }
             }
             return null;

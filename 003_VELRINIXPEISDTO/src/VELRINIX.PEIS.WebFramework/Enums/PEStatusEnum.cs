@@ -1,16 +1,16 @@
 namespace VELRINIX.PEIS.WebFramework.Enums
 {
     /// <summary>
-    /// 体检状态（MedicalRegisterDTO.PEStatus）
+    /// 体检状态下拉列表的值：全部=0，其余为 MedicalRegisterDTO.PEStatus + 1（与 CentralizedManagementViewModel 的状态列表一致）
     /// </summary>
     public enum PEStatusEnum
     {
-        全部 = -1,
-        未检 = 0,
-        在检 = 1,
-        待总检 = 2,
-        已总检 = 3,
-        已审核 = 4,
-        已打印 = 5
+        全部 = 0,
+        未检 = 1,
+        在检 = 2,
+        待总检 = 3,
+        已总检 = 4,
+        已审核 = 5,
+        已打印 = 6
     }
 }

@@ -65,7 +65,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register
 			var returnMedicalRegisterDto = new MedicalRegisterDTO();
 			try
 			{
-				var jsonDataResult = await BaseGetInfoAsync<MedicalRegisterDTO>(FullService, "GetMedicalRegisterByIdPECode", "pecode", pecode);
+				var jsonDataResult = await BaseGetInfoAsync<MedicalRegisterDTO>(FullService, "GetMedicalRegisterByIdPECode", "pecode", pecode).ConfigureAwait(false);
 				if (jsonDataResult != null)
 				{
 					returnMedicalRegisterDto = jsonDataResult;

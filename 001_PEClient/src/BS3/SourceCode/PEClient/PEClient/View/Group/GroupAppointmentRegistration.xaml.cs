@@ -15,6 +15,7 @@ namespace VELRINIX.PEIS.PEClient.View.Group
         {
             InitializeComponent();
             DataContext = PEClient.ViewModel.ViewModelLocator.Create<GroupAppointmentRegistrationModel>();
+            cbSex.SelectedIndex = 0;
             initAsync();
         }
         public async Task initAsync()
