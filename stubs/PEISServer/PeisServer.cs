@@ -12,6 +12,7 @@
 //   "where" adds fixed fields that the records must hold; "each" answers for each record of a list body the
 //   stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
 // - code: a new physical-examination code, today's date and the next number.
+// - statistics: figures computed from the stored registrations, summaries, details and charges (Statistics.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,6 +87,7 @@ namespace PEISServer
                     "write" => Write(store, route, type, body, fields),
                     "delete" => Delete(store, route, type, body, fields),
                     "code" => GenerateCode(store, route),
+                    "statistics" => Statistics.Answer(store, path.Split('/').Last(), fields),
                     _ when route["each"] is JsonObject => Each(store, route, type, body),
                     _ => Query(store, route, type, fields)
                 };
