@@ -1,11 +1,13 @@
 // Stand-in for the PEIS database: a JSON document store, one collection of records per record type,
 // kept in one data file; a new data file starts from the seed file. A record's identity is its Id, else
-// the key fields that routes.json names for its type, else its first key field (…Number, …Code, …No, …Id).
+// the key fields that routes.json names for its type, else its first key field (…Number, …Code, …No, …Id);
+// identities compare as numbers where both values are numbers.
 // A new record gets an Id, and a number in its key field when routes.json names one key field that it leaves empty.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace PEISServer
@@ -85,27 +87,39 @@ namespace PEISServer
             return record.FirstOrDefault(p => p.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)).Value;
         }
 
-        public static List<(string Path, string Value)> Identity(JsonObject record, string collection)
+        public static List<(string Path, JsonNode Value)> Identity(JsonObject record, string collection)
         {
             var id = record.FirstOrDefault(p => p.Key.Equals("Id", StringComparison.OrdinalIgnoreCase));
             if (!IsEmpty(id.Value))
             {
-                return new List<(string, string)> { (id.Key, Text(id.Value)) };
+                return new List<(string, JsonNode)> { (id.Key, id.Value) };
             }
             if (_keys[collection] is JsonArray keys)
             {
-                var values = keys.Select(k => ((string)k, Text(Find(record, (string)k)))).ToList();
-                return values.All(v => !IsEmpty(Find(record, v.Item1))) ? values : new List<(string, string)>();
+                var values = keys.Select(k => ((string)k, Find(record, (string)k))).ToList();
+                return values.Any(v => !IsEmpty(v.Item2)) ? values : new List<(string, JsonNode)>();
             }
             var first = record.FirstOrDefault(p => p.Value is JsonValue && !IsEmpty(p.Value)
                 && (p.Key.EndsWith("Number") || p.Key.EndsWith("Code") || p.Key.EndsWith("No") || p.Key.EndsWith("Id")));
-            return first.Key == null ? new List<(string, string)>() : new List<(string, string)> { (first.Key, Text(first.Value)) };
+            return first.Key == null ? new List<(string, JsonNode)>() : new List<(string, JsonNode)> { (first.Key, first.Value) };
         }
 
         public static bool SameIdentity(JsonObject stored, JsonObject record, string collection)
         {
             var identity = Identity(record, collection);
-            return identity.Count > 0 && identity.All(k => string.Equals(Text(Find(stored, k.Path)), k.Value, StringComparison.OrdinalIgnoreCase));
+            return identity.Count > 0 && identity.All(k => SameValue(Find(stored, k.Path), k.Value));
+        }
+
+        /// <summary>Whether two values are equal: as numbers where both are numbers (1 and 1.0), else as text in any case; two empty values are equal.</summary>
+        public static bool SameValue(JsonNode stored, JsonNode value)
+        {
+            if (IsEmpty(stored) || IsEmpty(value))
+            {
+                return IsEmpty(stored) && IsEmpty(value);
+            }
+            return stored.GetValueKind() == JsonValueKind.Number && value.GetValueKind() == JsonValueKind.Number
+                ? stored.GetValue<decimal>() == value.GetValue<decimal>()
+                : string.Equals(Text(stored), Text(value), StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>A field by name (any case), or a nested one by "Outer.Inner".</summary>
@@ -117,6 +131,17 @@ namespace PEISServer
                 node = (node as JsonObject)?.FirstOrDefault(p => p.Key.Equals(part, StringComparison.OrdinalIgnoreCase)).Value;
             }
             return node;
+        }
+
+        /// <summary>Sets a field by name (any case), or a nested one by "Outer.Inner".</summary>
+        public static void Set(JsonObject record, string path, JsonNode value)
+        {
+            var dot = path.LastIndexOf('.');
+            if ((dot < 0 ? record : Find(record, path[..dot])) is JsonObject parent)
+            {
+                var name = path[(dot + 1)..];
+                parent[parent.Select(p => p.Key).FirstOrDefault(k => k.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name] = value;
+            }
         }
 
         public static bool IsEmpty(JsonNode node)

@@ -7,11 +7,15 @@
 //   value of a field, "last" answers the last stored first, "parts" answers an object of several such answers
 //   (a part may read an earlier part, "of", or keep the records whose field is among an earlier part's, "within");
 // - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
-//   matching records; - delete: the matching records are removed;
+//   matching records ("add" adds to number fields), "replace" first removes the stored records whose field has an item's
+//   value (a saved set replaces the stored one); - delete: the matching records are removed;
 // - "by" selects the records by the request fields it names, under the records' field names ({"workUnit":"UnitNumber"}),
 //   "where" adds fixed fields that the records must hold; "each" answers for each record of a list body the
 //   stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
-// - code: a new physical-examination code, today's date and the next number.
+// - "exact": a request field equals the record's exactly, and an empty one finds none; "none": the answer when none is found;
+// - code: a new physical-examination code, today's date and the number after the day's highest;
+// - register: a registration save, which also keeps the person's archive, the summaries and the details where the other
+//   routes read them; status: a registration's status from its summaries; prices: combination prices from the HIS prices.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +62,10 @@ namespace PEISServer
                 }
                 body = fields.DeepClone();
             }
+            else if ((string)route["body"] == "query")
+            {
+                body = fields.DeepClone();
+            }
             else if ((string)route["body"] == "json")
             {
                 var text = await new StreamReader(context.Request.Body).ReadToEndAsync();
@@ -83,7 +91,9 @@ namespace PEISServer
             {
                 answer = (string)route["op"] switch
                 {
-                    "write" => Write(store, route, type, body, fields),
+                    "write" or "register" => Write(store, route, type, body, fields),
+                    "status" => ChangeStatus(store, route, fields),
+                    "prices" => SynchronizePrices(store, route),
                     "delete" => Delete(store, route, type, body, fields),
                     "code" => GenerateCode(store, route),
                     _ when route["each"] is JsonObject => Each(store, route, type, body),
@@ -188,28 +198,112 @@ namespace PEISServer
             var items = body is JsonArray array ? array.OfType<JsonObject>().ToList() : body is JsonObject one ? new List<JsonObject> { one } : new List<JsonObject>();
             if (items.Count == 0)
             {
-                var matched = store.Collection(type).OfType<JsonObject>().Where(r => fields.Count > 0 && Matches(r, fields, false)).ToList();
-                if (route["set"] is JsonObject set && matched.Count > 0)
+                var matched = store.Collection(type).OfType<JsonObject>().Where(r => fields.Count > 0 && Matches(r, fields, (bool?)route["exact"] == true)).ToList();
+                foreach (var record in matched)
                 {
-                    foreach (var record in matched)
+                    foreach (var pair in route["set"] as JsonObject ?? new JsonObject())
                     {
-                        foreach (var pair in set)
-                        {
-                            record[pair.Key] = pair.Value?.DeepClone();
-                        }
+                        DocumentStore.Set(record, pair.Key, pair.Value?.DeepClone());
                     }
-                    store.Save();
+                    foreach (var pair in route["add"] as JsonObject ?? new JsonObject())
+                    {
+                        DocumentStore.Set(record, pair.Key, DocumentStore.Number(DocumentStore.Find(record, pair.Key)) + DocumentStore.Number(pair.Value));
+                    }
                 }
+                store.Save();
                 return Answer(route, new List<JsonNode>(), matched.Count, matched.Count > 0);
             }
             if (route["pick"] != null)
             {
                 return WriteNested(store, route, type, items);
             }
+            if (route["replace"] != null)
+            {
+                Replace(store, type, (string)route["replace"], items);
+            }
+            if ((string)route["op"] == "register")
+            {
+                items.ForEach(item => Register(store, item));
+            }
             var saved = items.Select(item => store.Upsert(type, (JsonObject)item.DeepClone()).DeepClone()).ToList();
             store.Save();
             var ids = saved.Select(r => DocumentStore.Id(r.AsObject())?.DeepClone()).ToList();
             return Answer(route, saved, ids.Count, true, ids.Count == 1 ? ids[0] : new JsonArray(ids.ToArray()));
+        }
+
+        /// <summary>Removes the stored records whose field has the value of one of the items' field.</summary>
+        private static void Replace(DocumentStore store, string type, string field, List<JsonObject> items)
+        {
+            var records = store.Collection(type);
+            var values = items.Select(item => DocumentStore.Find(item, field)).Where(value => !DocumentStore.IsEmpty(value)).ToList();
+            foreach (var record in records.OfType<JsonObject>().Where(r => values.Any(value => DocumentStore.SameValue(DocumentStore.Find(r, field), value))).ToList())
+            {
+                records.Remove(record);
+            }
+        }
+
+        /// <summary>
+        /// The parts of a registration that the other routes read: the person's archive (a new one gets an archive code, which
+        /// the registration takes too), and the summaries (组合) and details (项目), which replace those of its PE code.
+        /// </summary>
+        private static void Register(DocumentStore store, JsonObject item)
+        {
+            var register = (JsonObject)DocumentStore.Find(item, "MedicalRegisterDto");
+            if (DocumentStore.Find(item, "MedicalArchiveDto") is JsonObject archive)
+            {
+                DocumentStore.Set(archive, "ArchiveCode", DocumentStore.Find(store.Upsert("MedicalArchiveDTO", (JsonObject)archive.DeepClone()), "ArchiveCode").DeepClone());
+                DocumentStore.Set(register, "ArchiveCode", DocumentStore.Find(archive, "ArchiveCode").DeepClone());
+            }
+            foreach (var (part, type) in new[] { ("MedicalSummaryDtos", "MedicalSummaryDTO"), ("MedicalRecordDetailDtos", "MedicalRecordDetailDTO") })
+            {
+                Replace(store, type, "PECode", new List<JsonObject> { register });
+                foreach (var record in (DocumentStore.Find(item, part) as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+                {
+                    var copy = (JsonObject)record.DeepClone();
+                    DocumentStore.Set(copy, "PECode", DocumentStore.Find(register, "PECode")?.DeepClone());
+                    store.Upsert(type, copy);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A registration before its final review (PEStatus below 3, 已总检) takes its status from its summaries' SettlementMark
+        /// (0 未小结, 1 小结, 2 弃检): 未检 0 while none is done, 待总检 2 when all are, else 在检 1.
+        /// </summary>
+        private static JsonNode ChangeStatus(DocumentStore store, JsonObject route, JsonObject fields)
+        {
+            var registers = store.Collection("RegisterInfoDTO").OfType<JsonObject>().Where(r => Matches(r, fields, true))
+                .Select(r => (JsonObject)DocumentStore.Find(r, "MedicalRegisterDto")).Where(r => DocumentStore.Number(DocumentStore.Find(r, "PEStatus")) < 3).ToList();
+            foreach (var register in registers)
+            {
+                var marks = store.Collection("MedicalSummaryDTO").OfType<JsonObject>()
+                    .Where(s => DocumentStore.SameValue(DocumentStore.Find(s, "PECode"), DocumentStore.Find(register, "PECode")))
+                    .Select(s => DocumentStore.Text(DocumentStore.Find(s, "SettlementMark")) ?? "0").ToList();
+                var done = marks.Count(mark => mark != "0");
+                DocumentStore.Set(register, "PEStatus", done == 0 ? 0 : done == marks.Count ? 2 : 1);
+            }
+            store.Save();
+            return Answer(route, new List<JsonNode>(), registers.Count, registers.Count > 0);
+        }
+
+        /// <summary>Each combination linked to HIS charge items (HISContrastDTO) takes the sum of their HIS prices (ClinicInfo) times their numbers of fees.</summary>
+        private static JsonNode SynchronizePrices(DocumentStore store, JsonObject route)
+        {
+            var prices = store.Collection("ClinicInfo").OfType<JsonObject>()
+                .GroupBy(c => DocumentStore.Text(DocumentStore.Find(c, "ItemCode"))).ToDictionary(g => g.Key ?? "", g => DocumentStore.Number(DocumentStore.Find(g.First(), "Price")));
+            var updated = 0;
+            foreach (var contrasts in store.Collection("HISContrastDTO").OfType<JsonObject>().GroupBy(c => DocumentStore.Text(DocumentStore.Find(c, "ProjectNumber"))))
+            {
+                var linked = contrasts.Where(c => prices.ContainsKey(DocumentStore.Text(DocumentStore.Find(c, "ChargeItemCode")) ?? "")).ToList();
+                var item = store.Collection("PEItemCodeDTO").OfType<JsonObject>().FirstOrDefault(i => DocumentStore.Text(DocumentStore.Find(i, "ItemNumber")) == contrasts.Key);
+                if (item != null && linked.Count > 0)
+                {
+                    DocumentStore.Set(item, "UnitPrice", linked.Sum(c => prices[DocumentStore.Text(DocumentStore.Find(c, "ChargeItemCode"))] * Math.Max(DocumentStore.Number(DocumentStore.Find(c, "NumberOfFees")), 1)));
+                    updated++;
+                }
+            }
+            store.Save();
+            return Answer(route, new List<JsonNode>(), updated, updated > 0);
         }
 
         /// <summary>Replaces, in the records of "from", the nested record ("pick") that has the identity of each item.</summary>
@@ -258,10 +352,11 @@ namespace PEISServer
         private static JsonNode GenerateCode(DocumentStore store, JsonObject route)
         {
             var prefix = DateTime.Now.ToString("yyyyMMdd");
-            var taken = store.Collection((string)route["from"]).OfType<JsonObject>()
+            var highest = store.Collection((string)route["from"]).OfType<JsonObject>()
                 .Select(r => DocumentStore.Text(DocumentStore.Find(r, (string)route["pick"])))
-                .Count(code => code != null && code.StartsWith(prefix));
-            return JsonValue.Create(prefix + (taken + 1).ToString("0000"));
+                .Where(code => code != null && code.StartsWith(prefix)).Select(code => int.TryParse(code[prefix.Length..], out var number) ? number : 0)
+                .DefaultIfEmpty(0).Max();
+            return JsonValue.Create(prefix + (highest + 1).ToString("0000"));
         }
 
         private static JsonNode Answer(JsonObject route, List<JsonNode> records, int count, bool success, JsonNode data = null)
@@ -271,7 +366,7 @@ namespace PEISServer
                 case "list":
                     return new JsonArray(records.ToArray());
                 case "object":
-                    return records.FirstOrDefault();
+                    return records.FirstOrDefault() ?? route["none"]?.DeepClone();
                 case "number":
                     return JsonValue.Create(count);
                 case "bool":
@@ -332,6 +427,10 @@ namespace PEISServer
             foreach (var field in fields)
             {
                 var wanted = DocumentStore.Text(field.Value) ?? "";
+                if (exact && string.IsNullOrWhiteSpace(wanted))
+                {
+                    return false;
+                }
                 if (!exact && (DocumentStore.IsEmpty(field.Value) || wanted == "false" || wanted.StartsWith("0001-01-01")))
                 {
                     continue;
@@ -358,7 +457,7 @@ namespace PEISServer
                     continue;
                 }
                 var byPart = name.EndsWith("Name", StringComparison.OrdinalIgnoreCase) && !exact;
-                if (!stored.Any(s => s != null && (byPart ? s.Contains(wanted, StringComparison.OrdinalIgnoreCase) : s.Trim().Equals(wanted.Trim(), StringComparison.OrdinalIgnoreCase))))
+                if (!stored.Any(s => s != null && (exact ? s == wanted : byPart ? s.Contains(wanted, StringComparison.OrdinalIgnoreCase) : s.Trim().Equals(wanted.Trim(), StringComparison.OrdinalIgnoreCase))))
                 {
                     return false;
                 }

@@ -75,7 +75,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             var patient = JsonConvert.DeserializeObject<SickBasicInfo>((await hisDictionary.GetSickBasicInfoByIcCardNo("350200123456")).ToString());
 
             Assert.Equal(("陈小红", "350203198506010021"), (patient.SickName, patient.IdCardNo));
-            Assert.Null(await hisDictionary.GetSickBasicInfoByIcCardNo("350200000000"));
+            Assert.Null(JsonConvert.DeserializeObject<SickBasicInfo>((await hisDictionary.GetSickBasicInfoByIcCardNo("350200000000")).ToString()));
         }
     }
 }

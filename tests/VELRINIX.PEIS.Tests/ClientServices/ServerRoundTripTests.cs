@@ -47,10 +47,12 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             var right = await users.UserLogin(new LoginInMessage { UserCode = "admin", UserPassword = "123456" });
             var wrong = await users.UserLogin(new LoginInMessage { UserCode = "admin", UserPassword = "654321" });
+            var spaced = await users.UserLogin(new LoginInMessage { UserCode = "admin", UserPassword = "123456 " });
+            var none = await users.UserLogin(new LoginInMessage { UserCode = "admin" });
 
             Assert.True(right.Success);
             Assert.Contains("管理员", right.Data.ToString());
-            Assert.False(wrong.Success);
+            Assert.False(wrong.Success || spaced.Success || none.Success);
         }
 
         [Fact]

@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using VELRINIX.Infrastructure.Common.Http;
+using VELRINIX.Infrastructure.Common.NLog;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.MedicalArchive;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
+using VELRINIX.PEIS.DTO;
+using VELRINIX.PEIS.DTO.BookingSystem.PE;
+using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
+using VELRINIX.PEIS.DTO.BookingSystem.PE.OccupationalDiseases;
+using VELRINIX.PEIS.Tests.Support;
+using Xunit;
+
+namespace VELRINIX.PEIS.Tests.ClientServices
+{
+    /// <summary>
+    /// The rules of the web API stand-in's store that the screens rest on, through the client services:
+    /// record identity, a registration's parts, the next PE code, a saved set, and the writes that move a registration.
+    /// </summary>
+    [Collection("AppSettings")]
+    public class StoreRulesTests : IClassFixture<ServerFixture>
+    {
+        private readonly IHttpHelper _http = new HttpHelper();
+        private readonly ILogUtil _log = new NlogUtil();
+
+        public StoreRulesTests(ServerFixture server)
+        {
+            AppSettings.Set("SystemUrl", server.Url);
+        }
+
+        private static RegisterInfoDTO Registration(string peCode, string name, params string[] combinations)
+        {
+            return new RegisterInfoDTO
+            {
+                MedicalArchiveDto = new MedicalArchiveDTO { Name = name, IdCardNo = "3502031985060100" + peCode[^2..] },
+                MedicalRegisterDto = new MedicalRegisterDTO { PECode = peCode },
+                MedicalSummaryDtos = combinations.Select(c => new MedicalSummaryDTO { PECode = peCode, CombinationNumber = c, SettlementMark = "0" }).ToList(),
+                MedicalRecordDetailDtos = combinations.Select(c => new MedicalRecordDetailDTO { PECode = peCode, ProjectNumber = c }).ToList()
+            };
+        }
+
+        [Fact]
+        public async Task Identity_AnEditedRecordStaysOne_AndNewRecordsWithoutKeyAreAdded()
+        {
+            var his = new HISContrastClientServices(_http, _log);
+            var results = new ProjectResultsClientServices(_http, _log);
+            await his.SaveHISContrast(new HISContrastDTO { ProjectNumber = "2101", ChargeItemCode = "H01" });
+            var contrast = await his.GetHISContrast("2101");
+            contrast.ExecDeptCode = "03";
+            await his.SaveHISContrast(contrast);
+            await results.SaveProjectResult(new ProjectResultsDTO { ProjectNumber = "2101", Result = "正常" });
+            await results.SaveProjectResult(new ProjectResultsDTO { ProjectNumber = "2101", Result = "偏高" });
+
+            Assert.Equal("03", Assert.Single(await his.GetHISContrasts(), c => c.ProjectNumber == "2101").ExecDeptCode);
+            Assert.Equal(new[] { "正常", "偏高" }, (await results.GetProjectResults("2101")).Select(r => r.Result));
+        }
+
+        [Fact]
+        public async Task Registration_KeepsTheArchiveSummariesAndDetails_WhereTheOtherRoutesReadThem()
+        {
+            var registers = new PatientRegisterClientServices(_http, _log);
+            var archives = new MedicalArchiveClientServices(_http, _log);
+            var peCode = registers.GeneratePECode();
+            await registers.SavePatientRegister(Registration(peCode, "林一", "2001", "2002"));
+            await registers.SavePatientRegister(Registration(peCode, "林一", "2001"));
+
+            var register = await registers.GetMedicalRegisterByIdPECode(peCode);
+            Assert.Equal("林一", (await archives.GetMedicalArchiveByIdArchiveCode(register.ArchiveCode)).Name);
+            Assert.Equal(1, await registers.GetPECount(register.ArchiveCode));
+            Assert.Equal("2001", Assert.Single(await new MedicalSummaryClientServices(_http, _log).GetMedicalSummaryListByIdPECode(peCode)).CombinationNumber);
+            Assert.Single(await new MedicalRecordDetailClientServices(_http, _log).GetMedicalRecordDetailListByIdPECode(peCode));
+        }
+
+        [Fact]
+        public async Task PECode_FollowsTheHighestOfTheDay_AfterADeletion()
+        {
+            var registers = new PatientRegisterClientServices(_http, _log);
+            var first = registers.GeneratePECode();
+            await registers.SavePatientRegister(Registration(first, "王一"));
+            var second = registers.GeneratePECode();
+            await registers.SavePatientRegister(Registration(second, "王二"));
+            await registers.DeleteByPECode(first);
+
+            var third = registers.GeneratePECode();
+
+            Assert.True(string.CompareOrdinal(third, second) > 0);
+        }
+
+        [Fact]
+        public async Task ConclusionsOfAnExamination_AreReplacedBySave()
+        {
+            var conclusions = new BadrsnsResultClientServices(_http, _log);
+            await conclusions.Save(new List<BadrsnsResultDTO> { new BadrsnsResultDTO { TJBH = "T1", Remark = "1" }, new BadrsnsResultDTO { TJBH = "T1", Remark = "2" } });
+            await conclusions.Save(new List<BadrsnsResultDTO> { new BadrsnsResultDTO { TJBH = "T2", Remark = "1" } });
+
+            await conclusions.Save(new List<BadrsnsResultDTO> { new BadrsnsResultDTO { TJBH = "T1", Remark = "2" } });
+
+            Assert.Equal("2", Assert.Single(await conclusions.GetBadrsnsResult("T1")).Remark);
+            Assert.Single(await conclusions.GetBadrsnsResult("T2"));
+        }
+
+        [Fact]
+        public async Task StatusFollowsTheSummaries_AndPrintingCountsUp()
+        {
+            var registers = new PatientRegisterClientServices(_http, _log);
+            var summaries = new MedicalSummaryClientServices(_http, _log);
+            var peCode = registers.GeneratePECode();
+            await registers.SavePatientRegister(Registration(peCode, "陈一", "2001", "2002"));
+            await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = peCode, CombinationNumber = "2001", SettlementMark = "1" });
+            await registers.PEStatusChange(peCode);
+            var partly = (await registers.GetMedicalRegisterByIdPECode(peCode)).PEStatus;
+            await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = peCode, CombinationNumber = "2002", SettlementMark = "2" });
+            await registers.PEStatusChange(peCode);
+            await registers.UpdatePrintingNumber(peCode);
+            await registers.UpdatePrintingNumber(peCode);
+
+            var register = await registers.GetMedicalRegisterByIdPECode(peCode);
+            Assert.Equal((1, 2, 2, "1"), (partly, register.PEStatus, register.PrintingNumber, register.PrintMark));
+            Assert.Empty(await summaries.GetNotFinishedMedicalSummaryDto(peCode));
+        }
+    }
+}
