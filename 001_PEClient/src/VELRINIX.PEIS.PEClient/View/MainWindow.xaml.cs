@@ -12,7 +12,7 @@ namespace VELRINIX.PEIS.PEClient.View
     /// </summary>
     public partial class MainWindow : System.Windows.Window
     {
-        bool IsLogout = false;
+        internal bool IsLogout = false;
         public List<System.Windows.Controls.MenuItem> menuItems = new List<System.Windows.Controls.MenuItem>();
         public MainWindow()
         {

@@ -12,7 +12,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
         private Window _window;
 
         /// <summary>
-        /// 视图模型所在的窗口（未指定时取 DataContext 为本视图模型的窗口）；窗口关闭时调用 OnWindowClosed
+        /// 视图模型所在的窗口（未指定时取 DataContext 为本视图模型的窗口）；窗口关闭时调用 OnWindowClosed，
+        /// 之后再取时取当前显示本视图模型的窗口
         /// </summary>
         public Window Window
         {
@@ -29,7 +30,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
                 _window = value;
                 if (value != null)
                 {
-                    value.Closed += (sender, e) => OnWindowClosed();
+                    value.Closed += (sender, e) =>
+                    {
+                        _window = null;
+                        OnWindowClosed();
+                    };
                 }
             }
         }

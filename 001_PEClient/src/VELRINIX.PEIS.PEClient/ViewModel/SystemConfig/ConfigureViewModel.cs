@@ -42,7 +42,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.SystemConfig
             config.AppSettings.Settings.Add("Printer", Printer);
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
-            "提示".SuccessNotificationWindow("保存成功");
+            "提示".SuccessNotificationWindow("保存成功，服务地址在下次启动时生效");
         });
     }
 }

@@ -152,7 +152,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
                 {
                     var result = WinUIMessageBox.Show("是否要关闭系统", "关闭", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.None, MessageBoxOptions.None);
                     if (result == MessageBoxResult.Yes)
+                    {
+                        ((MainWindow)Window).IsLogout = true;//已确认，关闭时不再询问
                         Window.Close();
+                    }
                 });
             }
         }
@@ -170,8 +173,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
                     var result = WinUIMessageBox.Show("是否要关闭系统", "关闭", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.None, MessageBoxOptions.None);
                     if (result == MessageBoxResult.Yes)
                     {
-                        Window.Close();
+                        ((MainWindow)Window).IsLogout = true;//已确认，关闭时不再询问
                         new LoginView().Show();
+                        Window.Close();
                     }
                 });
             }
@@ -262,6 +266,13 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
         {
             User = LoginUserInstanceModel.UserName;
             TopMenus = Menus.Where(q => q.MenuType == "clientmenu" && q.ParentId == "").ToList();
+            //重新登录后的新主窗口：上一窗口关闭时停止的计时器重新开始
+            if (Timer == null)
+            {
+                Timer = new Timer(1000);
+                Timer.Elapsed += _timer_Elapsed;
+                Timer.Start();
+            }
         }
         /// <summary>
         /// 获取本地二级三级菜单根据名称
@@ -285,6 +296,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
                 Timer.Stop();
                 Timer.Dispose();
             }
+            //本视图模型为共享实例，重新登录后由新的主窗口显示：tab同退出登录一样清空
+            Timer = null;
+            TabList = new ObservableCollection<TabControlModel>();
         }
         private void CloseTab()
         {
