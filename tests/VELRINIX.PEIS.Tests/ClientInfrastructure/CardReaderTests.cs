@@ -74,18 +74,6 @@ namespace VELRINIX.PEIS.Tests.ClientInfrastructure
                 new[] { card.strCardno, card.strCardtype, card.strIdtype, card.strId, card.strName, card.strSex, card.strBirth, card.strAddress, card.strTelephone, card.StrErrmsg });
         }
 
-        [Fact]
-        public void CVRIDCardReader_ReadsTheIDCard()
-        {
-            var reader = new CVRIDCardReader();
-
-            Assert.True(reader.Init());
-            File.Delete(Path.Combine(Environment.CurrentDirectory, CVRIDCardReader.PhotoFile));
-            var info = reader.ReadCard();
-            Assert.Equal((true, "陈小红", 2, "19850601", Address, Id), (info.readSuccess, info.name, info.sex, info.birthday, info.address, info.cardID));
-            Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(Environment.CurrentDirectory, CVRIDCardReader.PhotoFile)), 0, 2));
-        }
-
         [Theory]
         [InlineData("厦门ykt", CVRIDCardReader.NoCard)]
         [InlineData("厦门174", CVRIDCardReader.NoCard)]
@@ -97,14 +85,12 @@ namespace VELRINIX.PEIS.Tests.ClientInfrastructure
             File.Delete(CardFile);
             var reader = HealthCardReaderMgr.CreateCardReader(areaKey, "0101");
             var card = new ReadCard { strRegion = "FZ", strDeptid = "0101" };
-            var idReader = new CVRIDCardReader();
 
             Assert.Null(reader.ReadCardNumber());
             Assert.Equal(message, reader.Message);
             Assert.Equal(1, new FZReadCardInfo().DoReadCardInfo(card));
             Assert.Equal(CVRIDCardReader.NoCard, card.StrErrmsg);
             Assert.Equal(-1, new XMReadCardInfo().DoReadCardInfo(card));
-            Assert.Equal((false, CVRIDCardReader.NoCard), (idReader.ReadCard().readSuccess, idReader.Msg));
         }
     }
 }

@@ -72,6 +72,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             Assert.Equal(new[] { "2001", "2002" }, (await details.GetAllUnitGroupDetails("20001001")).Select(d => d.PEItems).OrderBy(i => i));
             Assert.Equal("2001", Assert.Single(await details.GetAllUnitGroupDetails("20001002")).PEItems);
+            Assert.Empty(await details.GetAllUnitGroupDetails(""));
         }
 
         [Fact]
@@ -119,20 +120,23 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task HisAndLisContrasts_AreReadByTheItem_AndHisCombinationsByName()
+        public async Task HisAndLisContrasts_AreReadByTheItem_HisCombinationsByName_AndTheExecutingDeptByChargeItem()
         {
             var his = new HISContrastClientServices(_http, _log);
             var lis = new LISContrastClientServices(_http, _log);
             await his.SaveHISContrast(new HISContrastDTO { ProjectNumber = "2002", ChargeItemCode = "H01", ExecDeptCode = "03" });
             await lis.SaveLisContrast(new LisContrastDTO { PEItemCode = "1003", LisItemCode = "HGB" });
 
-            var combinations = JsonConvert.DeserializeObject<List<ClinicInfo>>(await new HISBasicDicClientServices(_http, _log).GetHisCombinationList("血"));
+            var hisDictionary = new HISBasicDicClientServices(_http, _log);
+            var combinations = JsonConvert.DeserializeObject<List<ClinicInfo>>(await hisDictionary.GetHisCombinationList("血"));
 
             Assert.Equal("H01", (await his.GetHISContrast("2002")).ChargeItemCode);
             Assert.Null((await his.GetHISContrast("2001")).ProjectNumber);
             Assert.Equal("HGB", (await lis.GetLisContrast("1003")).LisItemCode);
             Assert.Null((await lis.GetLisContrast("1001")).PEItemCode);
             Assert.Equal("H01", Assert.Single(combinations).ItemCode);
+            Assert.Equal("03", await hisDictionary.GetDeptInfo("H01"));
+            Assert.Contains(await his.GetHISContrasts(), c => c.ChargeItemCode == "H01");
         }
 
         [Fact]

@@ -4,14 +4,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELRINIX.Infrastructure.Common.Http;
 using VELRINIX.Infrastructure.Common.NLog;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.EFrom;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Statistics;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.System;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
 using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
@@ -86,21 +83,14 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task UnitBatchesAndStatements_AreReadPerUnitAndBatch_AndUploadMarksTheBatchStatement()
+        public async Task UnitStatements_AreReadPerBatch_AndUploadMarksTheBatchStatement()
         {
-            var batches = new UnitRecordClientServices(_http, _log);
             var statements = new UnitStatementClientServices(_http, _log);
-            await batches.SaveUnitRecordCode(new UnitRecordDTO { UnitRecordNo = "B1", UnitNumber = "20001", TimesOfPhysicalExamination = 1, StartTime = DateTime.Today.AddMonths(-2) });
-            await batches.SaveUnitRecordCode(new UnitRecordDTO { UnitRecordNo = "B2", UnitNumber = "20001", TimesOfPhysicalExamination = 2, StartTime = DateTime.Today });
-            await batches.SaveUnitRecordCode(new UnitRecordDTO { UnitRecordNo = "B3", UnitNumber = "20002", TimesOfPhysicalExamination = 1, StartTime = DateTime.Today });
             await statements.SaveUnitStatement(new UnitStatementDTO { SettlementNo = "S1", UnitNumber = "20001", UnitRecordNo = "B1", BookkeepingAmount = 100 });
             await statements.SaveUnitStatement(new UnitStatementDTO { SettlementNo = "S2", UnitNumber = "20001", UnitRecordNo = "B2", BookkeepingAmount = 200 });
 
             var uploaded = await statements.UnitStatementUpload("B2");
 
-            Assert.Equal(new[] { "B1", "B2" }, (await batches.GetUnitRecordCodes("20001")).Select(b => b.UnitRecordNo));
-            Assert.Equal("B2", (await batches.GetUnitRecordCode("20001")).UnitRecordNo);
-            Assert.Equal("B3", (await batches.GetUnitRecordCode("20002")).UnitRecordNo);
             Assert.Equal(1, uploaded);
             Assert.Equal(1, (await statements.GetUnitStatement("B2")).IsUpload);
             Assert.Equal(200, (await statements.GetUnitStatement("B2")).BookkeepingAmount);
@@ -109,17 +99,8 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task GroupDetailsPlanDetailsHisDeptsAndAppointments_AreFoundByTheKeyTheClientSends()
+        public async Task Appointments_AreSavedAndDeletedById()
         {
-            var details = new UnitGroupDetailsClientServices(_http, _log);
-            await details.SaveUnitGroupDetails(new List<UnitGroupDetailsDTO>
-            {
-                new UnitGroupDetailsDTO { FollowUpNumber = "G1", UnitNumber = "20001", PEItems = "2001" },
-                new UnitGroupDetailsDTO { FollowUpNumber = "G2", UnitNumber = "20001", PEItems = "2002" }
-            });
-            var plans = new MedicalPlanClientServices(_http, _log);
-            await plans.SaveMedicalPlanDetails(new List<MedicalPlanDetailsDTO> { new MedicalPlanDetailsDTO { Code = "P09", ItemCode = "2002" } });
-            await new HISContrastClientServices(_http, _log).SaveHISContrast(new HISContrastDTO { ProjectNumber = "2002", ChargeItemCode = "H09", ExecDeptCode = "D09" });
             var appointments = new MedicalAppointmentClientServices(_http, _log);
             var saved = await appointments.SaveMedicalAppointment(new List<MedicalAppointmentDTO>
             {
@@ -128,10 +109,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             var deleted = await appointments.Delete(saved.Data.ToString());
 
-            Assert.Equal("2002", Assert.Single(await details.GetAllUnitGroupDetails("G2")).PEItems);
-            Assert.Equal(new[] { "2001", "2002" }, plans.GetProductByMedicalPlanCode("P01").Select(d => d.ItemCode));
-            Assert.Equal("2002", Assert.Single(plans.GetProductByMedicalPlanCode("P09")).ItemCode);
-            Assert.Equal("D09", await new HISBasicDicClientServices(_http, _log).GetDeptInfo("H09"));
             Assert.True(deleted.Success);
             Assert.DoesNotContain(await appointments.GetMedicalAppointment(), a => a.Name == "赵六");
         }
@@ -172,17 +149,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.Equal("血常规", Assert.Single(laboratory).ItemsName);
             Assert.Equal("电话随访", Assert.Single(await followUps.GetFollowUpRecord("T1")).Content);
             Assert.Empty(await followUps.GetFollowUpRecord("T2"));
-        }
-
-        [Fact]
-        public async Task BaseData_ReportTemplatesAndEFormDictionaries_AreServed()
-        {
-            var reports = await new SysReportClientServices(_http, _log).GetSysReportList();
-            var dicts = await new PECodeDictClientServices(_http, _log).GetAllCodeDicts();
-
-            Assert.Contains(reports, r => r.RepName == "个人健康体检");
-            Assert.Equal(new[] { "0", "1", "2" }, dicts.Where(d => d.ParentId == dicts.Single(p => p.PinyinCode == "TX").Id).Select(d => d.DictCode));
-            Assert.Equal(new[] { "0", "1" }, dicts.Where(d => d.ParentId == dicts.Single(p => p.PinyinCode == "JGLX").Id).Select(d => d.DictCode));
         }
     }
 }

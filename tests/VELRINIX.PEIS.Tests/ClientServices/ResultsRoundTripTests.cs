@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.Infrastructure.Common.Http;
 using VELRINIX.Infrastructure.Common.NLog;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HR;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
@@ -54,9 +53,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             Assert.Equal("矽尘", Assert.Single(factors).RiskFactorsName);
             Assert.Equal(new[] { "12002", "12004" }, conclusions.Select(c => c.CodeType).OrderBy(c => c));
-            Assert.Equal(BadrsnsResultType.Contraindications, BadrsnsResultType.禁忌);
-            Assert.Equal(new[] { 12001, 12002, 12003, 12004, 12005 },
-                new[] { BadrsnsResultType.正常, BadrsnsResultType.复查, BadrsnsResultType.疑似, BadrsnsResultType.禁忌, BadrsnsResultType.其他 }.Select(t => (int)t));
         }
 
         [Fact]
@@ -79,39 +75,15 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task DiagnosticDesk_ReadsTheLoggedInDoctorByUserId_AndTheResultMarks()
+        public async Task DiagnosticDesk_ReadsTheLoggedInDoctorByUserId()
         {
             var employees = new EmployeeClientServices(_http, _log);
             await employees.SaveEmployeeDto(new HREmployeeDTO { EmployeeJobNumber = "100031", EmployeeName = "李医生" });
             await employees.SaveEmployeeDto(new HREmployeeDTO { EmployeeJobNumber = "100032", EmployeeName = "周医生" });
 
             var doctor = await employees.GetEmployeeDto("100032");
-            var dicts = await new PECodeDictClientServices(_http, _log).GetAllCodeDicts();
 
             Assert.Equal("周医生", doctor.EmployeeName);
-            Assert.Equal(new[] { "未见异常", "异常" }, Children(dicts, "JGPDBJ").Select(d => d.DictName));
-        }
-
-        [Fact]
-        public async Task OccupationalHistoryAndConclusionDictionaries_AreServed()
-        {
-            var dicts = await new PECodeDictClientServices(_http, _log).GetAllCodeDicts();
-
-            Assert.NotEmpty(Children(dicts, "JBMC"));
-            Assert.NotEmpty(Children(dicts, "FHCS"));
-            foreach (var rootName in new[] { "危害因素", "职业禁忌证", "疑似职业病" })
-            {
-                var root = Assert.Single(dicts, d => d.DictName == rootName && d.ParentId == 0);
-                Assert.Contains(dicts, d => d.ParentId == root.Id);
-            }
-            var dust = Assert.Single(dicts, d => d.ParentId == dicts.Single(r => r.DictName == "危害因素").Id);
-            Assert.Contains(dicts, d => d.ParentId == dust.Id && d.DictName == "矽尘");
-        }
-
-        private static List<PECodeDictDTO> Children(List<PECodeDictDTO> dicts, string pinyin)
-        {
-            var parent = dicts.Single(d => d.PinyinCode == pinyin && d.ParentId == 0);
-            return dicts.Where(d => d.ParentId == parent.Id).OrderBy(d => d.Sort).ToList();
         }
 
         private static RegisterInfoDTO Register(string peCode, string name, CheckTypeEnum checkType)

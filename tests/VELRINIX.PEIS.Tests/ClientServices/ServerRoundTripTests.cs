@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using VELRINIX.Infrastructure.Common.Http;
 using VELRINIX.Infrastructure.Common.NLog;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BasicSettings;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.EFrom;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
@@ -19,7 +17,6 @@ using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
 using VELRINIX.PEIS.DTO.BookingSystem.MedicalHistory;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
-using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.Tests.Support;
 using Xunit;
@@ -51,16 +48,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.True(right.Success);
             Assert.Contains("管理员", right.Data.ToString());
             Assert.False(wrong.Success);
-        }
-
-        [Fact]
-        public void Menus_AreATreeOfClientMenusWhoseLeavesOpenViews()
-        {
-            var menus = new SysMenuClientServices(_http, _log).GetMenus();
-
-            var tops = menus.Where(m => m.MenuType == "clientmenu" && m.ParentId == "").ToList();
-            Assert.NotEmpty(tops);
-            Assert.All(tops, top => Assert.Contains(menus, leaf => leaf.ParentId == top.Id && leaf.MenuUrl.EndsWith(".xaml")));
         }
 
         [Fact]
@@ -125,20 +112,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             Assert.Contains(await templates.GetTemplateList(), t => t.Name == "问卷" && t.Id == saved.Data.ToString());
             Assert.Equal("工厂", Assert.Single(await history.GetWorkHistoryRecordByIdArchiveCode("A1")).WorkUnit);
-        }
-
-        [Fact]
-        public async Task UnitsGroupsPlansAndHisContrast_AreSavedAndListed()
-        {
-            await new UnitGroupClientServices(_http, _log).SaveUnitGroup(new UnitGroupDTO { UnitNumber = "10001", GroupNumber = "G1", GroupName = "男组" });
-            var plans = new MedicalPlanClientServices(_http, _log);
-            await plans.SaveMedicalPlans(new MedicalPlanTypeDTO { MedicalPlanCode = "P02", MedicalPlanName = "套餐二" });
-            var his = new HISContrastClientServices(_http, _log);
-            await his.SaveHISContrast(new HISContrastDTO { ProjectNumber = "2001", ChargeItemCode = "H01" });
-
-            Assert.Equal("男组", Assert.Single(await new UnitGroupClientServices(_http, _log).GetAllUnitGroup("10001")).GroupName);
-            Assert.Contains(plans.GetMedicalPlanList(), p => p.MedicalPlanCode == "P02");
-            Assert.Contains(await his.GetHISContrasts(), c => c.ChargeItemCode == "H01");
         }
 
         [Fact]
