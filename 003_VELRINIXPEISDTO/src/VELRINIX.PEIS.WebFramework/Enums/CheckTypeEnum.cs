@@ -1,17 +1,20 @@
 namespace VELRINIX.PEIS.WebFramework.Enums
 {
     /// <summary>
-    /// 检查类型（MedicalRegisterDTO.CheckType）
+    /// 检查类型（MedicalRegisterDTO.CheckType）：登记保存"1"或"2"，各画面以不同的名称读写同一个值
     /// </summary>
     public enum CheckTypeEnum
     {
         /// <summary>
-        /// 普通体检
+        /// 健康体检：个人、体检登记的保存与保存信息，团检预约登记，多开登记（"1"）
         /// </summary>
         Normal = 1,
         PE = 1,
+        FirstExamination = 1,
+        团检 = 1,
+        Group = 1,
         /// <summary>
-        /// 职业病体检
+        /// 职业病体检：职业病登记的保存与保存信息（(CheckTypeEnum)2），医生问诊、结果录入、总检、弃检登记读取
         /// </summary>
         职业病 = 2,
         职业病体检 = 2,
@@ -19,18 +22,6 @@ namespace VELRINIX.PEIS.WebFramework.Enums
         Occupational = 2,
         OccupationalDisease = 2,
         OD = 2,
-        /// <summary>
-        /// 团体体检
-        /// </summary>
-        团检 = 3,
-        Group = 3,
-        /// <summary>
-        /// 初检
-        /// </summary>
-        FirstExamination = 4,
-        /// <summary>
-        /// 表格登记
-        /// </summary>
-        Table = 5
+        Table = 2
     }
 }

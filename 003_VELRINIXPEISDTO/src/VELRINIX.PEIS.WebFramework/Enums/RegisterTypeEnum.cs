@@ -1,51 +1,42 @@
+using System.ComponentModel;
+
 namespace VELRINIX.PEIS.WebFramework.Enums
 {
     /// <summary>
-    /// 登记类型（MedicalRegisterDTO.RegisterType），1 健康体检，2 职业病体检，与 VELRINIX.PEIS.DTO.Enum.RegisterTypeEnum 一致
+    /// 登记类型（MedicalRegisterDTO.RegisterType）：同一画面的保存与保存信息、各画面的同一步骤以不同的名称写同一个值；
+    /// 职业病登记的保存信息写 (RegisterTypeEnum)3
     /// </summary>
     public enum RegisterTypeEnum
     {
-        /// <summary>
-        /// 健康体检
-        /// </summary>
+        [Description("健康体检")]
         Normal = 1,
-        /// <summary>
-        /// 职业病体检
-        /// </summary>
-        zybDetection = 2,
-        /// <summary>
-        /// 健康证
-        /// </summary>
-        HealthCertificates = 3,
-        健康证 = 3,
-        PublicHealthCertificate = 3,
-        /// <summary>
-        /// 公务员
-        /// </summary>
+        [Description("健康体检")]
+        进入医检 = 1,
+        [Description("健康体检")]
+        团检 = 1,
+        [Description("健康证")]
+        HealthCertificates = 2,
+        [Description("健康证")]
+        PublicHealthCertificate = 2,
+        [Description("健康证")]
+        健康证 = 2,
+        [Description("职业病体检")]
+        zybDetection = 3,
+        [Description("公务员")]
         CivilServant = 4,
+        [Description("公务员")]
+        Qualify = 4,
+        [Description("公务员")]
         公务员 = 4,
-        团检 = 5,
-        单位划价 = 6,
-        /// <summary>
-        /// 资格
-        /// </summary>
-        Qualify = 7,
-        /// <summary>
-        /// 免费
-        /// </summary>
-        Free = 8,
-        /// <summary>
-        /// 医检
-        /// </summary>
-        MedicalTest = 9,
-        进入医检 = 9,
-        /// <summary>
-        /// 体育
-        /// </summary>
-        SportsRegister = 10,
-        /// <summary>
-        /// 目标产业核酸
-        /// </summary>
-        TargetedIndustrialNucleicAcid = 11
+        [Description("单位划价")]
+        单位划价 = 5,
+        [Description("单位划价")]
+        MedicalTest = 5,
+        [Description("单位划价")]
+        Free = 5,
+        [Description("体育")]
+        SportsRegister = 6,
+        [Description("目标产业核酸")]
+        TargetedIndustrialNucleicAcid = 7
     }
 }

@@ -77,7 +77,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
             {
                 ImplementDepts.Add(item);
             }
-            var RegisterTypeEnumEnums = Enum.GetValues(typeof(RegisterTypeEnum));
+            var RegisterTypeEnumEnums = Enum.GetValues<RegisterTypeEnum>().Distinct();
             foreach (RegisterTypeEnum item in RegisterTypeEnumEnums)
             {
                 var type = new RegisterType()

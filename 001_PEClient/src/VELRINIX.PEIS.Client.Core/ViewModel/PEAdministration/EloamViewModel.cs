@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight.Command;
 using VELRINIX.PEIS.PEClient.View.PEAdministration;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Timers;
@@ -23,11 +24,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         #endregion
 
         #region 界面属性
-        private List<string> _selectDevice = new List<string>();
+        private ObservableCollection<string> _selectDevice = new ObservableCollection<string>();
         /// <summary>
         /// 绑定相机设备
         /// </summary>
-        public List<string> selectDevice
+        public ObservableCollection<string> selectDevice
         {
             get => _selectDevice;
             set

@@ -2,6 +2,7 @@ using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
+using GalaSoft.MvvmLight.Command;
 using VELRINIX.Infrastructure.Common;
 using VELRINIX.Infrastructure.Common.Common;
 using VELRINIX.Infrastructure.Common.Extensions;
@@ -23,6 +24,13 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 {
     public partial class CategoryInformationListViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
+        private RelayCommand<KeyEventArgs> _biopsyCardCommand;
+
+        /// <summary>
+        /// 电子健康卡号输入框按键：按下Enter键解码卡号，填入新的登记信息
+        /// </summary>
+        public RelayCommand<KeyEventArgs> BiopsyCardCommand => _biopsyCardCommand ?? (_biopsyCardCommand = new RelayCommand<KeyEventArgs>(BiopsyCardTextChanged));
+
         private async void BiopsyCardTextChanged(KeyEventArgs keyEventArgs)
         {
             try
