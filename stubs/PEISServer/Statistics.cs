@@ -108,11 +108,14 @@ namespace PEISServer
             });
         }
 
+        /// <summary>The stored registrations, each with the person's stored archive (by its archive code), else the one saved with it.</summary>
         private static IEnumerable<Registration> Registrations(DocumentStore store)
         {
+            var archives = store.Collection("MedicalArchiveDTO").OfType<JsonObject>().ToList();
             return store.Collection("RegisterInfoDTO").OfType<JsonObject>()
-                .Select(r => new Registration(DocumentStore.Find(r, "MedicalArchiveDto") as JsonObject ?? new JsonObject(), DocumentStore.Find(r, "MedicalRegisterDto") as JsonObject))
-                .Where(r => r.Register != null);
+                .Select(r => (Info: r, Register: DocumentStore.Find(r, "MedicalRegisterDto") as JsonObject)).Where(r => r.Register != null)
+                .Select(r => new Registration(archives.FirstOrDefault(a => !DocumentStore.IsEmpty(DocumentStore.Find(a, "ArchiveCode")) && Text(a, "ArchiveCode") == Text(r.Register, "ArchiveCode"))
+                    ?? DocumentStore.Find(r.Info, "MedicalArchiveDto") as JsonObject ?? new JsonObject(), r.Register));
         }
 
         private static IEnumerable<JsonObject> Summaries(DocumentStore store, List<Registration> registrations)
