@@ -17,6 +17,7 @@
 // - register: a registration save, which also keeps the person's archive, the summaries and the details where the other
 //   routes read them; status: a registration's status from its summaries; prices: combination prices from the HIS prices.
 // - statistics: figures computed from the stored registrations, summaries, details and charges (Statistics.cs).
+// - "ignore" names request fields that select no records (the client filters by them itself; texts computed from other fields).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -84,6 +85,10 @@ namespace PEISServer
             {
                 fields = Select(fields, by);
                 body = null;
+            }
+            foreach (var name in (route["ignore"] as JsonArray ?? new JsonArray()).Select(n => (string)n))
+            {
+                fields.Remove(fields.Select(f => f.Key).FirstOrDefault(k => k.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name);
             }
             var controller = path.Split('/')[^2];
             var type = (string)route["type"] ?? controller;

@@ -6,9 +6,11 @@
 // its charge's amount, else the item's unit price.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
-using VELRINIX.PEIS.DTO.Enum;
+using VELRINIX.PEIS.WebFramework.Enums;
 
 namespace PEISServer
 {
@@ -49,7 +51,7 @@ namespace PEISServer
                 case "GetPhysicalExaminationInquiry":
                     return Rows(registrations.Select(r => Inquiry(store, r)));
                 case "GetHealthCertificateStatistics":
-                    return Rows(registrations.Where(r => Text(r.Register, "RegisterType") == "3").Select(r => Person(store, r, new JsonObject
+                    return Rows(registrations.Where(r => Text(r.Register, "RegisterType") == ((int)RegisterTypeEnum.HealthCertificates).ToString()).Select(r => Person(store, r, new JsonObject
                     {
                         ["Sex"] = DocumentStore.Number(DocumentStore.Find(r.Archive, "Sex")),
                         ["Result"] = Details(store, r).Any(d => Text(d, "AbnormalSign") == "1") ? "异常" : "正常"
@@ -70,7 +72,8 @@ namespace PEISServer
                 case "GetRegistrationTypeStatistics":
                     return Rows(registrations.GroupBy(r => Text(r.Register, "RegisterType")).Select(g => new JsonObject
                     {
-                        ["RegistrationTypeName"] = int.TryParse(g.Key, out var type) && Enum.IsDefined(typeof(RegisterTypeEnum), type) ? ((RegisterTypeEnum)type).ToString() : g.Key,
+                        ["RegistrationTypeName"] = typeof(RegisterTypeEnum).GetFields().Where(f => f.IsLiteral && Convert.ToInt32(f.GetRawConstantValue()).ToString() == g.Key)
+                            .Select(f => f.GetCustomAttribute<DescriptionAttribute>()?.Description).FirstOrDefault() ?? g.Key,
                         ["PeopleNumber"] = g.Count().ToString()
                     }));
                 case "GetWaistHipStatistics":
@@ -104,7 +107,7 @@ namespace PEISServer
                 return (start == null || day >= start) && (end == null || day <= end)
                     && (batch == null || Text(r.Register, "UnitRecordNo") == Text(fields, "UnitRecordNo") && !DocumentStore.IsEmpty(batch))
                     && new[] { ("registerType", "RegisterType"), ("registerType2", "RegisterType2"), ("peCode", "PECode") }
-                        .All(f => string.IsNullOrWhiteSpace(Text(fields, f.Item1)) || Text(r.Register, f.Item2) == Text(fields, f.Item1).Trim());
+                        .All(f => string.IsNullOrWhiteSpace(DocumentStore.Text(fields[f.Item1])) || Text(r.Register, f.Item2) == DocumentStore.Text(fields[f.Item1]).Trim());
             });
         }
 

@@ -82,7 +82,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.StartsWith(DateTime.Now.ToString("yyyyMMdd"), peCode);
             Assert.Equal(peCode, Assert.Single(found).PECode);
             Assert.Equal("张三丰", record.MedicalArchiveDto.Name);
-            Assert.Equal(new[] { "健康体检", "职业病体检" }, byType.Select(t => t.RegistrationTypeName).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(new[] { "健康体检", "健康证" }, byType.Select(t => t.RegistrationTypeName).OrderBy(n => n, StringComparer.Ordinal));
         }
 
         [Fact]
