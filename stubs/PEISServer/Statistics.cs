@@ -105,7 +105,7 @@ namespace PEISServer
             {
                 var day = Day(r.Register, "RegisterDate");
                 return (start == null || day >= start) && (end == null || day <= end)
-                    && (batch == null || Text(r.Register, "UnitRecordNo") == Text(fields, "UnitRecordNo") && !DocumentStore.IsEmpty(batch))
+                    && (batch == null || !DocumentStore.IsEmpty(batch) && Text(r.Register, "UnitRecordNo") == DocumentStore.Text(batch))
                     && new[] { ("registerType", "RegisterType"), ("registerType2", "RegisterType2"), ("peCode", "PECode") }
                         .All(f => string.IsNullOrWhiteSpace(DocumentStore.Text(fields[f.Item1])) || Text(r.Register, f.Item2) == DocumentStore.Text(fields[f.Item1]).Trim());
             });
