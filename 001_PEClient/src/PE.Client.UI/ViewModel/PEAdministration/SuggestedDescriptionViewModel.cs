@@ -32,6 +32,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         public async void Init()
         {
+            SelectMedicalAdvice = null;
             //科室
             DeptDtos = await _departmentCodeClientServices.GetAllDepartmentCode();
 

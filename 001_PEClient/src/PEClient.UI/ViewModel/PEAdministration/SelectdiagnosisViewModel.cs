@@ -25,6 +25,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         //科室不为空
         public async Task Init(string DeptCode)
         {
+            SelectMedicalAdvice = null;
             if (DeptCode == null)
             {
                 return;

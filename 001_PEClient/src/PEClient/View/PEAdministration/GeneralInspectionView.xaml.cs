@@ -26,7 +26,9 @@ namespace VELRINIX.PEIS.PEClient.View.PEAdministration
             {
                 return;
             }
-            vm.RegisterInfoSearchDto.MedicalRegisterDto.PECode = pECode;
+            var searchDto = vm.RegisterInfoSearchDto;
+            searchDto.MedicalRegisterDto.PECode = pECode;
+            vm.RegisterInfoSearchDto = searchDto;
             await vm.InitOccupationalDiseaseSearch();
             var registerInfoSearchDto = vm.RegisterInfoSearchDtoList.FirstOrDefault(q => q.PECode == pECode)
                                         ?? new RegisterInfoSearchDTO { PECode = pECode };

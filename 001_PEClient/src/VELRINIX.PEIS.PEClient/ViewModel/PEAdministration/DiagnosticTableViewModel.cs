@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Xpf.Core;
 using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 using VELRINIX.Infrastructure.Common.Calculate;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.PEIS.DTO;
@@ -35,7 +36,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
             RegisterInfoRecordDto = await _patientRegisterClientServices.GetRegisterInfoRecordDto(PECode);
             var medicalSummaries = await _medicalSummaryClientServices.GetMedicalSummaryListByIdPECode(PECode);
-            var medicalRecordDetails = await _medicalRecordDetailClientServices.GetMedicalRecordDetailListByIdPECode(PECode);
             var medicalSummaryList = new ObservableCollectionCore<MedicalSummaryDTO>();
             foreach (var medicalSummary in medicalSummaries.OrderBy(q => q.DeptOrder))
             {
@@ -43,13 +43,24 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             }
 
             MedicalSummaryList = medicalSummaryList;
-            MedicalSummary = MedicalSummaryList.FirstOrDefault(q => q.CombinationNumber == MedicalSummary?.CombinationNumber)
-                             ?? MedicalSummaryList.FirstOrDefault() ?? new MedicalSummaryDTO();
+            await SelectProject(MedicalSummaryList.FirstOrDefault(q => q.CombinationNumber == MedicalSummary?.CombinationNumber)
+                                ?? MedicalSummaryList.FirstOrDefault() ?? new MedicalSummaryDTO());
+        }
+
+        /// <summary>
+        /// 选中组合：加载其项目明细，显示其小结
+        /// </summary>
+        /// <param name="medicalSummary">组合的小结</param>
+        private async Task SelectProject(MedicalSummaryDTO medicalSummary)
+        {
+            MedicalSummary = medicalSummary;
+            var medicalRecordDetails = await _medicalRecordDetailClientServices.GetMedicalRecordDetailListByIdPECode(PECode);
             MedicalRecordDetail = new ObservableCollection<MedicalRecordDetailDTO>(medicalRecordDetails
                 .Where(q => q.CombinationCode == MedicalSummary.CombinationNumber && q.ProjectNumber != MedicalSummary.CombinationNumber)
                 .OrderBy(q => q.DisplayOrder));
             ExaminationDoctor = MedicalRecordDetail.FirstOrDefault(q => q.ExaminingDoctorName != null)?.ExaminingDoctorName
                                 ?? LoginUserInstanceModel.UserName;
+            Messenger.Default.Send(string.Empty, "txtSummary");
         }
 
         /// <summary>
@@ -149,8 +160,34 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             var medicalAdvice = selectdiagnosisViewModel.SelectMedicalAdvice;
             if (medicalAdvice?.Name != null && MedicalSummary.Summary?.Contains(medicalAdvice.Name) != true)
             {
-                MedicalSummary.Summary += medicalAdvice.Name + "\n";
+                MedicalSummary.Summary += medicalAdvice.Name + "；";
                 RaisePropertyChanged(nameof(MedicalSummary));
+                await _medicalSummaryClientServices.SaveMedicalSummaryDto(MedicalSummary);
+                Messenger.Default.Send(string.Empty, "txtSummary");
+            }
+        });
+
+        /// <summary>
+        /// 选中组合
+        /// </summary>
+        public RelayCommand<MedicalSummaryDTO> SelectProjectCmd => _selectProjectCmd ??= new RelayCommand<MedicalSummaryDTO>(async medicalSummary =>
+        {
+            if (medicalSummary != null && medicalSummary != MedicalSummary)
+            {
+                await SelectProject(medicalSummary);
+            }
+        });
+
+        /// <summary>
+        /// 选中体检者
+        /// </summary>
+        public RelayCommand<RegisterInfoSearchDTO> RegisterInfoDetailedCmd => _registerInfoDetailedCmd ??= new RelayCommand<RegisterInfoSearchDTO>(async registerInfoSearchDto =>
+        {
+            if (registerInfoSearchDto != null)
+            {
+                PECode = registerInfoSearchDto.PECode;
+                await GetElectrocardiograme();
+                await GteItem();
             }
         });
 

@@ -1450,6 +1450,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 var registerInfoRecordDto = RegisterInfoRecordDto;
                 registerInfoRecordDto.MedicalArchiveDto =
                     await _medicalArchiveClientServices.GetMedicalArchiveByIdArchiveCode(medicalRegisterDto.ArchiveCode);
+                RegisterInfoRecordDto = registerInfoRecordDto;
                 MedicalRegisterExtendDto =
                     await _medicalRegisterExtendClientServices.GetMedicalRegisterExtend(registerInfoDto.PECode);
                 if (medicalRegisterDto.CheckType == ExtensionsConvert.EnumValueToString(CheckTypeEnum.Occupational))

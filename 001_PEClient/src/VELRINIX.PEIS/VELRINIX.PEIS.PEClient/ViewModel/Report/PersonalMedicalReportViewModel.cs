@@ -464,11 +464,28 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 return _searchSelectedItemsCmd ?? (_searchSelectedItemsCmd = new RelayCommand<string>(
                                (SelectedItemsName) =>
                                {
-                                   SelectedItems = new ObservableCollection<PEItemCodeDTO>(SelectedItems
+                                   SelectedItems = new ObservableCollection<PEItemCodeDTO>(_selectedItemsKeep
                                        .Where(q => q.EntryName.Contains(SelectedItemsName)).ToList());
                                }));
             }
         }
+
+        private List<PEItemCodeDTO> _selectedItemsKeep = new List<PEItemCodeDTO>();
+
+        private RelayCommand<ReportInformationDTO> _reportInformationDetailedCmd;
+
+        /// <summary>
+        /// 选中体检者：其体检项目
+        /// </summary>
+        public RelayCommand<ReportInformationDTO> ReportInformationDetailedCmd => _reportInformationDetailedCmd ??= new RelayCommand<ReportInformationDTO>(async reportInformation =>
+        {
+            if (reportInformation != null)
+            {
+                var medicalSummaries = await _medicalSummaryClientServices.GetMedicalSummaryListByIdPECode(reportInformation.PECode);
+                _selectedItemsKeep = await _projectCodeClientServices.GetProjectCodes(medicalSummaries);
+                SelectedItems = new ObservableCollection<PEItemCodeDTO>(_selectedItemsKeep);
+            }
+        });
 
         private ObservableCollection<RegisterInfoSearchDTO> _registerInfoSearchDtoList = new ObservableCollection<RegisterInfoSearchDTO>();
 
