@@ -2,7 +2,8 @@
 // ({prefix}api/{service}/{method}: verb, query parameters or body, the record type, the answer's kind);
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
-//   start…/end… bound the records' dates); "from" reads another record type, "pick" answers a nested record,
+//   start…/end… bound the records' dates, display texts "…Txt" that the DTOs compute are no condition);
+//   "from" reads another record type, "pick" answers a nested record,
 //   "fields" adds answer fields taken from other fields or from a linked record, "distinct" keeps one record per
 //   value of a field, "last" answers the last stored first, "parts" answers an object of several such answers
 //   (a part may read an earlier part, "of", or keep the records whose field is among an earlier part's, "within");
@@ -431,7 +432,7 @@ namespace PEISServer
                 {
                     return false;
                 }
-                if (!exact && (DocumentStore.IsEmpty(field.Value) || wanted == "false" || wanted.StartsWith("0001-01-01")))
+                if (!exact && (DocumentStore.IsEmpty(field.Value) || wanted == "false" || wanted.StartsWith("0001-01-01") || field.Key.EndsWith("Txt")))
                 {
                     continue;
                 }
