@@ -18,7 +18,7 @@
 // - register: a registration save, which also keeps the person's archive, the summaries and the details where the other
 //   routes read them; status: a registration's status from its summaries; prices: combination prices from the HIS prices.
 // - statistics: figures computed from the stored registrations, summaries, details and charges (Statistics.cs).
-// - "ignore" names request fields that select no records (the client filters by them itself; texts computed from other fields).
+// - "ignore" names request fields that select no records (the client filters by them itself).
 using System;
 using System.Collections.Generic;
 using System.IO;
