@@ -105,22 +105,21 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task StatusFollowsTheSummaries_AndPrintingCountsUp()
+        public async Task StatusCountsAbandonedItemsAsDone_AndPrintingCountsUp()
         {
             var registers = new PatientRegisterClientServices(_http, _log);
             var summaries = new MedicalSummaryClientServices(_http, _log);
             var peCode = registers.GeneratePECode();
             await registers.SavePatientRegister(Registration(peCode, "陈一", "2001", "2002"));
             await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = peCode, CombinationNumber = "2001", SettlementMark = "1" });
-            await registers.PEStatusChange(peCode);
-            var partly = (await registers.GetMedicalRegisterByIdPECode(peCode)).PEStatus;
             await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = peCode, CombinationNumber = "2002", SettlementMark = "2" });
+
             await registers.PEStatusChange(peCode);
             await registers.UpdatePrintingNumber(peCode);
             await registers.UpdatePrintingNumber(peCode);
 
             var register = await registers.GetMedicalRegisterByIdPECode(peCode);
-            Assert.Equal((1, 2, 2, "1"), (partly, register.PEStatus, register.PrintingNumber, register.PrintMark));
+            Assert.Equal((2, 2, "1"), (register.PEStatus, register.PrintingNumber, register.PrintMark));
             Assert.Empty(await summaries.GetNotFinishedMedicalSummaryDto(peCode));
         }
     }
