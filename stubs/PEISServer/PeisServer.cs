@@ -5,8 +5,7 @@
 //   start…/end… bound the records' dates, display texts "…Txt" that the DTOs compute are no condition);
 //   "from" reads another record type, "pick" answers a nested record,
 //   "fields" adds answer fields taken from other fields or from a linked record, "distinct" keeps one record per
-//   value of a field, "last" answers the last stored first, "parts" answers an object of several such answers
-//   (a part may read an earlier part, "of", or keep the records whose field is among an earlier part's, "within");
+//   value of a field, "last" answers the last stored first;
 // - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
 //   matching records ("add" adds to number fields), "replace" first removes the stored records whose field has an item's
 //   value (a saved set replaces the stored one); - delete: the matching records are removed;
@@ -139,29 +138,13 @@ namespace PEISServer
             return selected;
         }
 
-        private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields, JsonObject composed = null)
+        private static JsonNode Query(DocumentStore store, JsonObject route, string type, JsonObject fields)
         {
-            if (route["parts"] is JsonObject parts)
-            {
-                var answer = new JsonObject();
-                foreach (var part in parts)
-                {
-                    answer[part.Key] = Query(store, (JsonObject)part.Value, type, fields, answer);
-                }
-                return answer;
-            }
             var exact = (bool?)route["exact"] == true;
-            var source = route["of"] != null ? composed[(string)route["of"]].AsArray().OfType<JsonObject>() : store.Collection((string)route["from"] ?? type).OfType<JsonObject>();
-            var records = source
+            var records = store.Collection((string)route["from"] ?? type).OfType<JsonObject>()
                 .Where(r => Matches(r, fields, exact) && (route["where"] is not JsonObject where || Matches(r, where, true)))
                 .Select(r => route["pick"] != null ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r) : r)
                 .Where(r => r != null).Select(r => r.DeepClone()).ToList();
-            if (route["within"] is JsonArray within)
-            {
-                var field = (string)within[1];
-                var keys = composed[(string)within[0]].AsArray().OfType<JsonObject>().Select(r => DocumentStore.Text(DocumentStore.Find(r, field))).ToHashSet();
-                records = records.Where(r => keys.Contains(DocumentStore.Text(DocumentStore.Find((JsonObject)r, field)))).ToList();
-            }
             if (route["fields"] is JsonObject names)
             {
                 foreach (var record in records.OfType<JsonObject>())
@@ -179,12 +162,6 @@ namespace PEISServer
             if ((bool?)route["last"] == true)
             {
                 records.Reverse();
-            }
-            if (route["group"] is JsonObject group)
-            {
-                records = records.GroupBy(r => DocumentStore.Text(DocumentStore.Find((JsonObject)r, (string)group["by"])))
-                    .Select(g => (JsonNode)new JsonObject { [(string)group["as"]] = g.Key, [(string)group["count"]] = g.Count().ToString() })
-                    .ToList();
             }
             return Answer(route, records, records.Count, records.Count > 0);
         }
