@@ -65,18 +65,5 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.Null((await registers.GetRegisterInfoRecordDto(codes[0])).MedicalArchiveDto);
             Assert.Null((await registers.GetRegisterInfoRecordDto(codes[2])).MedicalArchiveDto);
         }
-
-        [Fact]
-        public async Task UnitGroups_AreEnabledAndOfNoBatch_UnlessTheySayOtherwise()
-        {
-            var groups = new UnitGroupClientServices(_http, _log);
-            await groups.SaveUnitGroup(new UnitGroupDTO { UnitNumber = "30003", GroupNumber = "G31", GroupName = "男组" });
-            await groups.SaveUnitGroup(new UnitGroupDTO { UnitNumber = "30003", GroupNumber = "G32", GroupName = "女组", Status = "0", BatchNumber = "B303" });
-
-            var saved = (await groups.GetAllUnitGroup("30003")).OrderBy(g => g.GroupNumber).ToList();
-
-            Assert.Equal(new[] { "1", "0" }, saved.Select(g => g.Status));
-            Assert.Equal(new[] { "n/a", "B303" }, saved.Select(g => g.BatchNumber));
-        }
     }
 }

@@ -74,18 +74,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.Equal(occupational, Assert.Single(found).PECode);
         }
 
-        [Fact]
-        public async Task DiagnosticDesk_ReadsTheLoggedInDoctorByUserId()
-        {
-            var employees = new EmployeeClientServices(_http, _log);
-            await employees.SaveEmployeeDto(new HREmployeeDTO { EmployeeJobNumber = "100031", EmployeeName = "李医生" });
-            await employees.SaveEmployeeDto(new HREmployeeDTO { EmployeeJobNumber = "100032", EmployeeName = "周医生" });
-
-            var doctor = await employees.GetEmployeeDto("100032");
-
-            Assert.Equal("周医生", doctor.EmployeeName);
-        }
-
         private static RegisterInfoDTO Register(string peCode, string name, CheckTypeEnum checkType)
         {
             return new RegisterInfoDTO

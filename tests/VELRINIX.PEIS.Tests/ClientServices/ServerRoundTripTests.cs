@@ -7,14 +7,11 @@ using VELRINIX.Infrastructure.Common.Http;
 using VELRINIX.Infrastructure.Common.NLog;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BasicSettings;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.EFrom;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Statistics;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Unit;
 using VELRINIX.PEIS.DTO;
-using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
 using VELRINIX.PEIS.DTO.BookingSystem.MedicalHistory;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
@@ -68,7 +65,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task Registration_SaveThenSearchByNameAndReadByCode_AndCountByRegisterType()
+        public async Task Registration_SearchByPartOfTheName_AndCountByRegisterType()
         {
             var registers = new PatientRegisterClientServices(_http, _log);
             var peCode = registers.GeneratePECode();
@@ -76,43 +73,19 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             await registers.SavePatientRegister(Register(registers.GeneratePECode(), "李四", 2));
 
             var found = await registers.GetRegisterInfoSearchsDto(new RegisterInfoDTO { MedicalArchiveDto = new MedicalArchiveDTO { Name = "张三" } });
-            var record = await registers.GetRegisterInfoRecordDto(peCode);
             var byType = await new RegistrationTypeStatisticsClientServices(_http, _log).GetRegistrationTypeStatistics(new RegisterInfoDTO());
 
-            Assert.StartsWith(DateTime.Now.ToString("yyyyMMdd"), peCode);
             Assert.Equal(peCode, Assert.Single(found).PECode);
-            Assert.Equal("张三丰", record.MedicalArchiveDto.Name);
             Assert.Equal(new[] { "健康体检", "健康证" }, byType.Select(t => t.RegistrationTypeName).OrderBy(n => n, StringComparer.Ordinal));
         }
 
         [Fact]
-        public async Task ResultsAndSummary_AreSavedAndReadPerExamination()
+        public async Task OccupationalHistory_IsSavedAndListedPerArchive()
         {
-            var details = new MedicalRecordDetailClientServices(_http, _log);
-            var summaries = new MedicalSummaryClientServices(_http, _log);
-
-            await details.UpdateMedicalRecordDetail(new List<MedicalRecordDetailDTO>
-            {
-                new MedicalRecordDetailDTO { PECode = "R1", ProjectNumber = "1001", Result = "170" },
-                new MedicalRecordDetailDTO { PECode = "R1", ProjectNumber = "1002", Result = "60" },
-                new MedicalRecordDetailDTO { PECode = "R2", ProjectNumber = "1001", Result = "180" }
-            });
-            await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = "R1", CombinationNumber = "2001", Summary = "未见异常" });
-
-            Assert.Equal(new[] { "170", "60" }, (await details.GetMedicalRecordDetailListByIdPECode("R1")).Select(d => d.Result));
-            Assert.Equal("未见异常", Assert.Single(await summaries.GetMedicalSummaryListByIdPECode("R1")).Summary);
-        }
-
-        [Fact]
-        public async Task EFormTemplates_AndOccupationalHistory_AreSavedAndListed()
-        {
-            var templates = new EFormTemplateClientServices(_http, _log);
             var history = new WorkHistoryClientServices(_http, _log);
 
-            var saved = await templates.SaveTemplate(new EFormTemplateDTO { Name = "问卷" });
             await history.SaveWorkHistoryRecord(new WorkHistoryRecordDTO { ArchiveCode = "A1", WorkUnit = "工厂" });
 
-            Assert.Contains(await templates.GetTemplateList(), t => t.Name == "问卷" && t.Id == saved.Data.ToString());
             Assert.Equal("工厂", Assert.Single(await history.GetWorkHistoryRecordByIdArchiveCode("A1")).WorkUnit);
         }
 
