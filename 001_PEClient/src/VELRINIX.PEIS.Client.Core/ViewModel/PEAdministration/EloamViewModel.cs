@@ -55,6 +55,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         {
             // 存储设备序列
             m_vDevice = new List<IntPtr>();
+            selectDevice.Clear();
             handle = intPtr;
             m_hView = EloamDllDemo.EloamDll.EloamGlobal_CreateView(imgPicture, IntPtr.Zero, 0/* userData*/);
 
