@@ -300,39 +300,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 return new Lazy<RelayCommand>(() => new RelayCommand(BatchBeduction)).Value;
             }
         }
-        private async void BatchBeduction()
+        private void BatchBeduction()
         {
           List<RegisterInfoSearchDTO> registerInfoList=RegisterInfoSearchList.Where(q => q.IsChecked == true).ToList();
 
             List<PEItemCodeDTO> projectCodeList = ProjectCodeKeepList.Where(q => q.IsChecked).ToList();
-            if (registerInfoList.Count == 0 || projectCodeList.Count == 0)
-            {
-                Extensions.NotificationExtensions.WarningNotificationWindow("提示", "请选择需要减少项目的人员和项目");
-                return;
-            }
-            //逐人减去所选组合：小结、明细、自选项目
-            var registerInfoDtos = new List<RegisterInfoDTO>();
-            foreach (var registerInfoSearch in registerInfoList)
-            {
-                var registerInfoDto = await _patientRegisterClientServices.GetRegisterInfoRecordDto(registerInfoSearch.PECode);
-                foreach (var itemNumber in projectCodeList.Select(q => q.ItemNumber?.Trim()))
-                {
-                    registerInfoDto.MedicalSummaryDtos?.RemoveAll(q => q.CombinationNumber?.Trim() == itemNumber);
-                    registerInfoDto.MedicalRecordDetailDtos?.RemoveAll(q => q.CombinationCode?.Trim() == itemNumber);
-                    registerInfoDto.SelectedProjectCodes?.RemoveAll(q => q.ItemNumber?.Trim() == itemNumber);
-                }
-                registerInfoDtos.Add(registerInfoDto);
-            }
-            var result = await _patientRegisterClientServices.SavePatientRegisters(registerInfoDtos);
-            if (result?.Success == true)
-            {
-                Extensions.NotificationExtensions.SuccessNotificationWindow("提示", "减少项目成功");
-                await GetAllRegisterInfo();
-            }
-            else
-            {
-                Extensions.NotificationExtensions.FailNotificationWindow("提示", "减少项目失败");
-            }
         }
 
         #endregion
