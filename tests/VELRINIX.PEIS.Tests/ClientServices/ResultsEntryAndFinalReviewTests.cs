@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using VELRINIX.Infrastructure.Common.Calculate;
 using VELRINIX.Infrastructure.Common.Http;
 using VELRINIX.Infrastructure.Common.NLog;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
@@ -13,6 +14,7 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.System;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
+using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.Tests.Support;
 using Xunit;
 
@@ -83,6 +85,9 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             var todays = await _registers.GetNotInspectedRegisterInfoSearchsDto(new RegisterInfoDTO { UserPowerDeptDtos = depts, StartDateTime = DateTime.Today, EndDateTime = DateTime.Today.AddDays(1).AddSeconds(-1) });
             Assert.Contains(todays, r => r.PECode == peCode);
             Assert.Equal("林结果", (await _registers.GetRegisterInfoRecordDto(peCode)).MedicalArchiveDto.Name);
+            var conditions = new AutomaticDiagnosisStatisticsClientServices(_http, _log);
+            await conditions.SaveAutomaticDiagnosisStatistics(new List<AutomaticDiagnosisStatisticsDTO>
+                { new() { AutomaticNumber = "9001", ItemNumber = "1003", EntryName = "血红蛋白", Operator = ">", Reference = "130", Sort = 1 } });
 
             await EnterResults(peCode, "2001", "身高：170cm ；体重：65kg ；", ("1001", "170"), ("1002", "65"));
             var midway = (await _registers.GetMedicalRegisterByIdPECode(peCode)).PEStatus;
@@ -93,6 +98,9 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.Equal(new[] { ("2001", "身高：170cm ；体重：65kg ；"), ("2002", "未见异常") },
                 (await _summaries.GetMedicalSummaryListByIdPECode(peCode)).Where(s => s.SettlementMark == "1").Select(s => (s.CombinationNumber, s.Summary)).OrderBy(s => s.CombinationNumber));
             Assert.Equal((1, 2), (midway, (await _registers.GetMedicalRegisterByIdPECode(peCode)).PEStatus));
+            var hemoglobin = (await _details.GetMedicalRecordDetailListByIdPECode(peCode)).Single(d => d.ProjectNumber == "1003");
+            Assert.Contains(await conditions.GetAutomaticDiagnosisStatistics(), q => q.EntryName == hemoglobin.EntryName
+                && Calculator.FormulaCalculate(hemoglobin.Result + " " + q.ResultJudgmentMark + " " + q.Result) is true);
         }
 
         [Fact]

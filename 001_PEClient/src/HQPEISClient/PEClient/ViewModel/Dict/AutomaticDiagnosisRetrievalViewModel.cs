@@ -180,6 +180,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                                                                                                            automaticDiagnosisStatisticsDto
                                                                                                                    .ItemNumber =
                                                                                                                projectCode.ItemNumber;
+                                                                                                           automaticDiagnosisStatisticsDto.EntryName = projectCode.EntryName;
                                                                                                            AutomaticDiagnosisStatisticsDto =
                                                                                                                automaticDiagnosisStatisticsDto;
                                                                                                            AutomaticDiagnosisStatisticsList =

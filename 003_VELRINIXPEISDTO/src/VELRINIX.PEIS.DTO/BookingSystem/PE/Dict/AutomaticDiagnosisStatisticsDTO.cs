@@ -39,16 +39,16 @@ namespace VELRINIX.PEIS.DTO.BookingSystem.PE.Dict
         /// </summary>
         public int Sort { get; set; }
         /// <summary>
-        /// 项目名称
+        /// 项目名称（自动诊断选择项目时写入）
         /// </summary>
         public string EntryName { get; set; }
         /// <summary>
-        /// 结果
+        /// 结果：自动诊断保存的参考值
         /// </summary>
-        public string Result { get; set; }
+        public string Result => Reference;
         /// <summary>
-        /// 结果判断符（数值结果）或结果判决标记
+        /// 结果判断符：自动诊断保存的运算符
         /// </summary>
-        public string ResultJudgmentMark { get; set; }
+        public string ResultJudgmentMark => Operator;
     }
 }
