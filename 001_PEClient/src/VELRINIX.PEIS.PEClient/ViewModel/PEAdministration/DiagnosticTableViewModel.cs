@@ -144,7 +144,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         });
 
         /// <summary>
-        /// 选择诊断，加入当前组合的小结
+        /// 选择诊断，加入当前组合的小结及其建议
         /// </summary>
         public RelayCommand OpenSelectdiagnosisViewCmd => _openSelectdiagnosisViewCmd ??= new RelayCommand(async () =>
         {
@@ -161,6 +161,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             if (medicalAdvice?.Name != null && MedicalSummary.Summary?.Contains(medicalAdvice.Name) != true)
             {
                 MedicalSummary.Summary += medicalAdvice.Name + "；";
+                MedicalSummary.Proposal += "[" + medicalAdvice.Name + "]\n" + medicalAdvice.SuggestedContent + "\n\n";
                 RaisePropertyChanged(nameof(MedicalSummary));
                 await _medicalSummaryClientServices.SaveMedicalSummaryDto(MedicalSummary);
                 Messenger.Default.Send(string.Empty, "txtSummary");
