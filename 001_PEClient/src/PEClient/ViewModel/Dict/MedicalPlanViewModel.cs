@@ -216,10 +216,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
 
         public DelegateCommand<MedicalPlanTypeDTO> DetailedMedicalPlanCmd => _detailedMedicalPlanCmd = new DelegateCommand<MedicalPlanTypeDTO>(async (medicalPlanTypeDto) =>
         {
-            await GetProjectCodeList();
             SelectedItems = new ObservableCollection<PEItemCodeDTO>();
             medicalPlanTypeDto.LastReviserTxt = RegistrantList.FirstOrDefault(q => q.EmployeeJobNumber == medicalPlanTypeDto.LastReviser)?.EmployeeName;
             MedicalPlanDto = medicalPlanTypeDto;
+            await GetProjectCodeList();
             MedicalPlanName = MedicalPlanDto.MedicalPlanName;
             PinyinAbbreviation = MedicalPlanDto.PinyinAbbreviation;
             MedicalPlanDetailsDtoList = _medicalPlanClientServices.GetProductByMedicalPlanCode(medicalPlanTypeDto.MedicalPlanCode);
@@ -521,7 +521,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
         private List<PECodeDictDTO> _sexList = new List<PECodeDictDTO>();
 
         private List<DepartmentCodeDTO> _departmentCodeList;//科室信息
-        private DepartmentCodeDTO _departmentCodeDto = new DepartmentCodeDTO();//科室信息
+        private DepartmentCodeDTO _departmentCodeDto;//科室信息
 
         private string _searchMedicalPlanName;
         private string _searchProjectCodeName;
