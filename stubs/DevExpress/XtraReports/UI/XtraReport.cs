@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.XtraReports.UI.XtraReport, a renderer: CreateDocument renders the report's
 // DataSource as text lines (a record per line, "Name=Value" pairs of its public properties) and
-// ExportToPdf writes those lines to the given file.
+// ExportToPdf writes those lines to the given file; a viewer given the report (a ContentControl) shows them.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +44,18 @@ namespace DevExpress.XtraReports.UI
             var lines = new List<string> { "PdfACompatibility=" + (options?.PdfACompatibility ?? PdfACompatibility.None) };
             lines.AddRange(_document);
             File.WriteAllLines(path, lines, Encoding.UTF8);
+        }
+
+        /// <summary>
+        /// The rendered lines, which a ContentControl given the report shows as its preview.
+        /// </summary>
+        public override string ToString()
+        {
+            if (_document == null)
+            {
+                CreateDocument();
+            }
+            return string.Join(System.Environment.NewLine, _document);
         }
 
         private static string RenderRecord(object record)
