@@ -14,8 +14,9 @@
 //   stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
 // - "exact": a request field equals the record's exactly, and an empty one finds none; "none": the answer when none is found;
 // - code: a new physical-examination code, today's date and the number after the day's highest;
-// - register: a registration save, which also keeps the person's archive, the summaries and the details where the other
-//   routes read them; status: a registration's status from its summaries; prices: combination prices from the HIS prices.
+// - register: a registration save, which also keeps the person's archive, the summaries, the details and the hazard factors
+//   where the other routes read them; order: an order's charge lines kept as charges of its registration;
+//   status: a registration's status from its summaries; prices: combination prices from the HIS prices.
 // - statistics: figures computed from the stored registrations, summaries, details and charges (Statistics.cs).
 // - "ignore" names request fields that select no records (the client filters by them itself).
 using System;
@@ -98,6 +99,7 @@ namespace PEISServer
                 answer = (string)route["op"] switch
                 {
                     "write" or "register" => Write(store, route, type, body, fields),
+                    "order" => Write(store, route, type, Charges(body), fields),
                     "status" => ChangeStatus(store, route, fields),
                     "prices" => SynchronizePrices(store, route),
                     "delete" => Delete(store, route, type, body, fields),
@@ -249,6 +251,27 @@ namespace PEISServer
                     store.Upsert(type, copy);
                 }
             }
+            // the hazard factors (危害因素 codes, RiskFactors) as the person's BadrsnsDTO rows, named from the 危害因素 dictionary (WHYS)
+            var dicts = store.Collection("PECodeDictDTO").OfType<JsonObject>().ToList();
+            JsonObject Parent(JsonObject dict) => dicts.FirstOrDefault(p => DocumentStore.SameValue(DocumentStore.Find(p, "Id"), DocumentStore.Find(dict, "ParentId")));
+            Replace(store, "BadrsnsDTO", "TJBH", new List<JsonObject> { new JsonObject { ["TJBH"] = DocumentStore.Find(register, "PECode")?.DeepClone() } });
+            foreach (var code in (DocumentStore.Text(DocumentStore.Find(register, "RiskFactors")) ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                // a row's identity is its new Id: the code is set after the upsert
+                var factor = store.Upsert("BadrsnsDTO", new JsonObject { ["Id"] = 0m, ["TJBH"] = DocumentStore.Find(register, "PECode")?.DeepClone() });
+                factor["RiskFactorsCode"] = code;
+                factor["RiskFactorsName"] = DocumentStore.Find(dicts.FirstOrDefault(d => DocumentStore.Text(DocumentStore.Find(d, "DictCode")) == code
+                    && DocumentStore.Text(DocumentStore.Find(Parent(Parent(d)), "DictCode")) == "WHYS"), "DictName")?.DeepClone();
+            }
+        }
+
+        /// <summary>An order's charge lines (ChargeDetailedDtos), each with the PE code of the order's registration.</summary>
+        private static JsonArray Charges(JsonNode order)
+        {
+            var peCode = DocumentStore.Find(order as JsonObject ?? new JsonObject(), "RegisterInfoRecordDto.MedicalRegisterDto.PECode");
+            var lines = (DocumentStore.Find(order as JsonObject ?? new JsonObject(), "ChargeDetailedDtos") as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(line => line.DeepClone().AsObject()).ToList();
+            lines.ForEach(line => DocumentStore.Set(line, "PECode", peCode?.DeepClone()));
+            return new JsonArray(lines.ToArray());
         }
 
         /// <summary>

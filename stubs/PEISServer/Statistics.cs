@@ -1,8 +1,9 @@
 // Part of the PEIS web API stand-in: the statistics routes (routes.json "op":"statistics"; the method is the route's
 // last part). Each answer is computed from the stored registrations (the person's archive and the registration), their
 // summaries (组合: SettlementMark 0 open, 1 done, 2 abandoned), details (项目), charges and disease records, and from
-// the request, which selects the registrations: RegisterDate within the start and end days, the batch (UnitRecordNo;
-// asked for but empty: none), the register types (registerType, registerType2) and the PE code. An item's price is
+// the request, which selects the registrations: RegisterDate within the start and end days, the batch (UnitRecordNo, else
+// that of the registration's unit group; asked for but empty: none), the register types (registerType, registerType2: a
+// code of the DJLX dictionary), 复查 (isRecheck 1: those saved with IsRecheck 1) and the PE code. An item's price is
 // its charge's amount, else the item's unit price.
 using System;
 using System.Collections.Generic;
@@ -16,8 +17,8 @@ namespace PEISServer
 {
     public static class Statistics
     {
-        /// <summary>A registration: the person's archive and the registration record.</summary>
-        private sealed record Registration(JsonObject Archive, JsonObject Register)
+        /// <summary>A registration: the person's archive, the registration record and the saved registration (RegisterInfoDTO).</summary>
+        private sealed record Registration(JsonObject Archive, JsonObject Register, JsonObject Info)
         {
             public string PECode => Text(Register, "PECode");
         }
@@ -101,11 +102,13 @@ namespace PEISServer
             var start = Day(fields, "StartDateTime") ?? Day(fields, "startTime");
             var end = Day(fields, "EndDateTime") ?? Day(fields, "endTime");
             var batch = DocumentStore.Find(fields, "UnitRecordNo");
+            var recheck = DocumentStore.Text(fields["isRecheck"]) == "1";
             return Registrations(store).Where(r =>
             {
                 var day = Day(r.Register, "RegisterDate");
                 return (start == null || day >= start) && (end == null || day <= end)
-                    && (batch == null || !DocumentStore.IsEmpty(batch) && Text(r.Register, "UnitRecordNo") == DocumentStore.Text(batch))
+                    && (batch == null || !DocumentStore.IsEmpty(batch) && Batch(store, r) == DocumentStore.Text(batch))
+                    && (!recheck || Text(r.Info, "IsRecheck") == "1")
                     && new[] { ("registerType", "RegisterType"), ("registerType2", "RegisterType2"), ("peCode", "PECode") }
                         .All(f => string.IsNullOrWhiteSpace(DocumentStore.Text(fields[f.Item1])) || Text(r.Register, f.Item2) == DocumentStore.Text(fields[f.Item1]).Trim());
             });
@@ -118,7 +121,15 @@ namespace PEISServer
             return store.Collection("RegisterInfoDTO").OfType<JsonObject>()
                 .Select(r => (Info: r, Register: DocumentStore.Find(r, "MedicalRegisterDto") as JsonObject)).Where(r => r.Register != null)
                 .Select(r => new Registration(archives.FirstOrDefault(a => !DocumentStore.IsEmpty(DocumentStore.Find(a, "ArchiveCode")) && Text(a, "ArchiveCode") == Text(r.Register, "ArchiveCode"))
-                    ?? DocumentStore.Find(r.Info, "MedicalArchiveDto") as JsonObject ?? new JsonObject(), r.Register));
+                    ?? DocumentStore.Find(r.Info, "MedicalArchiveDto") as JsonObject ?? new JsonObject(), r.Register, r.Info));
+        }
+
+        /// <summary>The registration's batch: its own UnitRecordNo, else that of its unit group (UnitGroupDTO by unit and group number).</summary>
+        private static string Batch(DocumentStore store, Registration registration)
+        {
+            var own = Text(registration.Register, "UnitRecordNo");
+            return !string.IsNullOrWhiteSpace(own) ? own : Text(store.Collection("UnitGroupDTO").OfType<JsonObject>().FirstOrDefault(g => Text(g, "GroupNumber") != null
+                && Text(g, "GroupNumber") == Text(registration.Register, "GroupNumber") && Text(g, "UnitNumber") == Text(registration.Register, "UnitNumber")), "UnitRecordNo");
         }
 
         private static IEnumerable<JsonObject> Summaries(DocumentStore store, List<Registration> registrations)
@@ -204,7 +215,7 @@ namespace PEISServer
                 ["ArchiveCode"] = Text(g.First().Register, "ArchiveCode"),
                 ["UnitNumber"] = Text(g.First().Register, "UnitNumber"),
                 ["UnitName"] = Name(store, "UnitCodeDTO", "UnitNumber", Text(g.First().Register, "UnitNumber"), "UnitName"),
-                ["UnitRecordNo"] = Text(g.First().Register, "UnitRecordNo"),
+                ["UnitRecordNo"] = Batch(store, g.First()),
                 ["PEStatus"] = DocumentStore.Number(DocumentStore.Find(g.First().Register, "PEStatus")),
                 ["PEDate"] = DocumentStore.Find(g.First().Register, "PEDate")?.DeepClone()
             }));

@@ -117,12 +117,16 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         public async Task GroupDiseaseSituation_ItemStatisticsAndFollowUpRecords_AreComputedFromTheStore()
         {
             var registers = new PatientRegisterClientServices(_http, _log);
-            foreach (var (peCode, unitRecordNo) in new[] { ("T1", "B7"), ("T2", "B7"), ("T3", "B8") })
+            var groups = new UnitGroupClientServices(_http, _log);
+            await groups.SaveUnitGroup(new UnitGroupDTO { UnitNumber = "20003", GroupNumber = "20003001", UnitRecordNo = "B7" });
+            await groups.SaveUnitGroup(new UnitGroupDTO { UnitNumber = "20003", GroupNumber = "20003002", UnitRecordNo = "B8" });
+            foreach (var (peCode, groupNumber) in new[] { ("T1", "20003001"), ("T2", "20003001"), ("T3", "20003002") })
             {
+                // as the registration screens save a group's person: the unit and the group, no batch
                 await registers.SavePatientRegister(new RegisterInfoDTO
                 {
                     MedicalArchiveDto = new MedicalArchiveDTO { Name = "团检" + peCode },
-                    MedicalRegisterDto = new MedicalRegisterDTO { PECode = peCode, UnitNumber = "20003", UnitRecordNo = unitRecordNo, RegisterDate = DateTime.Now }
+                    MedicalRegisterDto = new MedicalRegisterDTO { PECode = peCode, UnitNumber = "20003", GroupNumber = groupNumber, RegisterDate = DateTime.Now }
                 });
             }
             var summaries = new MedicalSummaryClientServices(_http, _log);
@@ -142,9 +146,9 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             var byDept = await statistics.GetItemDeptStatisticsDtos(new RegisterInfoDTO());
             var laboratory = await statistics.GetItemsStatisticsDtos(new RegisterInfoDTO { DeptCode = "03" });
 
-            Assert.Equal(2, situation.SummaryDiseaseSituationDTO.Count);
-            Assert.NotNull(situation.DetailedDiseaseSituationDTO);
-            Assert.NotNull(situation.PieSeries);
+            Assert.Equal(new[] { ("T1", "B7"), ("T2", "B7") }, situation.SummaryDiseaseSituationDTO.Select(p => (p.PECode, p.UnitRecordNo)).OrderBy(p => p));
+            Assert.Empty(situation.DetailedDiseaseSituationDTO);
+            Assert.Empty(situation.PieSeries);
             Assert.Equal("2", byDept.Single(d => d.ItemDeptCode == "03").PeopleNumber);
             Assert.Equal("血常规", Assert.Single(laboratory).ItemsName);
             Assert.Equal("电话随访", Assert.Single(await followUps.GetFollowUpRecord("T1")).Content);

@@ -32,15 +32,17 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task OccupationalConclusions_AreSavedAndReadPerExamination_WithTheCodesOfTheirType()
+        public async Task OccupationalConclusions_AreSavedAndReadPerExamination_WithTheFactorsOfTheRegistration()
         {
             var badrsns = new BadrsnsClientServices(_http, _log);
             var results = new BadrsnsResultClientServices(_http, _log);
-            await badrsns.Save(new List<BadrsnsDTO>
+            foreach (var (peCode, factors) in new[] { ("Z1", "1001"), ("Z2", "1001,") })
             {
-                new BadrsnsDTO { Id = 1, TJBH = "Z1", RiskFactorsName = "矽尘", RiskFactorsCode = "1001" },
-                new BadrsnsDTO { Id = 2, TJBH = "Z2", RiskFactorsName = "噪声", RiskFactorsCode = "2001" }
-            });
+                // the hazard factors as 职业病登记 (codes) and 团体预约登记 (codes, each ending with a comma) save them on the registration
+                var register = Register(peCode, "职业" + peCode, CheckTypeEnum.Normal);
+                register.MedicalRegisterDto.RiskFactors = factors;
+                await new PatientRegisterClientServices(_http, _log).SavePatientRegister(register);
+            }
             await results.Save(new List<BadrsnsResultDTO>
             {
                 new BadrsnsResultDTO { Id = 11, TJBH = "Z1", ZYB_BADRSNS_ID = 1, RiskFactorsName = "矽尘", CodeType = BadrsnsResultType.禁忌.EnumToInt().ToString(), Remark = "741" },
@@ -48,10 +50,10 @@ namespace VELRINIX.PEIS.Tests.ClientServices
                 new BadrsnsResultDTO { Id = 13, TJBH = "Z2", ZYB_BADRSNS_ID = 2, RiskFactorsName = "噪声", CodeType = ((int)BadrsnsResultType.NoAbnormalityWasFound).ToString() }
             });
 
-            var factors = await badrsns.GetBadrsns("Z1");
+            var factor = Assert.Single(await badrsns.GetBadrsns("Z1"));
             var conclusions = await results.GetBadrsnsResult("Z1");
 
-            Assert.Equal("矽尘", Assert.Single(factors).RiskFactorsName);
+            Assert.Equal(("矽尘", "1001"), (factor.RiskFactorsName, factor.RiskFactorsCode));
             Assert.Equal(new[] { "12002", "12004" }, conclusions.Select(c => c.CodeType).OrderBy(c => c));
         }
 
