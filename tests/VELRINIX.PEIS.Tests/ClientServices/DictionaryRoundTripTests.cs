@@ -115,7 +115,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             Assert.Equal(new[] { "2001", "2002" }, read.Select(d => d.ItemCode).OrderBy(c => c));
             Assert.Empty(plans.GetProductByMedicalPlanCode("P09"));
-            Assert.Equal(2, plans.GetProductByMedicalPlanCode("P01").Count);
+            Assert.Equal(2, plans.GetProductByMedicalPlanCode("01").Count);
             Assert.Contains(plans.GetMedicalPlanList(), p => p.MedicalPlanCode == "P09");
         }
 
