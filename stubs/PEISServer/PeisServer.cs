@@ -8,7 +8,9 @@
 //   value of a field, "last" answers the last stored first;
 // - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
 //   matching records ("add" adds to number fields), "replace" first removes the stored records whose field has an item's
-//   value (a saved set replaces the stored one); - delete: the matching records are removed;
+//   value (a saved set replaces the stored one); - delete: the matching records are removed (a body's records by their
+//   identity; a request that selects nothing removes none), "with" also the records of the types it names that have a
+//   removed record's PE code;
 // - "by" selects the records by the request fields it names, under the records' field names ({"workUnit":"UnitNumber"}),
 //   "where" adds fixed fields that the records must hold; "each" answers for each record of a list body the
 //   stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
@@ -323,12 +325,16 @@ namespace PEISServer
             }
             var removed = records.OfType<JsonObject>()
                 .Where(r => items.Count > 0
-                    ? items.Any(item => DocumentStore.Identity(item, type).Count > 0 ? DocumentStore.SameIdentity(r, item, type) : Matches(r, item, false))
-                    : fields.Count > 0 && Matches(r, fields, (bool?)route["exact"] == true))
+                    ? items.Any(item => DocumentStore.SameIdentity(r, item, type))
+                    : fields.Any(f => !DocumentStore.IsEmpty(f.Value)) && Matches(r, fields, (bool?)route["exact"] == true))
                 .ToList();
             foreach (var record in removed)
             {
                 records.Remove(record);
+                foreach (var part in (route["with"] as JsonArray ?? new JsonArray()).Select(p => (string)p))
+                {
+                    Replace(store, part, "PECode", new List<JsonObject> { Flatten(record) });
+                }
             }
             store.Save();
             return Answer(route, new List<JsonNode>(), removed.Count, removed.Count > 0);

@@ -3,13 +3,18 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELRINIX.Infrastructure.Common.Http;
 using VELRINIX.Infrastructure.Common.NLog;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.EFrom;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HR;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.MedicalArchive;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.DTO;
+using VELRINIX.PEIS.DTO.BookingSystem.Charge;
+using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.OccupationalDiseases;
@@ -20,7 +25,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 {
     /// <summary>
     /// The rules of the web API stand-in's store that the screens rest on, through the client services:
-    /// record identity, a registration's parts, the next PE code, a saved set, and the writes that move a registration.
+    /// record identity, a registration's parts, the next PE code, a saved set, the writes that move a registration, and a delete that selects nothing.
     /// </summary>
     [Collection("AppSettings")]
     public class StoreRulesTests : IClassFixture<ServerFixture>
@@ -80,15 +85,37 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         public async Task PECode_FollowsTheHighestOfTheDay_AfterADeletion()
         {
             var registers = new PatientRegisterClientServices(_http, _log);
+            var charges = new ChargeDetailedClientServices(_http, _log);
             var first = registers.GeneratePECode();
             await registers.SavePatientRegister(Registration(first, "王一"));
             var second = registers.GeneratePECode();
-            await registers.SavePatientRegister(Registration(second, "王二"));
+            await registers.SavePatientRegister(Registration(second, "王二", "2001"));
+            await charges.SaveChargeDetaileds(new List<ChargeDetailedDTO> { new ChargeDetailedDTO { PECode = second, ItemCode = "2001" } });
+
+            // the day's last code deleted: the next person gets it again, without the deleted person's charges
+            await registers.DeleteByPECode(second);
+            var next = registers.GeneratePECode();
+            await registers.SavePatientRegister(Registration(next, "王三"));
             await registers.DeleteByPECode(first);
 
-            var third = registers.GeneratePECode();
+            Assert.Equal(second, next);
+            Assert.Empty(await charges.GetChargeDetaileds(next));
+            Assert.True(string.CompareOrdinal(registers.GeneratePECode(), next) > 0);
+        }
 
-            Assert.True(string.CompareOrdinal(third, second) > 0);
+        [Fact]
+        public async Task ADeleteThatSelectsNothing_RemovesNothing()
+        {
+            var employees = new EmployeeClientServices(_http, _log);
+            var templates = new EFormTemplateClientServices(_http, _log);
+            await templates.SaveTemplate(new EFormTemplateDTO { Name = "问卷" });
+
+            // 员工维护's 删除 with the job number cleared; 模板's 删除 with the blank record that 新增 leaves
+            await employees.DelEmployeeDto("");
+            await templates.DelTemplate(new EFormTemplateDTO());
+
+            Assert.Contains(await employees.GetEmployee(), e => e.EmployeeJobNumber == "1");
+            Assert.Single(await templates.GetTemplateList());
         }
 
         [Fact]
