@@ -3,21 +3,22 @@
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
 //   start…/end… bound the records' dates, display texts "…Txt" that the DTOs compute are no condition);
-//   "from" reads another record type, "pick" answers a nested record,
+//   "from" reads another record type, "pick" answers a nested record (a list of them: their fields),
 //   "fields" adds answer fields taken from other fields or from a linked record, "distinct" keeps one record per
 //   value of a field, "last" answers the last stored first;
-// - write: the body's records are upserted (new records get an Id), without a body "set" sets fields of the
-//   matching records ("add" adds to number fields), "replace" first removes the stored records whose field has an item's
-//   value (a saved set replaces the stored one); - delete: the matching records are removed (a body's records by their
-//   identity; a request that selects nothing removes none), "with" also the records of the types it names that have a
-//   removed record's PE code;
+// - write: the body's records are upserted (new records get an Id), "set" sets fields of the body's records, without a
+//   body of the matching records ("add" adds to number fields), "replace" first removes the stored records whose field
+//   has an item's value (a saved set replaces the stored one); - delete: the matching records are removed (a body's
+//   records by their identity; a request that selects nothing removes none), "with" also the records of the types it
+//   names that have a removed record's PE code;
 // - "by" selects the records by the request fields it names, under the records' field names ({"workUnit":"UnitNumber"}),
-//   "where" adds fixed fields that the records must hold; "each" answers for each record of a list body the
-//   stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
+//   "where" adds fixed fields that the records must hold (a list: those of one of its records); "each" answers for each
+//   record of a list body the stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
 // - "exact": a request field equals the record's exactly, and an empty one finds none; "none": the answer when none is found;
 // - code: a new physical-examination code, today's date and the number after the day's highest;
 // - register: a registration save, which also keeps the person's archive, the summaries and the details where the other
-//   routes read them; status: a registration's status from its summaries; prices: combination prices from the HIS prices.
+//   routes read them, and its chosen items as a list; status: a registration's status from its summaries; prices: combination
+//   prices from the HIS prices.
 // - statistics: figures computed from the stored registrations, summaries, details and charges (Statistics.cs).
 // - "ignore" names request fields that select no records (the client filters by them itself).
 using System;
@@ -144,8 +145,8 @@ namespace PEISServer
         {
             var exact = (bool?)route["exact"] == true;
             var records = store.Collection((string)route["from"] ?? type).OfType<JsonObject>()
-                .Where(r => Matches(r, fields, exact) && (route["where"] is not JsonObject where || Matches(r, where, true)))
-                .Select(r => route["pick"] != null ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r) : r)
+                .Where(r => Matches(r, fields, exact) && (route["where"] is not JsonNode where || (where as JsonArray ?? new JsonArray(where.DeepClone())).OfType<JsonObject>().Any(w => Matches(r, w, true))))
+                .Select(r => route["pick"] is JsonValue ? DocumentStore.Find(r, (string)route["pick"]) : route["from"] != null ? Flatten(r, route["pick"] as JsonArray) : r)
                 .Where(r => r != null).Select(r => r.DeepClone()).ToList();
             if (route["fields"] is JsonObject names)
             {
@@ -200,6 +201,10 @@ namespace PEISServer
                 store.Save();
                 return Answer(route, new List<JsonNode>(), matched.Count, matched.Count > 0);
             }
+            foreach (var pair in route["set"] as JsonObject ?? new JsonObject())
+            {
+                items.ForEach(item => DocumentStore.Set(item, pair.Key, pair.Value?.DeepClone()));
+            }
             if (route["pick"] != null)
             {
                 return WriteNested(store, route, type, items);
@@ -231,11 +236,16 @@ namespace PEISServer
 
         /// <summary>
         /// The parts of a registration that the other routes read: the person's archive (a new one gets an archive code, which
-        /// the registration takes too), and the summaries (组合) and details (项目), which replace those of its PE code.
+        /// the registration takes too), and the summaries (组合) and details (项目), which replace those of its PE code;
+        /// the registration keeps its chosen items (SelectedProjectCodes) as a list, empty when only a package was picked.
         /// </summary>
         private static void Register(DocumentStore store, JsonObject item)
         {
             var register = (JsonObject)DocumentStore.Find(item, "MedicalRegisterDto");
+            if (DocumentStore.Find(item, "SelectedProjectCodes") is not JsonArray)
+            {
+                DocumentStore.Set(item, "SelectedProjectCodes", new JsonArray());
+            }
             if (DocumentStore.Find(item, "MedicalArchiveDto") is JsonObject archive)
             {
                 DocumentStore.Set(archive, "ArchiveCode", DocumentStore.Find(store.Upsert("MedicalArchiveDTO", (JsonObject)archive.DeepClone()), "ArchiveCode").DeepClone());
@@ -404,11 +414,14 @@ namespace PEISServer
             return linked == null ? null : DocumentStore.Find(linked, at[0][(dot + 1)..]);
         }
 
-        /// <summary>The record's fields with those of its nested records, for an answer of another record type.</summary>
-        private static JsonObject Flatten(JsonObject record)
+        /// <summary>The record's fields with those of its nested records (or only of the nested records that "pick" lists), for an answer of another record type.</summary>
+        private static JsonObject Flatten(JsonObject record, JsonArray picked = null)
         {
             var flat = new JsonObject();
-            AddFields(flat, record);
+            foreach (var part in picked?.Select(p => DocumentStore.Find(record, (string)p)).OfType<JsonObject>() ?? new[] { record })
+            {
+                AddFields(flat, part);
+            }
             return flat;
         }
 
