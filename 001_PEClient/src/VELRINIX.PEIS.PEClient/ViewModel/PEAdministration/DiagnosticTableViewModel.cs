@@ -101,7 +101,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             var automaticDiagnosisRetrieval = AutomaticDiagnosisRetrievalDtos?.FirstOrDefault(q => q.AutoNumbering == automaticNumber);
             return automaticDiagnosisRetrieval == null
                 ? null
-                : MedicalAdvices?.FirstOrDefault(q => q.Name == automaticDiagnosisRetrieval.Name);
+                : string.IsNullOrEmpty(automaticDiagnosisRetrieval.BasicNumber)
+                    ? MedicalAdvices?.FirstOrDefault(q => q.Name == automaticDiagnosisRetrieval.Name)
+                    : MedicalAdvices?.FirstOrDefault(q => q.Number.ToString() == automaticDiagnosisRetrieval.BasicNumber);
         }
 
         #endregion

@@ -200,7 +200,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                                                                          new DelegateCommand(
                                                                              async () =>
                                                                              {
-                                                                                 if (AutomaticDiagnosisStatisticsDto !=
+                                                                                 if (AutomaticDiagnosisRetrievalDto !=
                                                                                      null)
                                                                                  {
                                                                                      
