@@ -86,7 +86,7 @@ namespace VELRINIX.PEIS.PEClient.Reference
             else if (!String.IsNullOrEmpty(value) && value.ToLower().Contains("×10^"))
             {
                 double tmpValue3;
-                if (double.TryParse(value.Remove(value.ToLower().IndexOf('×'), 5) + "E+" + value.Remove(0, value.IndexOf('^') + 1), out tmpValue3))
+                if (double.TryParse(value.Remove(value.ToLower().IndexOf('×')) + "E+" + value.Remove(0, value.IndexOf('^') + 1), out tmpValue3))
                 {
                     value2 = (decimal)tmpValue3;
                 }
@@ -114,7 +114,7 @@ namespace VELRINIX.PEIS.PEClient.Reference
                         string tmpPosKeyStr = itemRef.itm_pos_key.Replace("<=", "").Replace("<", "");
                         if (decimal.TryParse(tmpPosKeyStr, out tmpValue))
                         {
-                            itemRefPosKey = tmpValue;
+                            itemRefPosKey = tmpValue + 0.000000000001M;
                             if (!itemRef.itm_pos_key.Contains("<="))
                             {
                                 itemRefPosKey = itemRefPosKey - 0.000000000001M;
@@ -152,7 +152,7 @@ namespace VELRINIX.PEIS.PEClient.Reference
                         string tmpPosKeyStr = itemRef.itm_pos_key.Replace(">=", "").Replace(">", "");
                         if (decimal.TryParse(tmpPosKeyStr, out tmpValue))
                         {
-                            itemRefCriKey = tmpValue;
+                            itemRefCriKey = tmpValue - 0.000000000001M;
                             if (!itemRef.itm_pos_key.Contains(">="))
                             {
                                 itemRefCriKey = itemRefCriKey + 0.000000000001M;

@@ -44,7 +44,7 @@ namespace VELRINIX.Infrastructure.Common.Calculate
         }
 
         /// <summary>
-        /// 把 C# 风格的运算符（&amp;&amp; || != ==）换成表达式引擎的写法，单引号内的文字不动
+        /// 把 C# 风格的运算符（&amp;&amp; || != ==）及 ＞ ＜ ≤ ≥ ＝ 换成表达式引擎的写法，单引号内的文字不动
         /// </summary>
         private static string NormalizeOperators(string expression)
         {
@@ -80,6 +80,11 @@ namespace VELRINIX.Infrastructure.Common.Calculate
                 {
                     builder.Append('=');
                     i++;
+                    continue;
+                }
+                else if (!inQuote && "＞＜≤≥＝".IndexOf(c) >= 0)
+                {
+                    builder.Append(new[] { ">", "<", "<=", ">=", "=" }["＞＜≤≥＝".IndexOf(c)]);
                     continue;
                 }
                 builder.Append(c);
