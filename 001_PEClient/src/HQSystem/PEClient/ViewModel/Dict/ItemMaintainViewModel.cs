@@ -194,7 +194,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                                 _medicalPlanClientServices.GetAllProjectCodeDtoList().Where(q =>
                                     q.Combination == "1" &&
                                     q.DepartmentCode?.Trim() == DepartmentCodeDto.DeptCode.Trim() &&
-                                    q.ItemNumber != ProjectCodeDto.ItemNumber)
+                                    q.ItemNumber != projectCode.ItemNumber)
                                     .ToList());
 
                             ProjectCodeDtoListKeep = ProjectCodeDtoList;

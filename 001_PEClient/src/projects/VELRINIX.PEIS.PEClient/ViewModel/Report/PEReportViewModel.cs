@@ -145,7 +145,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                             registerInfoSearchDtoList.Where(q => q.Sex == Sex.ToInt()));
 
                 if (RegisterInfoSearchDto.MedicalRegisterDto.UnitNumber != null &&
-                    RegisterInfoSearchDto.MedicalRegisterDto.UnitNumber != "")
+                    RegisterInfoSearchDto.MedicalRegisterDto.UnitNumber.Trim() != "")
                 {
                     registerInfoSearchDtoList =
                         new ObservableCollection<RegisterInfoSearchDTO>(registerInfoSearchDtoList.Where(q => q.UnitNumber != null));
