@@ -743,7 +743,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         private void Recheck()
         {
-            RegisterInfoRecordDto.IsRecheck = 1;
         }
         /// <summary>
         /// 单位名称
