@@ -351,9 +351,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 string printer = ConfigurationManager.AppSettings["Printer"];
                 pr.Print(printer);
                 RegisterInfoRecordDto.MedicalRegisterDto.PEDate = DateTime.Now;
-                await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
                 RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
                 await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
+                await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
             }
             catch (Exception ex)
             {

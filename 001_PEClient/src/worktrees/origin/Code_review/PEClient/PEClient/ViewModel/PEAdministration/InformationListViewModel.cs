@@ -207,9 +207,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 var printer = ConfigurationManager.AppSettings["Printer"];
                 pReport.Print(printer);
                 RegisterInfoRecordDto.MedicalRegisterDto.PEDate = DateTime.Now;
-                await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
                 RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
                 await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
+                await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
 
             }
             catch (Exception)
