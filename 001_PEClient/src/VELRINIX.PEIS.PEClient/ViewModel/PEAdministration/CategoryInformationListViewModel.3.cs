@@ -30,6 +30,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             UnitDeptCodeList = await _unitDeptCodeClientServices.GetUnitDeptCode(UnitNumber);
             var a = RegisterInfoRecordDto.MapTo<RegisterInfoDTO>();
             a.MedicalRegisterDto.Department = null;
+            a.MedicalRegisterDto.DepartmentCode = null;
             RegisterInfoRecordDto = a;
         }
 

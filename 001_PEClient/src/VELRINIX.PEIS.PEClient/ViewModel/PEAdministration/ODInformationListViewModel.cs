@@ -270,6 +270,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             UnitDeptCodeList = await _unitDeptCodeClientServices.GetUnitDeptCode(UnitNumber);
             var registerInfoSearchDtoNew = RegisterInfoRecordDto.MapTo<RegisterInfoDTO>();
             registerInfoSearchDtoNew.MedicalRegisterDto.Department = null;
+            registerInfoSearchDtoNew.MedicalRegisterDto.DepartmentCode = null;
             RegisterInfoRecordDto = registerInfoSearchDtoNew;
         }
 

@@ -368,6 +368,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             UnitDeptCodeList = await _unitDeptCodeClientServices.GetUnitDeptCode(UnitNumber);
             var model = RegisterInfoRecordDto.MapTo<RegisterInfoDTO>();//解决reg不刷新问题
             model.MedicalRegisterDto.Department = null;
+            model.MedicalRegisterDto.DepartmentCode = null;
             RegisterInfoRecordDto = model;
         }
 
