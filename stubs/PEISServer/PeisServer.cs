@@ -3,9 +3,9 @@
 // each answer is computed from the document store and the request:
 // - query: the records whose fields equal the request's fields (names ending in "Name" match by part,
 //   start…/end… bound the records' dates, display texts "…Txt" that the DTOs compute are no condition);
-//   "from" reads another record type, "pick" answers a nested record (a list of them: their fields),
-//   "fields" adds answer fields taken from other fields or from a linked record, "distinct" keeps one record per
-//   value of a field, "last" answers the last stored first;
+//   "from" reads another record type, "pick" answers a nested record (a list of them: their fields, the first one's where
+//   two have one), "fields" adds answer fields taken from other fields or from a linked record, "distinct" keeps one record
+//   per value of a field, "last" answers the last stored first;
 // - write: the body's records are upserted (new records get an Id), "set" sets fields of the body's records, without a
 //   body of the matching records ("add" adds to number fields), "replace" first removes the stored records whose field
 //   has an item's value (a saved set replaces the stored one); - delete: the matching records are removed (a body's
@@ -16,9 +16,10 @@
 //   record of a list body the stored record whose field equals the item's; a delete with "codes" takes a body of codes of that field;
 // - "exact": a request field equals the record's exactly, and an empty one finds none; "none": the answer when none is found;
 // - code: a new physical-examination code, today's date and the number after the day's highest;
-// - register: a registration save, which also keeps the person's archive, the summaries, the details and the hazard factors
-//   where the other routes read them, and its chosen items as a list; order: an order's charge lines kept as charges of
-//   its registration; status: a registration's status from its summaries; prices: combination prices from the HIS prices.
+// - register: a registration save, which also keeps the person's archive, the summaries, the details, the hazard factors
+//   and the 复查 (MedicalRegisterExtendDTO) where the other routes read them, and its chosen items as a list; order: an
+//   order's charge lines kept as charges of its registration; status: a registration's status from its summaries;
+//   prices: combination prices from the HIS prices.
 // - statistics: figures computed from the stored registrations, summaries, details and charges (Statistics.cs).
 // - "ignore" names request fields that select no records (the client filters by them itself).
 using System;
@@ -274,6 +275,11 @@ namespace PEISServer
                 factor["RiskFactorsName"] = DocumentStore.Find(dicts.FirstOrDefault(d => DocumentStore.Text(DocumentStore.Find(d, "DictCode")) == code
                     && DocumentStore.Text(DocumentStore.Find(Parent(Parent(d)), "DictCode")) == "WHYS"), "DictName")?.DeepClone();
             }
+            // 复查 (IsRecheck, RecheckPECode) as the registration's MedicalRegisterExtendDTO, its other fields kept
+            var extend = store.Collection("MedicalRegisterExtendDTO").OfType<JsonObject>().FirstOrDefault(e => DocumentStore.SameValue(DocumentStore.Find(e, "PECode"), DocumentStore.Find(register, "PECode")))
+                ?? store.Upsert("MedicalRegisterExtendDTO", new JsonObject { ["id"] = 0m, ["PECode"] = DocumentStore.Find(register, "PECode")?.DeepClone() });
+            extend["IsReexamination"] = DocumentStore.Text(DocumentStore.Find(item, "IsRecheck"));
+            extend["OriginalPECode"] = DocumentStore.Find(item, "RecheckPECode")?.DeepClone();
         }
 
         /// <summary>An order's charge lines (ChargeDetailedDtos), each with the PE code of the order's registration.</summary>
@@ -419,7 +425,7 @@ namespace PEISServer
 
         /// <summary>
         /// An answer field: another field of the record ("CreateDate"), or a field of the record of another collection
-        /// that one of its fields points at ("EFormTemplateDTO.Name@TemplateId" by its Id, "RegisterInfoDTO.MedicalArchiveDto.Name@CertificatesNo=MedicalArchiveDto.IdCardNo").
+        /// that one of its fields points at ("EFormTemplateDTO.Name@TemplateId" by its Id, "RegisterInfoDTO.MedicalArchiveDto.Name@CertificatesNo=MedicalArchiveDto.CertificatesNo").
         /// </summary>
         private static JsonNode Lookup(DocumentStore store, JsonObject record, string source)
         {

@@ -1,6 +1,7 @@
 // Part of the PEIS web API stand-in: the statistics routes (routes.json "op":"statistics"; the method is the route's
 // last part). Each answer is computed from the stored registrations (the person's archive and the registration), their
-// summaries (组合: SettlementMark 0 open, 1 done, 2 abandoned), details (项目), charges and disease records, and from
+// summaries (组合: SettlementMark 0 open, 1 done, 2 abandoned), details (项目, a result that is one of the item's 常见结果 with a
+// disease code: a disease of the person) and charges, and from
 // the request, which selects the registrations: RegisterDate within the start and end days, the batch (UnitRecordNo, else
 // that of the registration's unit group; asked for but empty: none), the register types (registerType, registerType2: a
 // code of the DJLX dictionary), 复查 (isRecheck 1: those saved with IsRecheck 1) and the PE code. An item's price is
@@ -219,8 +220,11 @@ namespace PEISServer
                 ["PEStatus"] = DocumentStore.Number(DocumentStore.Find(g.First().Register, "PEStatus")),
                 ["PEDate"] = DocumentStore.Find(g.First().Register, "PEDate")?.DeepClone()
             }));
-            var diseases = store.Collection("DiseaseSituationDTO").OfType<JsonObject>()
-                .Where(d => people.ContainsKey(Text(d, "PECode") ?? "") && Text(d, "IsDel") != "1")
+            // a person's diseases: each detail whose result is one of its item's 常见结果 (ProjectResultsDTO) that has a disease code
+            var results = store.Collection("ProjectResultsDTO").OfType<JsonObject>().Where(p => !string.IsNullOrWhiteSpace(Text(p, "DiseaseCode"))).ToList();
+            var diseases = store.Collection("MedicalRecordDetailDTO").OfType<JsonObject>().Where(d => people.ContainsKey(Text(d, "PECode") ?? "") && Text(d, "Result") != null)
+                .SelectMany(d => results.Where(p => Text(p, "ProjectNumber") == Text(d, "ProjectNumber") && Text(p, "Result") == Text(d, "Result"))
+                    .Select(p => new JsonObject { ["PECode"] = Text(d, "PECode"), ["ComboCode"] = Text(d, "CombinationCode"), ["DiseaseCode"] = Text(p, "DiseaseCode") }))
                 .Select(d =>
                 {
                     var row = people[Text(d, "PECode")].DeepClone().AsObject();

@@ -9,6 +9,7 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.BookingSystem;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.MedicalArchive;
+using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PatientRegister;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.DTO;
@@ -54,6 +55,8 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             var relations = new PEItemGroupRelaClientServices(_http, _log).GetAllCombinationDetails();
             var register = new RegisterInfoDTO
             {
+                IsRecheck = 1,
+                RecheckPECode = "202601010001",
                 MedicalArchiveDto = new MedicalArchiveDTO { Name = "陈小红", CertificatesType = "01", CertificatesNo = "350203198506010021", Sex = 2, ContactNumber = "13800000000" },
                 MedicalRegisterDto = new MedicalRegisterDTO { PECode = peCode, RegisterDate = DateTime.Now, PEDate = DateTime.Now, UnitNumber = "99999", RegisterType = RegisterTypeEnum.进入医检.EnumToInt() },
                 MedicalPlanTypeDto = plan,
@@ -78,6 +81,8 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.True((await registers.SavePatientRegister(register)).Success);
             var saved = await registers.GetMedicalRegisterByIdPECode(peCode);
             Assert.Equal("陈小红", (await archives.GetMedicalArchiveByIdArchiveCode(saved.ArchiveCode)).Name);
+            var extend = await new MedicalRegisterExtendClientServices(_http, _log).GetMedicalRegisterExtend(peCode);
+            Assert.Equal(("1", "202601010001"), (extend.IsReexamination, extend.OriginalPECode));
 
             // 集中管理: the day's list, then a double-click on the person (DetailedAsync)
             var day = new RegisterInfoDTO { MedicalArchiveDto = new MedicalArchiveDTO(), MedicalRegisterDto = new MedicalRegisterDTO(), StartDateTime = DateTime.Today, EndDateTime = DateTime.Today.AddDays(1).AddSeconds(-1) };

@@ -14,6 +14,7 @@ using VELRINIX.PEIS.Core.Entities.TJ.Unit;
 using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
+using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.FollowUp;
 using VELRINIX.PEIS.Tests.Support;
 using Xunit;
@@ -43,7 +44,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             var records = new EFromAnswerRecordClientServices(_http, _log);
             await new PatientRegisterClientServices(_http, _log).SavePatientRegister(new RegisterInfoDTO
             {
-                MedicalArchiveDto = new MedicalArchiveDTO { Name = "王五", IdCardNo = "350203199001010011" },
+                MedicalArchiveDto = new MedicalArchiveDTO { Name = "王五", CertificatesNo = "350203199001010011" },
                 MedicalRegisterDto = new MedicalRegisterDTO { PECode = "E1", RegisterDate = DateTime.Now }
             });
             var templateId = (await templates.SaveTemplate(new EFormTemplateDTO { Name = "健康问卷" })).Data.ToString();
@@ -133,6 +134,9 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = "T1", CombinationNumber = "2001", CombinationName = "一般检查", DepartmentCode = "01" });
             await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = "T1", CombinationNumber = "2002", CombinationName = "血常规", DepartmentCode = "03" });
             await summaries.SaveMedicalSummaryDto(new MedicalSummaryDTO { PECode = "T2", CombinationNumber = "2002", CombinationName = "血常规", DepartmentCode = "03" });
+            // T1's 血红蛋白 result is one of the item's 常见结果, with a disease code
+            await new ProjectResultsClientServices(_http, _log).SaveProjectResult(new ProjectResultsDTO { ProjectNumber = "1003", Result = "偏低", DiseaseCode = "1" });
+            await new MedicalRecordDetailClientServices(_http, _log).UpdateMedicalRecordDetail(new List<MedicalRecordDetailDTO> { new MedicalRecordDetailDTO { PECode = "T1", ProjectNumber = "1003", CombinationCode = "2002", Result = "偏低" } });
             var followUps = new FollowUpRecordClientServices(_http, _log);
             await followUps.SaveFollowUpRecord(new FollowUpRecordDTO { PECode = "T1", Content = "电话随访", FollowUpDate = DateTime.Now, RegisterDate = DateTime.Now, Registrant = "管理员" });
 
@@ -147,8 +151,8 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             var laboratory = await statistics.GetItemsStatisticsDtos(new RegisterInfoDTO { DeptCode = "03" });
 
             Assert.Equal(new[] { ("T1", "B7"), ("T2", "B7") }, situation.SummaryDiseaseSituationDTO.Select(p => (p.PECode, p.UnitRecordNo)).OrderBy(p => p));
-            Assert.Empty(situation.DetailedDiseaseSituationDTO);
-            Assert.Empty(situation.PieSeries);
+            Assert.Equal(("T1", "1"), (Assert.Single(situation.DetailedDiseaseSituationDTO).PECode, situation.DetailedDiseaseSituationDTO[0].DiseaseCode));
+            Assert.Equal("1", Assert.Single(situation.PieSeries).DiseaseCode);
             Assert.Equal("2", byDept.Single(d => d.ItemDeptCode == "03").PeopleNumber);
             Assert.Equal("血常规", Assert.Single(laboratory).ItemsName);
             Assert.Equal("电话随访", Assert.Single(await followUps.GetFollowUpRecord("T1")).Content);

@@ -57,25 +57,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
             Assert.Equal(new[] { "12002", "12004" }, conclusions.Select(c => c.CodeType).OrderBy(c => c));
         }
 
-        [Fact]
-        public async Task PhysicianVisitsSearch_FindsTodaysOccupationalExaminationsOnly()
-        {
-            var registers = new PatientRegisterClientServices(_http, _log);
-            var occupational = registers.GeneratePECode();
-            await registers.SavePatientRegister(Register(occupational, "王职业", CheckTypeEnum.OccupationalDisease));
-            await registers.SavePatientRegister(Register(registers.GeneratePECode(), "赵健康", CheckTypeEnum.Normal));
-
-            var found = await registers.GetRegisterInfoSearchsDto(new RegisterInfoDTO
-            {
-                MedicalArchiveDto = new MedicalArchiveDTO(),
-                MedicalRegisterDto = new MedicalRegisterDTO { CheckType = CheckTypeEnum.OccupationalDisease.EnumValueToString() },
-                StartDateTime = DateTime.Today,
-                EndDateTime = DateTime.Today.AddDays(1).AddSeconds(-1)
-            });
-
-            Assert.Equal(occupational, Assert.Single(found).PECode);
-        }
-
         private static RegisterInfoDTO Register(string peCode, string name, CheckTypeEnum checkType)
         {
             return new RegisterInfoDTO

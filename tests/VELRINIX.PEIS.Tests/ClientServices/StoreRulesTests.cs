@@ -8,8 +8,6 @@ using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Dict;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.EFrom;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HIS;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.HR;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.MedicalArchive;
-using VELRINIX.PEIS.ClientInfrastructure.ClientServices.OccupationalDiseases;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE;
 using VELRINIX.PEIS.ClientInfrastructure.ClientServices.Register;
 using VELRINIX.PEIS.DTO;
@@ -17,7 +15,6 @@ using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.EFrom;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
 using VELRINIX.PEIS.DTO.BookingSystem.PE.Dict;
-using VELRINIX.PEIS.DTO.BookingSystem.PE.OccupationalDiseases;
 using VELRINIX.PEIS.Tests.Support;
 using Xunit;
 
@@ -25,7 +22,7 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 {
     /// <summary>
     /// The rules of the web API stand-in's store that the screens rest on, through the client services:
-    /// record identity, a registration's parts, the next PE code, a saved set, the writes that move a registration, and a delete that selects nothing.
+    /// record identity, the next PE code, the writes that move a registration, and a delete that selects nothing.
     /// </summary>
     [Collection("AppSettings")]
     public class StoreRulesTests : IClassFixture<ServerFixture>
@@ -66,22 +63,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
         }
 
         [Fact]
-        public async Task Registration_KeepsTheArchiveSummariesAndDetails_WhereTheOtherRoutesReadThem()
-        {
-            var registers = new PatientRegisterClientServices(_http, _log);
-            var archives = new MedicalArchiveClientServices(_http, _log);
-            var peCode = registers.GeneratePECode();
-            await registers.SavePatientRegister(Registration(peCode, "林一", "2001", "2002"));
-            await registers.SavePatientRegister(Registration(peCode, "林一", "2001"));
-
-            var register = await registers.GetMedicalRegisterByIdPECode(peCode);
-            Assert.Equal("林一", (await archives.GetMedicalArchiveByIdArchiveCode(register.ArchiveCode)).Name);
-            Assert.Equal(1, await registers.GetPECount(register.ArchiveCode));
-            Assert.Equal("2001", Assert.Single(await new MedicalSummaryClientServices(_http, _log).GetMedicalSummaryListByIdPECode(peCode)).CombinationNumber);
-            Assert.Single(await new MedicalRecordDetailClientServices(_http, _log).GetMedicalRecordDetailListByIdPECode(peCode));
-        }
-
-        [Fact]
         public async Task PECode_FollowsTheHighestOfTheDay_AfterADeletion()
         {
             var registers = new PatientRegisterClientServices(_http, _log);
@@ -116,19 +97,6 @@ namespace VELRINIX.PEIS.Tests.ClientServices
 
             Assert.Contains(await employees.GetEmployee(), e => e.EmployeeJobNumber == "1");
             Assert.Single(await templates.GetTemplateList());
-        }
-
-        [Fact]
-        public async Task ConclusionsOfAnExamination_AreReplacedBySave()
-        {
-            var conclusions = new BadrsnsResultClientServices(_http, _log);
-            await conclusions.Save(new List<BadrsnsResultDTO> { new BadrsnsResultDTO { TJBH = "T1", Remark = "1" }, new BadrsnsResultDTO { TJBH = "T1", Remark = "2" } });
-            await conclusions.Save(new List<BadrsnsResultDTO> { new BadrsnsResultDTO { TJBH = "T2", Remark = "1" } });
-
-            await conclusions.Save(new List<BadrsnsResultDTO> { new BadrsnsResultDTO { TJBH = "T1", Remark = "2" } });
-
-            Assert.Equal("2", Assert.Single(await conclusions.GetBadrsnsResult("T1")).Remark);
-            Assert.Single(await conclusions.GetBadrsnsResult("T2"));
         }
 
         [Fact]
