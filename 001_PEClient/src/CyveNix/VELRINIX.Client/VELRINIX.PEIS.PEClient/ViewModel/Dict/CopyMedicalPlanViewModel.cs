@@ -93,6 +93,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                 return _allSelectCmd ?? (_allSelectCmd = new DelegateCommand<CheckBox>(
                        async (check) =>
                        {
+                           if (PEItemCodeDtos == null) return;
                            var seleData = new ObservableCollection<PEItemCodeDTO>(PEItemCodeDtos);
 
                            foreach (var data in seleData)
