@@ -119,7 +119,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.EFrom
                             };
                             templateRelationList.Add(efromTemplateRelation);
                         }
-                        _eformTemplateRelationClientServices.SaveEFromTemplateRelationList(templateRelationList);
+                        await _eformTemplateRelationClientServices.SaveEFromTemplateRelationList(templateRelationList);
 
 
                         Application.Current.Dispatcher.Invoke(() =>
