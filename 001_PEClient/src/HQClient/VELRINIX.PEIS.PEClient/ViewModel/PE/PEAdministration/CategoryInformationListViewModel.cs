@@ -274,7 +274,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 var ww = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
                                 if (ww != null)
                                 {
-                                    AllMoney += ww.UnitPrice;
                                     ww.IsChecked = true;
                                 }
 
