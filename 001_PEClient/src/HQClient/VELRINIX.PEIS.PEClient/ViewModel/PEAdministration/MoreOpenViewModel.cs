@@ -140,7 +140,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         RegisterInfoRecordDto = register;
                         Birthday = DateTime.Now;
                         SexSelected = true;
-                        GetAllUnitGroup("10077");
+                        await Application.Current.Dispatcher.InvokeAsync(() => GetAllUnitGroup("10077")).Task.Unwrap();
                         //单位数据
                         var unitCodeList = await _unitClientServices.GetAllUnitCodes();
                         UnitCodeList = unitCodeList.Where(q => q.UnitNumber != "99999").ToList();//批量开单
@@ -153,6 +153,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     }
                     catch (Exception ex)
                     {
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            NotificationExtensions.WarningNotificationWindow("提示", ex.Message);
+                        });
                     }
                 });
                 mainvm.WaitIndicator(false, "数据加载中");
@@ -706,8 +710,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     process.StartInfo.Arguments = "Bar;TJ;" + item.MedicalRegisterDto.PECode + ";" + LoginUserInstanceModel.UserName + ";" + LoginUserInstanceModel.UserCode + ";";
                     process.Start();
                 }
-                else if (process.HasExited)
+                else
                 {
+                    process.WaitForExit();
                     process.StartInfo.CreateNoWindow = true;
                     process.StartInfo.Arguments = "Bar;TJ;" + item.MedicalRegisterDto.PECode + ";" + LoginUserInstanceModel.UserName + ";" + LoginUserInstanceModel.UserCode + ";";
                     process.Start();
@@ -816,6 +821,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     await ShowProgressBarView();//进度条
                 }
                 #endregion
+                int failedCount = 0;
                 for (int i = 1; i <= Number; i++)
                 {
                     #region 开单
@@ -895,6 +901,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         ShowProgressBarView();//进度条
                         RegisterInfoRecordDtos.Add(registerInfoRecord);
                     }
+                    else
+                    {
+                        failedCount++;
+                    }
                     #endregion
                     #endregion 
                 }
@@ -910,7 +920,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 registerInfoRecord1.MedicalArchiveDto.CertificatesType = "01";
                 registerInfoRecord1.MedicalRegisterDto.UnitNumber = "10077";
                 RegisterInfoRecordDto = registerInfoRecord1;
-                NotificationExtensions.SuccessNotificationWindow("提示", "导入成功");//关闭进度条
+                if (failedCount > 0)
+                    NotificationExtensions.FailNotificationWindow("提示", "导入失败：" + failedCount + "/" + Number);//关闭进度条
+                else
+                    NotificationExtensions.SuccessNotificationWindow("提示", "导入成功");//关闭进度条
             }
             catch (Exception ex)
             {
