@@ -114,11 +114,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 else
                     tempList = new ObservableCollection<PEItemCodeDTO>(ProjectCodeKeepList.ToList());
                 tempList = new ObservableCollection<PEItemCodeDTO>(tempList
-                    .Where(q => q.Sign == "0" && (string.IsNullOrEmpty(q.EntryName) ||
-                                                  q.EntryName.Contains(searchName) ||
-                                                  string.IsNullOrEmpty(q.PinyinAbbreviation) ||
+                    .Where(q => q.Sign == "0" && ((!string.IsNullOrEmpty(q.EntryName) &&
+                                                  q.EntryName.Contains(searchName)) ||
+                                                  (!string.IsNullOrEmpty(q.PinyinAbbreviation) &&
                                                   q.PinyinAbbreviation.ToUpper()
-                                                      .Contains(searchName.ToUpper()) ||
+                                                      .Contains(searchName.ToUpper())) ||
                                                   q.ItemNumber.Contains(searchName)))
                     .ToList());
                 foreach (var pt in tempList) pt.IsChecked = false;
