@@ -341,6 +341,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             var allDepartmentCode = await _departmentCodeClientServices.GetAllDepartmentCode();
             DepartmentCodeList =
                 new ObservableCollection<DepartmentCodeDTO>(allDepartmentCode.OrderBy(q => q.Sort.ToInt()));
+            foreach (var code in DepartmentCodeList)
+            {
+                code.DeptCode = code.DeptCode.Trim();
+            }
             if (SearchDeptName == null)
             {
                 return;
@@ -385,8 +389,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             {
                 ProjectCodeList =
                     new
-                        ObservableCollection<PEItemCodeDTO>(ProjectCodeList
-                            .Where(q => q.EntryName!=null).ToList());
+                        ObservableCollection<PEItemCodeDTO>(_medicalPlanClientServices.GetAllProjectCodeDtoList()
+                            .Where(q => q.EntryName!=null && q.DepartmentCode.Trim() == DepartmentCodeDto.DeptCode).ToList());
                 ProjectCodeList =
                     new
                         ObservableCollection<PEItemCodeDTO>(
