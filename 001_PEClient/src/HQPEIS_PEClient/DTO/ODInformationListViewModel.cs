@@ -114,7 +114,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 DepartmentCode = peprojectcode.DepartmentCode,
                                 CombinationOrder = peprojectcode.DisplayOrder
                             };
-                            if (medicalRecordDetailDto.ReferenceRange != null)
+                            if (medicalRecordDetailDto.ReferenceRange == null)
                             {
                                 if (peprojectcode.ReferenceUpperLimit > 0 || peprojectcode.ReferenceLowerLimit > 0)
                                 {
@@ -233,7 +233,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 DepartmentCode = peprojectcode.DepartmentCode,
                                 CombinationOrder = peprojectcode.DisplayOrder
                             };
-                            if (medicalRecordDetailDto.ReferenceRange != null)
+                            if (medicalRecordDetailDto.ReferenceRange == null)
                             {
                                 if (peprojectcode.ReferenceUpperLimit > 0 || peprojectcode.ReferenceLowerLimit > 0)
                                 {
@@ -337,7 +337,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             DepartmentCode = peprojectcode.DepartmentCode,
                                             CombinationOrder = peprojectcode.DisplayOrder
                                         };
-                                        if (medicalRecordDetailDto.ReferenceRange != null)
+                                        if (medicalRecordDetailDto.ReferenceRange == null)
                                         {
                                             if (peprojectcode.ReferenceUpperLimit > 0 || peprojectcode.ReferenceLowerLimit > 0)
                                             {
