@@ -93,7 +93,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             CodeDictList = await _codeDictClientServices.GetAllCodeDicts();
             SexList = GetPECodeDictDtoByPidPinyin("XB");
             CombinationType = GetPECodeDictDtoByPidPinyin("ZHLX");
-            DeptTypeList=new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("KSLX"));
+            DeptTypeList=new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("KSLX") ?? new List<PECodeDictDTO>());
         }
 
         /// <summary>
@@ -368,6 +368,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                             GetAllProjectCodeDtoList();
                             CombinationList = new ObservableCollection<PEItemCodeDTO>(CombinationList.Where(q => q.DepartmentCode.Trim() == DepartmentCodeDto.DeptCode.Trim()).ToList());
                             ProjectCodeDtoList = new ObservableCollection<PEItemCodeDTO>(ProjectCodeDtoList.Where(q => q.DepartmentCode.Trim() == DepartmentCodeDto.DeptCode.Trim()).ToList());
+                            ProjectCodeDtoListKeep = ProjectCodeDtoList;
                             AddCombination();
                         }
                     }
