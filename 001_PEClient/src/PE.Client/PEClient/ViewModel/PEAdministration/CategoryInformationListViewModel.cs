@@ -24,6 +24,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
     {
         public void ChoiceMedicalPlan(MedicalPlanTypeDTO medicalPlanTypeDto)
         {
+            var previousMedicalPlanCode = RegisterInfoRecordDto.MedicalPlanTypeDto?.MedicalPlanCode;
             SelectedMedicalPlan = medicalPlanTypeDto;
             if (medicalPlanTypeDto.IsChecked)
             {
@@ -53,7 +54,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 MedicalRegisterDto.PECode))
                             .Result;
                         if (RegisterInfoRecordDto.MedicalRegisterDto.RegisterType2 != null &&
-                            RegisterInfoRecordDto.MedicalPlanTypeDto.MedicalPlanCode == medicalPlanTypeDto.MedicalPlanCode)
+                            previousMedicalPlanCode == medicalPlanTypeDto.MedicalPlanCode)
                         {
                             var registerInfoDto = RegisterInfoRecordDto.MapTo<RegisterInfoDTO>();
                             registerInfoDto.MedicalRegisterDto.RegisterType2 = medicalRegisterDto.RegisterType2;
@@ -115,6 +116,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     {
                         PEItemCodeDTO ProjectCode =
                             ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode);
+                        if (ProjectCode == null) continue;
                         ProjectCode.ProjectType = "套餐"; //套餐项目逻辑
                         SelectedItems.Add(ProjectCode);
                         SelectedItemsKeep.Add(ProjectCode);
@@ -289,7 +291,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             ItemType = "2",
                             DeptCode = SelectedProjectCode.DepartmentCode,
                             YSJE = SelectedProjectCode.UnitPrice.ToString(),
-                            AmountActuallyReceived = medicalPlanTypeDto.Price
+                            AmountActuallyReceived = SelectedProjectCode.UnitPrice
                         };
                         ChargeDetailedDtos.Add(chargeDetailedDto);
                         var medicalRecordDetailParentDto = new MedicalRecordDetailDTO
@@ -406,7 +408,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             ItemType = "2",
                             DeptCode = SelectedProjectCode.DepartmentCode,
                             YSJE = SelectedProjectCode.UnitPrice.ToString(),
-                            AmountActuallyReceived = medicalPlanTypeDto.Price
+                            AmountActuallyReceived = SelectedProjectCode.UnitPrice
                         };
                         ChargeDetailedDtos.Add(chargeDetailedDto);
                         var medicalRecordDetailParentDto = new MedicalRecordDetailDTO
