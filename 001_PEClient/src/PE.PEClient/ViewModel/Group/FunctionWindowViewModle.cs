@@ -541,7 +541,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
             }
             catch (Exception e)
             {
-
+                NotificationExtensions.FailNotificationWindow("提示", e.Message);
             }
 
         }
@@ -730,7 +730,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
             }
             catch (Exception e)
             {
-
+                NotificationExtensions.FailNotificationWindow("提示", e.Message);
             }
 
         }
