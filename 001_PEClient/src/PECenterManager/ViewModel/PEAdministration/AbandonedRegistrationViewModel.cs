@@ -100,8 +100,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             {
                 return _searchSelectedItemsCmd ?? (_searchSelectedItemsCmd = new RelayCommand<string>(SelectedItemsName =>
                 {
-                    SelectedItems = new ObservableCollection<PEItemCodeDTO>(SelectedItems
-                        .Where(q => q.EntryName.Contains(SelectedItemsName)).ToList());
+                    SelectedItems = new ObservableCollection<PEItemCodeDTO>(SelectedItemsKeep
+                        .Where(q => string.IsNullOrEmpty(SelectedItemsName) || q.EntryName.Contains(SelectedItemsName)).ToList());
                 }));
 
             }
@@ -213,16 +213,19 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         {
                             if (SelectedItemsKeep.Where(q => q.ItemNumber == medicalPlan?.ItemCode).Count() == 0)
                             {
-                                ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode)
-                                    .ProjectType = "套餐";
-                                SelectedItems.Add(ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode));
-                                SelectedItemsKeep.Add(ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode));
+                                var planItem = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan?.ItemCode);
+                                if (planItem != null)
+                                {
+                                    planItem.ProjectType = "套餐";
+                                    SelectedItems.Add(planItem);
+                                    SelectedItemsKeep.Add(planItem);
+                                }
                             }
                         }
                         var projectCodeListKeeps =
                             new ObservableCollection<PEItemCodeDTO>(ProjectCodeKeepList);
                         //选择的项目
-                        foreach (var SelectedProjectCode in RegisterInfoRecordDto.SelectedProjectCodes)
+                        foreach (var SelectedProjectCode in RegisterInfoRecordDto.SelectedProjectCodes ?? Enumerable.Empty<PEItemCodeDTO>())
                         {
                             if (SelectedItemsKeep
                                     .Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).Count() == 0)
@@ -233,9 +236,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 if (fistOrDefault != null)
                                     fistOrDefault.IsChecked = true;
 
-                                CombinationList
-                                    .FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber)
-                                    .IsChecked = true;
+                                var combinationItem = CombinationList
+                                    .FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber);
+                                if (combinationItem != null)
+                                    combinationItem.IsChecked = true;
                                 SelectedProjectCode.ProjectType = "自选";
                                 SelectedItems.Add(SelectedProjectCode);
                                 SelectedItemsKeep.Add(SelectedProjectCode);
@@ -251,9 +255,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         //选择的项目
                         foreach (var selectedProjectCode in RegisterInfoRecordDto.SelectedProjectCodes)
                         {
-                            CombinationList
-                                .FirstOrDefault(q => q.ItemNumber == selectedProjectCode.ItemNumber)
-                                .IsChecked = true;
+                            var combinationItem = CombinationList
+                                .FirstOrDefault(q => q.ItemNumber == selectedProjectCode.ItemNumber);
+                            if (combinationItem != null)
+                                combinationItem.IsChecked = true;
                         }
                     }
                 }
