@@ -30,8 +30,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                 {
                     if (key.Key == Key.Enter)
                     {
-                       var a =await _hISBasicDicClientServices.GetHisCombinationList(SelectHisCombinationTxt);
-                        HisCombinationList = new ObservableCollection<ClinicInfo>(JsonConvert.DeserializeObject<List<ClinicInfo>>(a));
+                        try
+                        {
+                            var a =await _hISBasicDicClientServices.GetHisCombinationList(SelectHisCombinationTxt);
+                            HisCombinationList = new ObservableCollection<ClinicInfo>(JsonConvert.DeserializeObject<List<ClinicInfo>>(a));
+                        }
+                        catch (Exception ex)
+                        {
+
+                        }
                     }
                 });
                 return _enterSelectCommand;
