@@ -169,8 +169,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     GetAllRegisterInfo();
                     DepartmentCodeList = await _departmentCodeClientServices.GetAllDepartmentCode();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Application.Current.Dispatcher.Invoke(() =>
+                        NotificationExtensions.WarningNotificationWindow("提示", ex.Message));
                 }
             });
 
