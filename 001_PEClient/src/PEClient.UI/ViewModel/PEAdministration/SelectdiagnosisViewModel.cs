@@ -26,6 +26,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         public async Task Init(string DeptCode)
         {
             SelectMedicalAdvice = null;
+            _deptCode = DeptCode;
             if (DeptCode == null)
             {
                 return;
@@ -75,6 +76,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         {
             var r = await _medicalAdvicesClientServices.GetMedicalAdvices();
             MedicalAdviceList = new ObservableCollection<MedicalAdviceDTO>(r);
+            if (_deptCode != null)
+            {
+                MedicalAdviceList = new ObservableCollection<MedicalAdviceDTO>(MedicalAdviceList.Where(q => q.DepartmentCode.Trim() == _deptCode.Trim()).ToList());
+            }
             if (string.IsNullOrWhiteSpace(pinyinAbbreviation) == false)
             {
                 var a = new ObservableCollection<MedicalAdviceDTO>(MedicalAdviceList.Where(q => string.IsNullOrWhiteSpace(q.PinyinAbbreviation) == false).ToList());
