@@ -492,7 +492,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 }
                                 else
                                 {
-                                    bitmapSource.Dispatcher.Invoke(new Action(async () =>
+                                    await bitmapSource.Dispatcher.InvokeAsync(async () =>
                                     {
                                         var bitmap = new System.Drawing.Bitmap(bitmapSource.PixelWidth, bitmapSource.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                                         var bitmapData = bitmap.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, bitmap.Size), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
@@ -509,7 +509,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             Picture = picture
                                         };
                                         await _headPortraitClientServices.SaveHeadPortrait(headPortraitDto);
-                                    }));
+                                    }).Task.Unwrap();
                                 }
                             }
 
