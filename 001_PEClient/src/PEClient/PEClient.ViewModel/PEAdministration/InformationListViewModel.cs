@@ -51,7 +51,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     }
                     else
                     {
-                        return;
+                        continue;
                     }
                     var medicalSummaryDto = new MedicalSummaryDTO
                     {
@@ -116,7 +116,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     DepartmentCode = projectCode.DepartmentCode, /*科室编码*/
                                     CombinationOrder = projectCode.DisplayOrder
                                 };
-                                if (medicalRecordDetailDto.ReferenceRange != null)
+                                if (medicalRecordDetailDto.ReferenceRange == null)
                                 {
                                     if (projectCode.ReferenceUpperLimit > 0 || projectCode.ReferenceLowerLimit > 0)
                                         medicalRecordDetailDto.ReferenceRange = projectCode.ReferenceLowerLimit.ToString("0.0") + "-" + projectCode.ReferenceUpperLimit.ToString("0.0");
@@ -240,7 +240,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = projectCode.DepartmentCode, /*科室编码*/
                                         CombinationOrder = projectCode.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (projectCode.ReferenceUpperLimit > 0 || projectCode.ReferenceLowerLimit > 0)
                                             medicalRecordDetailDto.ReferenceRange = projectCode.ReferenceLowerLimit.ToString("0.0") + "-" + projectCode.ReferenceUpperLimit.ToString("0.0");
