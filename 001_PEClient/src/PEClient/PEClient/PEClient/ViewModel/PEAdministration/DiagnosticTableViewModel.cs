@@ -364,7 +364,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 }
                                 else
                                 {
-                                    onlyMagicString += automaticDiagnosisStatistic?.OpeningBracket + " " + (MedicalRecordDetail.FirstOrDefault(q => q.ProjectNumber == automaticDiagnosisStatistic.ItemNumber)?.Result.ToInt()).ToString() + " " + automaticDiagnosisStatistic?.Operator + " " + automaticDiagnosisStatistic?.Reference + automaticDiagnosisStatistic?.TrailingBracket + " " + automaticDiagnosisStatistic?.Relationship + " ";
+                                    onlyMagicString += automaticDiagnosisStatistic?.OpeningBracket + " " + (MedicalRecordDetail.FirstOrDefault(q => q.ProjectNumber == automaticDiagnosisStatistic.ItemNumber)?.Result).ToDecimal().ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + automaticDiagnosisStatistic?.Operator + " " + automaticDiagnosisStatistic?.Reference + automaticDiagnosisStatistic?.TrailingBracket + " " + automaticDiagnosisStatistic?.Relationship + " ";
                                 }
                             }
                             formulasStrs.Add(onlyMagicString);
