@@ -263,6 +263,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         private async void PrintHealthCertificate()
         {
+            try
+            {
             RMIManager.ProxyMode = "DllMode";
             ReportManager reportManager = new ReportManager();
             reportManager.DownloadAllReport();
@@ -280,7 +282,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
             RegisterInfoRecordDto.MedicalRegisterDto.GuideSheetPrintFlag = "1";
             await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
-
+            }
+            catch (Exception)
+            {
+                NotificationExtensions.WarningNotificationWindow("提示", "打印健康证失败");
+            }
         }
 
         /// <summary>
