@@ -86,7 +86,7 @@ namespace VELRINIX.PEIS.PEClient.Reference
             else if (!String.IsNullOrEmpty(value) && value.ToLower().Contains("×10^"))
             {
                 double tmpValue3;
-                if (double.TryParse(value.Remove(value.ToLower().IndexOf('×')) + "E+" + value.Remove(0, value.IndexOf('^') + 1), out tmpValue3))
+                if (double.TryParse(value.Remove(value.ToLower().IndexOf('×')) + "E" + value.Remove(0, value.IndexOf('^') + 1), out tmpValue3))
                 {
                     value2 = (decimal)tmpValue3;
                 }
