@@ -57,7 +57,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.EFrom
                 {
                     var eFormTemplateDtos = await _efromAnswerRecordClientServices.GetEFromRecordList();
                     EFromRecordList = new ObservableCollection<EFromRecordDTO>(eFormTemplateDtos);
-                    EFromRecordList = new ObservableCollection<EFromRecordDTO>((EFromRecordList.Where(q => q.TemplateName == TemplateName)).ToList());
+                    EFromRecordList = new ObservableCollection<EFromRecordDTO>((EFromRecordList.Where(q => string.IsNullOrEmpty(TemplateName) || q.TemplateName == TemplateName)).ToList());
                     StartTime = StartTime.ToString("yyyy-MM-dd 00:00:00").ToDateTime();
                     EndTime = EndTime.ToString("yyyy-MM-dd 23:59:59").ToDateTime();
                     EFromRecordList = new ObservableCollection<EFromRecordDTO>((EFromRecordList.Where(q => q.RegisterDate >= StartTime && q.RegisterDate <= EndTime)).ToList());
