@@ -39,6 +39,8 @@ namespace VELRINIX.PEIS.PEClient.View.OccupationalDiseases.PersonalHistory
 
             switch(model.ControlType)
             {
+                case "DatePicker":
+                    return DateTemplate;
                 case "ComboBoxMultiple":
                     return ComboBoxMultipleTemplate;                  
                 case "ComboBox":
