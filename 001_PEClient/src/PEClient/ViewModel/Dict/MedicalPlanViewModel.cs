@@ -39,7 +39,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             RegistrantList = await _employeeClientServices.GetEmployee();
             CodeDictList =await _codeDictClientServices.GetAllCodeDicts();
             SexList = GetPECodeDictDtoByPidPinyin("XB");
-            RegisterType2Dtos = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("DJLX").OrderBy(q => q.Sort));
+            RegisterType2Dtos = new ObservableCollection<PECodeDictDTO>((GetPECodeDictDtoByPidPinyin("DJLX") ?? new List<PECodeDictDTO>()).OrderBy(q => q.Sort));
             GetMedicalPlanCodes();
             GetProjectCodeList();
         }
@@ -176,7 +176,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                 medicalPlanDto.MedicalPlanCode = (query.Max(q => q.MedicalPlanCode.ToInt()) + 1).ToString();
             }
             medicalPlanDto.LastReviser = LoginUserInstanceModel.UserId;
-            medicalPlanDto.LastReviserTxt = RegistrantList.FirstOrDefault(q => q.EmployeeJobNumber == LoginUserInstanceModel.UserId).EmployeeName;
+            medicalPlanDto.LastReviserTxt = RegistrantList.FirstOrDefault(q => q.EmployeeJobNumber == LoginUserInstanceModel.UserId)?.EmployeeName;
             medicalPlanDto.LastModifiedDate = DateTime.Now;
             MedicalPlanDto = medicalPlanDto;
             MedicalPlanName = null;
@@ -203,7 +203,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                 medicalPlanDto.MedicalPlanCode = (query.Max(q => q.MedicalPlanCode.ToInt()) + 1).ToString();
             }
             medicalPlanDto.LastReviser = LoginUserInstanceModel.UserId;
-            medicalPlanDto.LastReviserTxt = RegistrantList.FirstOrDefault(q => q.EmployeeJobNumber == LoginUserInstanceModel.UserId).EmployeeName;
+            medicalPlanDto.LastReviserTxt = RegistrantList.FirstOrDefault(q => q.EmployeeJobNumber == LoginUserInstanceModel.UserId)?.EmployeeName;
             medicalPlanDto.LastModifiedDate = DateTime.Now;
             MedicalPlanName = medicalPlanDto.MedicalPlanName + "(复制)";
             MedicalPlanDto = medicalPlanDto;
