@@ -180,16 +180,16 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
 
         public DelegateCommand AddProjectResultsCmd => _addProjectResultsCmd = new DelegateCommand(async () =>
         {
-            if (PEItemCodeDtoList.FirstOrDefault(q => q.ItemNumber == ProjectCodeDto.ItemNumber)
+            if (ProjectCodeDto == null || PEItemCodeDtoList?.FirstOrDefault(q => q.ItemNumber == ProjectCodeDto.ItemNumber)
                 == null) //如果是新的就不执行
             {
                 return;
             }
             AddProjectResults();
         });
-        private void AddProjectResults()
+        private async void AddProjectResults()
         {
-            GetItemResultsList();
+            ItemResultsList = new ObservableCollection<ProjectResultsDTO>(await _projectResultsClientServices.GetProjectResults(ProjectCodeDto.ItemNumber));
             var projectResultsDto = new ProjectResultsDTO();
             if (ItemResultsList.Count > 0)
             {
@@ -216,7 +216,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
 
         public DelegateCommand UpdateProjectResultsCmd => _updateProjectResultsCmd = new DelegateCommand(async () =>
         {
-            if (PEItemCodeDtoList.FirstOrDefault(q => q.ItemNumber == ProjectCodeDto.ItemNumber)
+            if (ProjectCodeDto == null || PEItemCodeDtoList?.FirstOrDefault(q => q.ItemNumber == ProjectCodeDto.ItemNumber)
                 == null) //如果是新的就不执行
             {
                 return;
@@ -276,9 +276,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             GetItemReferenceValueList();
         });
 
-        private void AddReferenceValue()
+        private async void AddReferenceValue()
         {
-            GetItemReferenceValueList();
+            ItemReferenceValueList = new ObservableCollection<PEItemReferenceValueDTO>(await _itemReferenceValueClientServices.GetItemReferenceValueList(ProjectCodeDto.ItemNumber));
             var peItemReferenceValueDto = new PEItemReferenceValueDTO();
             if (ItemReferenceValueList.Count > 0)
             {
