@@ -121,15 +121,19 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
         /// </summary>
         public DelegateCommand SaveUnitCmd => _saveUnitCmd = new DelegateCommand(async ()=>
         {
+            if (UnitDto == null)
+                return;
             if (string.IsNullOrEmpty(UnitName))
             {
                 DXMessageBox.Show("单位名称不能为空"+UnitDto.UnitName, "对话框标题", MessageBoxButton.OKCancel, MessageBoxImage.Information);
+                return;
             }
             UnitDto.UnitName= UnitName;
-            if (string.IsNullOrEmpty(UnitDto.PinyinAbbreviation))
+            if (string.IsNullOrEmpty(PinyinAbbreviation))
             {
 
                 DXMessageBox.Show("拼音码不能为空"+UnitDto.UnitName, "对话框标题", MessageBoxButton.OKCancel, MessageBoxImage.Information);
+                return;
             }
             UnitDto.PinyinAbbreviation = PinyinAbbreviation;
             if (DXMessageBox.Show("是否保存" + UnitDto.UnitName + "?", "对话框标题", MessageBoxButton.OKCancel,
@@ -231,15 +235,19 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
         public DelegateCommand SaveUnitDeptCmd => _saveUnitDeptCmd = new DelegateCommand(
             async () =>
             {
+                if (UnitDeptDto == null)
+                    return;
                 if (string.IsNullOrEmpty(DeptName))
                 {
                     DXMessageBox.Show("部门名称不能为空" + UnitDto.UnitName, "对话框标题", MessageBoxButton.OKCancel, MessageBoxImage.Information);
+                    return;
                 }
                 UnitDeptDto.DeptName = DeptName;
                 if (string.IsNullOrEmpty(DeptPinyinAbbreviation))
                 {
 
                     DXMessageBox.Show("拼音码不能为空" + UnitDto.UnitName, "对话框标题", MessageBoxButton.OKCancel, MessageBoxImage.Information);
+                    return;
                 }
                 UnitDeptDto.PinyinAbbreviation = DeptPinyinAbbreviation;
                 if (UnitSearchList.FirstOrDefault(q => q.UnitNumber == UnitDto.UnitNumber) == null)
@@ -385,11 +393,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
         public DelegateCommand SaveRecordCmd => _saveRecordCmd = new DelegateCommand(
             async () =>
             {
-                if (UnitRecordDto == null)
+                if (UnitRecordDto == null || UnitDto == null)
                     return;
                 if (string.IsNullOrEmpty(UnitRecordDto.TimesOfPhysicalExamination.ToString()))
                 {
                     DXMessageBox.Show("体检次数不能为空" + UnitDto.UnitName, "对话框标题", MessageBoxButton.OKCancel, MessageBoxImage.Information);
+                    return;
                 }
                 if (UnitSearchList.FirstOrDefault(q => q.UnitNumber == UnitDto.UnitNumber) == null)
                 {
