@@ -41,14 +41,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     if (!PEType)
                     {
                         CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked = false;
+                        var itemNumber = peProjectCodeDto.ItemNumber;
                         peProjectCodeDto =
                             RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q =>
-                                q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                q.ItemNumber == itemNumber);
 
                         RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                        peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                        peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                         SelectedItems.Remove(peProjectCodeDto);
-                        peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                        peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                         SelectedItemsKeep.Remove(peProjectCodeDto);
                         GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
                     }
@@ -71,16 +72,17 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         }
                         ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked =
                             false;
+                        var itemNumber = peProjectCodeDto.ItemNumber;
                         peProjectCodeDto =
                             RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q =>
-                                q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                q.ItemNumber == itemNumber);
 
                         RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
                         peProjectCodeDto =
-                           SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                           SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                         SelectedItems.Remove(peProjectCodeDto);
                         peProjectCodeDto =
-                            SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                            SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                         SelectedItemsKeep.Remove(peProjectCodeDto);
                         if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
                         {//如果选择有套餐划进去
