@@ -358,8 +358,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     process.StartInfo.Arguments = ("Bar;" + "TJ;" + item.PECode + ";" + LoginUserInstanceModel.UserName + ";" + LoginUserInstanceModel.UserCode + ";");
                     process.Start();
                 }
-                else if (process.HasExited == true)
+                else
                 {
+                    process.WaitForExit();
                     process.StartInfo.CreateNoWindow = true;
                     process.StartInfo.Arguments = ("Bar;" + "TJ;" + item.PECode + ";" + LoginUserInstanceModel.UserName + ";" + LoginUserInstanceModel.UserCode + ";");
                     process.Start();
@@ -555,8 +556,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     var chargeDetailed = await this._chargeDetailedClientServices.GetChargeDetaileds(item.PECode);
                     if (chargeDetailed.Count > 0)
                     {
-                        return;
+                        continue;
                     }
+                    var RegisterInfoRecordDto = await this._patientRegisterClientServices.GetRegisterInfoRecordDto(item.PECode);
 
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto?.Price == 0 || item.UnitNumber != "99999")
                     {
@@ -633,6 +635,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         medicalNo = RegisterInfoRecordDto.MedicalRegisterDto.PECode
                                     };
                                     var returnMsg = await this._hisApplyClientServices.HisApplyNew(ApplyFormInfo);
+                                    if (returnMsg?.Data == null || returnMsg.Code != 1)
+                                    {
+                                        NotificationExtensions.FailNotificationWindow("提示", "保存失败");
+                                        continue;
+                                    }
                                     var result = new ReturnMsg
                                     {
                                         returnCode = returnMsg.Code.ToString(),
@@ -647,8 +654,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     chargeDetailedDto.ChargeType = "1";  //医院体检中心收费
                                     chargeDetailedList.Add(chargeDetailedDto);
                                 }
-                                await this._chargeDetailedClientServices.SaveChargeDetaileds(chargeDetailedList);
                             }
+                            await this._chargeDetailedClientServices.SaveChargeDetaileds(chargeDetailedList);
                         }
                     }
                 }
@@ -684,6 +691,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         foreach (MedicalSummaryDTO medicalSummary in medicalSummaryList)
                         {
                             var result = await this._hisApplyClientServices.Cancel(new OrderDTO { chargeDetailedList = chargeDetailedList, medicalSummary = medicalSummary, RegisterInfoRecordDto = RegisterInfoRecordDto, HISContrastList = HISContrast, ChargeDetailedDtos = chargeDetailedList, DepartmentCodeList = this.DepartmentCodeList, UserName = LoginUserInstanceModel.UserName, UserCode = LoginUserInstanceModel.UserCode, ProjectCodeKeepList = new ObservableCollection<PEItemCodeDTO>(this.ProjectInformationList) });
+                            if (result.Code != 1)
+                            {
+                                NotificationExtensions.FailNotificationWindow("提示", "弃检失败");
+                                continue;
+                            }
                             var medicalRecordDetails = new ObservableCollection<MedicalRecordDetailDTO>(await this._medicalRecordDetailClientServices.GetMedicalRecordDetailListByIdPECode(PECode));
                             MedicalRecordDetails = new ObservableCollection<MedicalRecordDetailDTO>(medicalRecordDetails.Where(q => (q.CombinationCode == medicalSummary.CombinationNumber.Trim()) && q.ProjectNumber != medicalSummary.CombinationNumber.Trim()).OrderBy(q => q.DisplayOrder));
                             foreach (MedicalRecordDetailDTO item in MedicalRecordDetails)
@@ -747,6 +759,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         foreach (MedicalSummaryDTO medicalSummary in medicalSummaryList)
                         {
                             var result = await this._hisApplyClientServices.Recovery(new OrderDTO { chargeDetailedList = chargeDetailedList, medicalSummary = medicalSummary, RegisterInfoRecordDto = RegisterInfoRecordDto, HISContrastList = HISContrast, ChargeDetailedDtos = chargeDetailedList, DepartmentCodeList = this.DepartmentCodeList, UserName = LoginUserInstanceModel.UserName, UserCode = LoginUserInstanceModel.UserCode, ProjectCodeKeepList = new ObservableCollection<PEItemCodeDTO>(this.ProjectInformationList) });
+                            if (result.Code != 1)
+                            {
+                                NotificationExtensions.FailNotificationWindow("提示", "恢复弃检失败");
+                                continue;
+                            }
                             var medicalRecordDetails = new ObservableCollection<MedicalRecordDetailDTO>(await this._medicalRecordDetailClientServices.GetMedicalRecordDetailListByIdPECode(PECode));
                             MedicalRecordDetails = new ObservableCollection<MedicalRecordDetailDTO>(medicalRecordDetails.Where(q => (q.CombinationCode == medicalSummary.CombinationNumber.Trim()) && q.ProjectNumber != medicalSummary.CombinationNumber.Trim()).OrderBy(q => q.DisplayOrder));
 
