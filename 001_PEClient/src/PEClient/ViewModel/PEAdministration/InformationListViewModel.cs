@@ -553,8 +553,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         }
                         GetAllRegisterInfo();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        log.Error(ex, "数据加载失败");
+                        System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                            MessageBox.Show("数据加载失败：" + ex.Message));
                     }
 
                     
