@@ -69,6 +69,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     {
                         //字典中有目标项目,就将项目对象抽出保存到已选列表和备份已选列表中
                         var ProjectCode = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode);
+                        if (ProjectCode == null)
+                        {
+                            continue;
+                        }
                         ProjectCode.ProjectType = "套餐";
                         SelectedItems.Add(ProjectCode);
                         SelectedItemsKeep.Add(ProjectCode);
