@@ -451,7 +451,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     }
                                     else
                                     {
-                                        source.Dispatcher.Invoke((Action)(async () =>
+                                        await source.Dispatcher.Invoke((Func<Task>)(async () =>
                                         {
                                             var bmp = new Bitmap(source.PixelWidth, source.PixelHeight, PixelFormat.Format32bppPArgb);
                                             var data = bmp.LockBits(new Rectangle(Point.Empty, bmp.Size), ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb);
