@@ -333,7 +333,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                        }
                                                        else
                                                        {
-                                                           encoder.Dispatcher.Invoke(new Action(async () =>
+                                                           await encoder.Dispatcher.InvokeAsync(new Func<Task>(async () =>
                                                            {
                                                                var bp = new Bitmap(encoder.PixelWidth, encoder.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                                                                var bitmapData = bp.LockBits(new Rectangle(System.Drawing.Point.Empty, bp.Size), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
@@ -346,7 +346,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                                st.Close();
                                                                var headPortrait = new HeadPortraitDTO() { ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode, PECode = RegisterInfoRecordDto.MedicalRegisterDto.PECode, Picture = buffer };
                                                                await _headPortraitClientServices.SaveHeadPortrait(headPortrait);
-                                                           }));
+                                                           })).Task.Unwrap();
                                                        }
 
                                                    }
@@ -411,7 +411,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                            catch (Exception e)
                                            {
                                                Log.Error("保存:" + e.Message);
-                                               "提示".FailNotificationWindow("保存失败:" + e.Message);
+                                               Application.Current.Dispatcher.Invoke(() =>
+                                               {
+                                                   "提示".FailNotificationWindow("保存失败:" + e.Message);
+                                               });
                                                mainWindowViewModel.WaitIndicator(false, "数据加载中");
                                            }
                                        });
