@@ -176,7 +176,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             {
                                 q.IsChecked = true;
                             }
-                            CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber).IsChecked = true;
+                            var combination = CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber);
+                            if (combination != null) combination.IsChecked = true;
                             AllMoney += SelectedProjectCode.UnitPrice;
                             SelectedProjectCode.ProjectType = "自选";
                             SelectedItems.Add(SelectedProjectCode);
@@ -197,7 +198,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             {
                                 q.IsChecked = true;
                             }
-                            CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber).IsChecked = true;
+                            var combination = CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber);
+                            if (combination != null) combination.IsChecked = true;
                             AllMoney += SelectedProjectCode.UnitPrice;
                             SelectedProjectCode.ProjectType = "自选";
                             SelectedItems.Add(SelectedProjectCode);
@@ -238,10 +240,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         {
                             if (child.Children == null)
                             {
-                                if (_riskFactorsList.FirstOrDefault(q => q.DictCode == Factor) != null)
+                                if (child.DictCode == Factor)
                                 {
-                                    _riskFactorsList.FirstOrDefault(q => q.DictCode == Factor).IsChecked = true;
-                                    RiskFactorsText = RiskFactorsText + _riskFactorsList.FirstOrDefault(q => q.DictCode == Factor).Name+",";
+                                    child.IsChecked = true;
+                                    RiskFactorsText = RiskFactorsText + child.Name+",";
 
                                 }
                             }
