@@ -157,7 +157,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                     }
                     else
                     {
-                        item.quantity = (item.quantity.ToInt() + 1).ToString();
+                        item.quantity = (item.quantity.ToInt() + workloadStatisticsDto.Quantity.ToInt()).ToString();
+                        item.sumPrice = (item.sumPrice.ToDouble(0d) + workloadStatisticsDto.TotalPrice.ToDouble(0d)).ToString("0.00");
                     }
                 }
                 await _hISBasicDicClientServices.SendPiesChargeInfo(postInfo);
@@ -194,6 +195,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
         {
             var mainWindowViewModel = ViewModelLocator.MainWindowViewModel;
             mainWindowViewModel.WaitIndicator(true, "数据加载中");
+            try
+            {
             await Task.Run(async () =>
             {
 
@@ -238,7 +241,18 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                 AllPeopleNumber = PhysicalExaminationInquiryDtos.Count().ToString();
                 return "";
             });
-            mainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
+            catch (Exception exp)
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    NotificationExtensions.FailNotificationWindow("提示", "数据加载失败：" + exp.Message);
+                });
+            }
+            finally
+            {
+                mainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
 
         /// <summary>
