@@ -1210,6 +1210,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                 }
                 else
                 {
+                    await Task.Run(() => process.WaitForExit());
                     if (process.HasExited)
                     {
                         process.StartInfo.CreateNoWindow = true;
@@ -1218,7 +1219,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                     }
                 }
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-                Thread.Sleep(4500);
+                await Task.Delay(4500);
             }
         }
 
@@ -1368,6 +1369,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                         //已选中的列表
                         SelectedItems.Add(ProjectCode);
                         SelectedItemsKeep.Add(ProjectCode);
+                    }
+                    else
+                    {
+                        continue;
                     }
 
                     //体检小结
@@ -1587,10 +1592,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                                     .ToString();
                                 ChargeDetailedDto.AmountActuallyReceived = CombinationList
                                     .FirstOrDefault(q => q.ItemNumber.Trim() == unitGroupDetail.PEItems.Trim())
-                                    .UnitPrice;
+                                    ?.UnitPrice ?? ChargeDetailedDto.AmountActuallyReceived;
                                 ChargeDetailedDto.AmountActuallyReceived = CombinationList
                                     .FirstOrDefault(q => q.ItemNumber.Trim() == unitGroupDetail.PEItems.Trim())
-                                    .UnitPrice;
+                                    ?.UnitPrice ?? ChargeDetailedDto.AmountActuallyReceived;
                                 ChargeDetailedDtos.Add(ChargeDetailedDto);
                             }
                             //封闭性检查数据
@@ -1607,7 +1612,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                             {
                                 NotificationExtensions.WarningNotificationWindow("提示", "选择的单位没有分组,导入失败");
                             }
-                            else if (UnitGroupList.Where(q => q.UnitNumber == GroupSavemodel.PhysicalExaminationUnit).FirstOrDefault().UnitRecordNo == null)
+                            else if (GroupSavemodel.PhysicalExaminationUnit != null && UnitGroupList.Where(q => q.UnitNumber == GroupSavemodel.PhysicalExaminationUnit).FirstOrDefault()?.UnitRecordNo == null)
                             {
                                 NotificationExtensions.WarningNotificationWindow("提示", "选择的单位未开启批次,导入失败");
                             }
@@ -1864,6 +1869,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                                             };
                                             RegisterInfoRecordDto.IncomingTime = null;
                                             RegisterInfoRecordDto.MedicalArchiveDto.MaritalStatus = CheckSave.MaritalStatus.ToString();
+                                        }
+                                        if (RiskFactorStrs.Count > 0)
+                                        {
+                                            RegisterInfoRecordDto.MedicalRegisterDto.RiskFactors += CheckSave.MedicalRegisterDto.RiskFactors;
                                         }
                                         //登记的体检编码
                                         foreach (var v in RegisterInfoRecordDto.MedicalSummaryDtos)
