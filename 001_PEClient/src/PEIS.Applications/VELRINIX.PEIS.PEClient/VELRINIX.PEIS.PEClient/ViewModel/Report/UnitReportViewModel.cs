@@ -90,6 +90,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 }
                 catch (Exception ex)
                 {
+                    this.PEReportDocumentSource = null;
+                    System.Windows.MessageBox.Show(ex.Message);
                 }
             }
         }
