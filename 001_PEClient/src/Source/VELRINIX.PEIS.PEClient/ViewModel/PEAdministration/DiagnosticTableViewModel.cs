@@ -317,6 +317,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         private async void AddProjectResults()
         {
+            try
+            {
             var projectResultsDto = new ProjectResultsDTO();
 
             var projectResultses = await _projectResultsClientServices.GetProjectResults(MedicalRecordDetailDto.ProjectNumber);
@@ -353,6 +355,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
             projectResultses = await _projectResultsClientServices.GetProjectResults(MedicalRecordDetailDto.ProjectNumber);
             ProjectResultsList = new ObservableCollection<ProjectResultsDTO>(projectResultses);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
 
