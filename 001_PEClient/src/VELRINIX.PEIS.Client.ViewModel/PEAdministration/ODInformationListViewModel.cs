@@ -44,12 +44,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                                                 RegisterInfoRecordDto.MedicalPlanProjectCodeDtos = new List<PEItemCodeDTO>();
                                                                             if (RegisterInfoRecordDto.SelectedProjectCodes == null)
                                                                                 RegisterInfoRecordDto.SelectedProjectCodes = new List<PEItemCodeDTO>();
-                                                                            CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked = false;
-                                                                            peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                                                            var cancelItemNumber = peProjectCodeDto.ItemNumber;
+                                                                            var keepItem = CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim());
+                                                                            if (keepItem != null)
+                                                                                keepItem.IsChecked = false;
+                                                                            peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                                                                             RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                                                                            peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                                                            peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                                                                             SelectedItems.Remove(peProjectCodeDto);
-                                                                            peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                                                            peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                                                                             SelectedItemsKeep.Remove(peProjectCodeDto);
                                                                             GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
                                                                         }
@@ -68,12 +71,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                                             {
                                                                                 CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked = false;
                                                                             }
-                                                                            ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked = false;
-                                                                            peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                                                            var projectKeepItem = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim());
+                                                                            if (projectKeepItem != null)
+                                                                                projectKeepItem.IsChecked = false;
+                                                                            var cancelItemNumber = peProjectCodeDto.ItemNumber;
+                                                                            peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                                                                             RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                                                                            peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                                                            peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                                                                             SelectedItems.Remove(peProjectCodeDto);
-                                                                            peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                                                            peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                                                                             SelectedItemsKeep.Remove(peProjectCodeDto);
                                                                             if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
                                                                             {
@@ -244,7 +250,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                                                                                 = itemNumber.DisplayOrder
 
                                                                                                         };
-                                                                                                if (medicalRecordDetailDto.ReferenceRange != null)
+                                                                                                if (medicalRecordDetailDto.ReferenceRange == null)
                                                                                                 {
                                                                                                     if (itemNumber.ReferenceUpperLimit > 0 || itemNumber.ReferenceLowerLimit > 0)
                                                                                                     {
