@@ -120,7 +120,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     Result = combinationDetailDto.DefaultResults,
                                     CombinationOrder = combinationDetailDto.DisplayOrder,
                                 };
-                                if (medicalRecordDetailDto.ReferenceRange != null)
+                                if (medicalRecordDetailDto.ReferenceRange == null)
                                 {
                                     if ((combinationDetailDto.ReferenceUpperLimit > 0) ||
                                         (combinationDetailDto.ReferenceLowerLimit > 0))
@@ -218,7 +218,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = combinationDetailDto.DepartmentCode,
                                         CombinationOrder = combinationDetailDto.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if ((combinationDetailDto.ReferenceUpperLimit > 0) ||
                                             (combinationDetailDto.ReferenceLowerLimit > 0))
@@ -300,7 +300,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = combinationDetailDto.DepartmentCode,
                                         CombinationOrder = combinationDetailDto.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if ((combinationDetailDto.ReferenceUpperLimit > 0) ||
                                             (combinationDetailDto.ReferenceLowerLimit > 0))
