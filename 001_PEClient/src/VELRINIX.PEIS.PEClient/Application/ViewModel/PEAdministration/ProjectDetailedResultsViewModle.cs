@@ -99,7 +99,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
             var medicalSummaryList1 = new ObservableCollection<MedicalSummaryDTO>(MedicalSummaryList.OrderBy(q=>q.DeptOrder));
             await InitAsync();
-            await DetailedProject(MedicalSummaryList[0]);
+            await DetailedProject(MedicalSummaryList.FirstOrDefault());
             MedicalSummaryList = medicalSummaryList1;
 
            
@@ -190,7 +190,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                 if (ExaminationDoctor == null)
                 {
-                    var chargeDoctor = Dept.FirstOrDefault(q=>q.DeptCode==MedicalSummary.DepartmentCode).ChargeDoctor.Trim();
+                    var chargeDoctor = Dept.FirstOrDefault(q=>q.DeptCode.Trim()==MedicalSummary.DepartmentCode.Trim())?.ChargeDoctor?.Trim();
                     if (!string.IsNullOrEmpty(chargeDoctor) )
                     {
                         var pemployee = EmployeeDtos.FirstOrDefault(q=>q.EmployeeJobNumber==chargeDoctor);
