@@ -127,7 +127,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationOrder = itemCode.DisplayOrder
                                         
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (itemCode.ReferenceUpperLimit > 0 || itemCode.ReferenceLowerLimit > 0)
                                         {
@@ -146,8 +146,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
-                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
+                    PEItemCodeDTO selectedProjectCode = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(selectedProjectCode);
 
                     peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
@@ -254,7 +254,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = itemCode.DepartmentCode,
                                         CombinationOrder = itemCode.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (itemCode.ReferenceUpperLimit > 0 || itemCode.ReferenceLowerLimit > 0)
                                         {
@@ -273,8 +273,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
-                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
+                    PEItemCodeDTO selectedProjectCode = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(selectedProjectCode);
 
                     peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
@@ -369,7 +369,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                 DepartmentCode = itemCode.DepartmentCode,
                                                 CombinationOrder = itemCode.DisplayOrder
                                             };
-                                            if (medicalRecordDetailDto.ReferenceRange != null)
+                                            if (medicalRecordDetailDto.ReferenceRange == null)
                                             {
                                                 if (itemCode.ReferenceUpperLimit > 0 || itemCode.ReferenceLowerLimit > 0)
                                                 {
