@@ -267,7 +267,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                             }
                         }
                     }
-                    if (copyMedicalPlanViewModel.PEItemCodeDtos.Where(q => q.Sign == "1").ToList().Count > 0)
+                    if (copyMedicalPlanViewModel.PEItemCodeDtos != null && copyMedicalPlanViewModel.PEItemCodeDtos.Where(q => q.Sign == "1").ToList().Count > 0)
                     {
                         System.Windows.Forms.MessageBox.Show("选择的项目中有无效项目", "对话框标题", System.Windows.Forms.MessageBoxButtons.OKCancel,
                             System.Windows.Forms.MessageBoxIcon.Question);
@@ -518,7 +518,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             else
             {
                 CombinationList = new ObservableCollection<PEItemCodeDTO>(
-                    CombinationKeepList.OrderByDescending(q => q.DisplayOrder));
+                    _medicalPlanClientServices.GetAllCombinationListDto().Where(q => q.Sign == "0").OrderByDescending(q => q.DisplayOrder));
 
                 if (UnitGroupDetails == null)
                     return;
