@@ -118,7 +118,7 @@ public partial class CategoryInformationListViewModel : ViewModelBase
             }
             else
             {
-                return;
+                continue;
             }
 
 
