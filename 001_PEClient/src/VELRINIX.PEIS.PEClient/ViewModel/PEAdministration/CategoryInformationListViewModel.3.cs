@@ -99,9 +99,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         public async Task GetHeadImage()
         {
+            var requestedPECode = PECode;
             try
             {
-                var re = await _headPortraitClientServices.GetPictureDto(PECode);
+                var re = await _headPortraitClientServices.GetPictureDto(requestedPECode);
+                if (requestedPECode != PECode)
+                {
+                    return;
+                }
 
                 byte[] imgBytes = null;
                 imgBytes = re.Picture;
@@ -116,7 +121,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             }
             catch (Exception e)
             {
-                HeadPicture = null;
+                if (requestedPECode == PECode)
+                {
+                    HeadPicture = null;
+                }
             }
         }
         public virtual ImageSource HeadPicture
@@ -277,6 +285,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         private async void DeleteAsync(RegisterInfoDTO registerInfoDto)
         {
+            try
+            {
             JsonDataResult delete = await _patientRegisterClientServices.DeleteByPECode(registerInfoDto.MedicalRegisterDto.PECode);
             if (delete.Success)
             {
@@ -295,6 +305,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         NotificationExtensions.FailNotificationWindow(
                             "提示", "删除个人信息失败" + delete.Message);
                     });
+            }
+            }
+            catch (Exception e)
+            {
+                _logUtil.Error(e);
             }
         }
     }
