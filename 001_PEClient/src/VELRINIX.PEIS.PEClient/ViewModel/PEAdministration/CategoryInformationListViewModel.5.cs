@@ -35,7 +35,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             CombinationList = new ObservableCollection<PEItemCodeDTO>(
                                 CombinationList.Where(q => q.Sign == "0").ToList());
                             //选中
-                            foreach (var selectedProjectCode in RegisterInfoRecordDto.SelectedProjectCodes)
+                            foreach (var selectedProjectCode in RegisterInfoRecordDto?.SelectedProjectCodes ?? new List<PEItemCodeDTO>())
                             {
                                 CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == selectedProjectCode.ItemNumber.Trim()).IsChecked = true;
                                 CombinationList = new ObservableCollection<PEItemCodeDTO>(CombinationList.OrderByDescending(q => q.IsChecked.ToString()));
