@@ -214,8 +214,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         /// 获取所有体检列表
                         GetAllRegisterInfo();
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception e)
+                    {
+                        System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            _logUtil.Error(e);
+                            /// 显示警告通知窗口
+                            NotificationExtensions.WarningNotificationWindow("提示", e.Message);
+                        });
+                    }
                 });
                 /// 隐藏等待提示
                 mainWindowViewModel.WaitIndicator(false, "数据加载中");
