@@ -228,9 +228,16 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             SuspectedTxt = SuspectedTxt + badrsnsResul.RiskFactorsName + ";";
                         }
                         var requireList = SuspectedList.Children.Where(q => q.Name == badrsnsResul.RiskFactorsName).FirstOrDefault();
-                        var suspected = requireList.Children.Where(q => q.Id.ToString() == badrsnsResul.Remark).FirstOrDefault();
-                        suspected.IsChecked = true;
-                        PECodeDictDTOs1.Where(q => q.DictName == suspected.Name).FirstOrDefault().IsChecked = true;
+                        var suspected = requireList?.Children?.Where(q => q.Id.ToString() == badrsnsResul.Remark).FirstOrDefault();
+                        if (suspected != null)
+                        {
+                            suspected.IsChecked = true;
+                            var suspectedDict = PECodeDictDTOs1.Where(q => q.DictName == suspected.Name).FirstOrDefault();
+                            if (suspectedDict != null)
+                            {
+                                suspectedDict.IsChecked = true;
+                            }
+                        }
                         Suspectedcheck = true;
                     }
                     if (badrsnsResul.CodeType == BadrsnsResultType.其他.EnumToInt().ToString())
@@ -246,9 +253,16 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             ContraindicationsNameTxt = ContraindicationsNameTxt + badrsnsResul.RiskFactorsName + ";";
                         }
                         var requireList = ContraindicationsList.Children.Where(q => q.Name == badrsnsResul.RiskFactorsName).FirstOrDefault();
-                        var contraindications=requireList.Children.Where(q => q.Id.ToString() == badrsnsResul.Remark).FirstOrDefault();
-                        contraindications.IsChecked = true;
-                        PECodeDictDTOs.Where(q => q.DictName == contraindications.Name).FirstOrDefault().IsChecked = true;
+                        var contraindications=requireList?.Children?.Where(q => q.Id.ToString() == badrsnsResul.Remark).FirstOrDefault();
+                        if (contraindications != null)
+                        {
+                            contraindications.IsChecked = true;
+                            var contraindicationsDict = PECodeDictDTOs.Where(q => q.DictName == contraindications.Name).FirstOrDefault();
+                            if (contraindicationsDict != null)
+                            {
+                                contraindicationsDict.IsChecked = true;
+                            }
+                        }
                         Contraindicationscheck = true;//职业禁忌证
                     }
                 }
@@ -309,7 +323,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     foreach (var contraindications in ContraindicationsList.Children.Where(q => q.Name == s).ToList())
                     {
                         PECodeDictDTOs.Add(CodeDictList.Where(q => q.Id == contraindications.Id).FirstOrDefault());
-                        foreach (var contraindications1 in contraindications.Children)
+                        foreach (var contraindications1 in contraindications.Children ?? Enumerable.Empty<CodeDictTreeModel>())
                         {
                             PECodeDictDTOs.Add(CodeDictList.Where(q => q.Id == contraindications1.Id).FirstOrDefault());
                         }
@@ -362,7 +376,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     foreach (var Suspected in SuspectedList.Children.Where(q => q.Name == s).ToList())
                     {
                         PECodeDictDTOs1.Add(CodeDictList.Where(q => q.Id == Suspected.Id).FirstOrDefault());
-                        foreach (var Suspected1 in Suspected.Children)
+                        foreach (var Suspected1 in Suspected.Children ?? Enumerable.Empty<CodeDictTreeModel>())
                         {
                             PECodeDictDTOs1.Add(CodeDictList.Where(q => q.Id == Suspected1.Id).FirstOrDefault());
                         }
@@ -382,26 +396,26 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                {
                                    badrsnsResultDtos = new List<BadrsnsResultDTO>();
                                    Remove("12001");
-                                   if (NoAbnormalityWasFoundTxt != "")
+                                   if (!string.IsNullOrEmpty(NoAbnormalityWasFoundTxt))
                                    {
                                        Add(NoAbnormalityWasFoundTxt, "12001", "");
                                    }
                                    Remove("12002");
-                                   if (ReviewTxt != "")
+                                   if (!string.IsNullOrEmpty(ReviewTxt))
                                    {
                                        Add(ReviewTxt, "12002", "");
                                    }
                                    Remove("12005");
-                                   if (OtherDiseasesTxt != "")
+                                   if (!string.IsNullOrEmpty(OtherDiseasesTxt))
                                    {
                                        Add(OtherDiseasesTxt, "12005", OtherDiseasesText);
                                    }
-                                   foreach (var ContraindicationsNameTxt in ContraindicationsNameTxt.Split(";").ToList().Where(q => q != "").ToList())
+                                   foreach (var ContraindicationsNameTxt in (ContraindicationsNameTxt ?? "").Split(";").ToList().Where(q => q != "").ToList())
                                    {
                                        var Contraindications = ContraindicationsList.Children.Where(q => q.Name == ContraindicationsNameTxt).FirstOrDefault();
                                        if (Contraindications != null)
                                        {
-                                           var Contraindications1 = PECodeDictDTOs.Where(q => q.IsChecked==true).ToList();
+                                           var Contraindications1 = PECodeDictDTOs.Where(q => q.IsChecked==true && q.ParentId == Contraindications.Id).ToList();
                                            var badrsnsDTO = RiskFactorsList.Where(q => q.RiskFactorsName == Contraindications.Name).FirstOrDefault();
                                            foreach (var le in Contraindications1)
                                            {
@@ -419,12 +433,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                            }
                                        }
                                    }
-                                   foreach (var SuspectedTxt in SuspectedTxt.Split(";").ToList().Where(q => q != "").ToList())
+                                   foreach (var SuspectedTxt in (SuspectedTxt ?? "").Split(";").ToList().Where(q => q != "").ToList())
                                    {
                                        var Suspected = SuspectedList.Children.Where(q => q.Name == SuspectedTxt).FirstOrDefault();
                                        if (Suspected != null)
                                        {
-                                           var Suspected1 = PECodeDictDTOs1.Where(q => q.IsChecked).ToList();
+                                           var Suspected1 = PECodeDictDTOs1.Where(q => q.IsChecked && q.ParentId == Suspected.Id).ToList();
                                            var badrsnsDTO = RiskFactorsList.Where(q => q.RiskFactorsName == Suspected.Name).FirstOrDefault();
                                            foreach (var le in Suspected1)
                                            {
