@@ -1181,6 +1181,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         {
             var mainWindowViewModel = ViewModelLocator.MainWindowViewModel;
             mainWindowViewModel.WaitIndicator(true, "数据加载中");
+            try
+            {
             await Task.Run(async () =>
             {
                 RegisterInfoSearchDto.StartDateTime =
@@ -1213,7 +1215,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                 RegisterInfoSearchDtoList = registerInfoSearchDtos;
             });
+            }
+            finally
+            {
             mainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
 
         /// <summary>
@@ -2118,7 +2124,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     {
                         if (RegisterInfoRecordDto.MedicalArchiveDto.CertificatesType != "88")
                         {
-                            UpdateReport();
+                            try
+                            {
+                                await UpdateReport();
+                            }
+                            catch (Exception e)
+                            {
+                                log.Error("复核报错:" + DateTime.Now + ":" + e);
+                                NotificationExtensions.FailNotificationWindow("复核报错", e.Message);
+                            }
                         }
                         else
                         {
@@ -2689,7 +2703,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         {
             FileInfo fi = new FileInfo(filename);
 
-            string url = "http://files.example:8093/PIES/" + fi.Name;
+            string url = "ftp://files.example:7001/" + fi.Name;
 
             Connect(url); //连接  
             reqFTP.KeepAlive = false; //请求完毕是否关闭控制连接    
