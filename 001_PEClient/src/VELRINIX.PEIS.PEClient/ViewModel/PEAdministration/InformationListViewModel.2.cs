@@ -232,7 +232,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         SexSelected = false;
                     }
                     registerInfoDto.MedicalArchiveDto.Birthday = (year + "/" + month + "/" + day).ToDateTime();
-                    registerInfoDto.MedicalRegisterDto.Age = DateTime.Now.Year - (year + "/" + month + "/" + day).ToDateTime().Year;
+                    var birthDate = (year + "/" + month + "/" + day).ToDateTime();
+                    int age = DateTime.Now.Year - birthDate.Year;
+                    if (DateTime.Now.Date < birthDate.AddYears(age).Date) age--;
+                    registerInfoDto.MedicalRegisterDto.Age = age;
                     RegisterInfoRecordDto = registerInfoDto;
 
 
