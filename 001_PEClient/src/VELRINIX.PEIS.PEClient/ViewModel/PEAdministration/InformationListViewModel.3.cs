@@ -111,10 +111,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked = false;
                                        peProjectCodeDto =
                                            RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(
-                                               q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                               q => q.ItemNumber == peProjectCodeDto.ItemNumber) ?? peProjectCodeDto;
                                        RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
                                        peProjectCodeDto = SelectedItems.FirstOrDefault(
-                                           q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                           q => q.ItemNumber == peProjectCodeDto.ItemNumber) ?? peProjectCodeDto;
                                        SelectedItems.Remove(peProjectCodeDto);
                                        peProjectCodeDto =
                                            SelectedItemsKeep.FirstOrDefault(
@@ -137,10 +137,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == peProjectCodeDto.ItemNumber.Trim()).IsChecked = false;
                                        peProjectCodeDto =
                                            RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(
-                                               q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                               q => q.ItemNumber == peProjectCodeDto.ItemNumber) ?? peProjectCodeDto;
                                        RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
                                        peProjectCodeDto = SelectedItems.FirstOrDefault(
-                                           q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                                           q => q.ItemNumber == peProjectCodeDto.ItemNumber) ?? peProjectCodeDto;
                                        SelectedItems.Remove(peProjectCodeDto);
                                        peProjectCodeDto =
                                            SelectedItemsKeep.FirstOrDefault(
@@ -243,7 +243,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                                    projectCode.DepartmentCode; //科室编码
                                                                medicalRecordDetailDto.CombinationOrder =
                                                                    projectCode.DisplayOrder;
-                                                               if (medicalRecordDetailDto.ReferenceRange != null)
+                                                               if (medicalRecordDetailDto.ReferenceRange == null)
                                                                    if (projectCode.ReferenceUpperLimit > 0 ||
                                                                        projectCode.ReferenceLowerLimit > 0)
                                                                        medicalRecordDetailDto.ReferenceRange =
