@@ -611,7 +611,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     checkAppInfoAddModel.UnitNumber = this.RegisterInfoRecordDto.MedicalRegisterDto.UnitNumber;
                                     checkAppInfoAddModel.PEItemCode = medicalSummary.CombinationNumber;
                                     checkAppInfoAddModel.StatusCode = "CA";
-                                    checkAppInfoAddModel.DocumentNo = chargeDetailed.HisApplyNo;
+                                    checkAppInfoAddModel.DocumentNo = chargeDetailed?.HisApplyNo;
                                     var departmentCode = DepartmentCodeList.FirstOrDefault(q => q.DeptCode == medicalSummary.DepartmentCode);
                                     if (departmentCode.DeptType == DeptTypeEnum.检查科室.EnumValueToString())
                                     {
@@ -668,6 +668,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         JsonDataResult jsonResult =
                                             await _hisApplyClientServices.HisApplyNew(applyFormInfo);
                                         JsonDataResult dataResult = jsonResult;
+                                        if (dataResult == null || dataResult.Code != 1 || dataResult.Data == null)
+                                        {
+                                            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                                            {
+                                                Extensions.NotificationExtensions.FailNotificationWindow("提示", "保存失败");
+                                            });
+                                            this.mainWindowViewModel.WaitIndicator(false, "数据加载中");
+                                            return;
+                                        }
                                         ReturnMsg returnMsg = new ReturnMsg()
                                         {
                                             returnCode = dataResult.Code.ToString(),
@@ -701,6 +710,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         applyFormInfo.medicalNo = this.RegisterInfoRecordDto.MedicalRegisterDto.PECode;
                                         JsonDataResult jsonResult = await _hisApplyClientServices.HisApplyNew(applyFormInfo);
                                         JsonDataResult dataResult = jsonResult;
+                                        if (dataResult == null || dataResult.Code != 1 || dataResult.Data == null)
+                                        {
+                                            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                                            {
+                                                Extensions.NotificationExtensions.FailNotificationWindow("提示", "保存失败");
+                                            });
+                                            this.mainWindowViewModel.WaitIndicator(false, "数据加载中");
+                                            return;
+                                        }
                                         ReturnMsg returnMsg = new ReturnMsg()
                                         {
                                             returnCode = dataResult.Code.ToString(),
