@@ -259,7 +259,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 
                                 if (projectCode!=null)
                                 {
-                                    AllMoney += projectCode.UnitPrice;
                                     projectCode.IsChecked = true;
                                 }
 
@@ -289,9 +288,13 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
                     {
-                        MedicalPlanDtolist.Where(q =>
+                        var checkedPlan = MedicalPlanDtolist.Where(q =>
                             q.MedicalPlanCode == RegisterInfoRecordDto.MedicalPlanTypeDto.MedicalPlanCode)
-                            .FirstOrDefault().IsChecked = true;
+                            .FirstOrDefault();
+                        if (checkedPlan != null)
+                        {
+                            checkedPlan.IsChecked = true;
+                        }
                     }
                     if (RegisterInfoRecordDto.SelectedProjectCodes != null)
                     {
