@@ -62,7 +62,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     }
                     else
                     {
-                        return;
+                        continue;
                     }
 
                     var MedicalSummaryDto = new MedicalSummaryDTO
@@ -124,7 +124,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     DepartmentCode = combinationItemCodeDto.DepartmentCode,
                                     CombinationOrder = combinationItemCodeDto.DisplayOrder
                                 };
-                                if (!(MedicalRecordDetailDto.ReferenceRange is null))
+                                if (MedicalRecordDetailDto.ReferenceRange is null)
                                 {
                                     if (combinationItemCodeDto.ReferenceUpperLimit > 0 || combinationItemCodeDto.ReferenceLowerLimit > 0)
                                     {
@@ -240,7 +240,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     DepartmentCode = combinationItemCodeDto.DepartmentCode,
                                     CombinationOrder = combinationItemCodeDto.DisplayOrder
                                 };
-                                if (!(MedicalRecordDetailDto.ReferenceRange is null))
+                                if (MedicalRecordDetailDto.ReferenceRange is null)
                                 {
                                     if (combinationItemCodeDto.ReferenceUpperLimit > 0 || combinationItemCodeDto.ReferenceLowerLimit > 0)
                                     {
