@@ -272,9 +272,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
             report.Add(new ReportSqlParameter { Name = "dwmc", Value = UnitName });
             report.Add(new ReportSqlParameter { Name = "dyrq", Value = DateTime.Now.ToString("yyyy/MM/dd") });
             report.Add(new ReportSqlParameter { Name = "pc", Value = Batch, ReplaceString = true });
-            report.Add(new ReportSqlParameter { Name = "zjg", Value = AllMoney, ReplaceString = true});
-            report.Add(new ReportSqlParameter { Name = "zhekou", Value = Discount, ReplaceString = true });
-            report.Add(new ReportSqlParameter { Name = "zzjg", Value = FinalMoney, ReplaceString = true });
+            report.Add(new ReportSqlParameter { Name = "zjg", Value = AllMoney.ToDecimal().ToString(System.Globalization.CultureInfo.InvariantCulture), ReplaceString = true});
+            report.Add(new ReportSqlParameter { Name = "zhekou", Value = Discount.ToDecimal().ToString(System.Globalization.CultureInfo.InvariantCulture), ReplaceString = true });
+            report.Add(new ReportSqlParameter { Name = "zzjg", Value = FinalMoney.ToDecimal().ToString(System.Globalization.CultureInfo.InvariantCulture), ReplaceString = true });
             report.Add(new ReportSqlParameter { Name = "ly", Value = Reason });
 
 
