@@ -76,22 +76,29 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
         }
         private async void ShowMedicalRecordDetail(HealthCertificateStatisticsDTO healthCertificateStatisticsDto)
         {
-            var linq = await _medicalRecordDetailClientServices.GetMedicalRecordDetailListByIdPECode(healthCertificateStatisticsDto.PECode);
-            MedicalRecordDetailDtos = new ObservableCollection<MedicalRecordDetailDTO>(linq.Where(q=>q.CombinationCode!=q.ProjectNumber).ToList());
-            foreach(var item in MedicalRecordDetailDtos )
+            try
             {
-                if(item.AbnormalPrompt =="偏高" )
+                var linq = await _medicalRecordDetailClientServices.GetMedicalRecordDetailListByIdPECode(healthCertificateStatisticsDto.PECode);
+                MedicalRecordDetailDtos = new ObservableCollection<MedicalRecordDetailDTO>(linq.Where(q=>q.CombinationCode!=q.ProjectNumber).ToList());
+                foreach(var item in MedicalRecordDetailDtos )
                 {
-                    item.AbnormalPrompt = "↑";
+                    if(item.AbnormalPrompt =="偏高" )
+                    {
+                        item.AbnormalPrompt = "↑";
+                    }
+                    else if (item.AbnormalPrompt == "偏低")
+                    {
+                        item.AbnormalPrompt = "↓";
+                    }
+                    else if (item.AbnormalPrompt == "正常")
+                    {
+                        item.AbnormalPrompt = "";
+                    }
                 }
-                else if (item.AbnormalPrompt == "偏低")
-                {
-                    item.AbnormalPrompt = "↓";
-                }
-                else if (item.AbnormalPrompt == "正常")
-                {
-                    item.AbnormalPrompt = "";
-                }
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
 
