@@ -33,7 +33,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
             {
                 return _searchCmd = new DelegateCommand(async () =>
                 {
-                    await this.GetItemsDeptStatisticsDtos();
+                    try
+                    {
+                        await this.GetItemsDeptStatisticsDtos();
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Windows.MessageBox.Show(ex.Message);
+                    }
                 });
             }
         }
@@ -41,6 +48,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
         public async Task GetItemsDeptStatisticsDtos()
         {
             ViewModelLocator.MainWindowViewModel.WaitIndicator(true, "数据加载中");
+            try
+            {
             await Task.Run(async () =>
             {
                 ItemsStatisticsDtos = new ObservableCollection<ItemsStatisticsDTO>();
@@ -50,7 +59,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                 var itemDeptStatisticsDtos = await _itemsStatisticsClientServices.GetItemDeptStatisticsDtos(RegisterInfoSearchDto);
                 ItemDeptStatisticsDtos = new ObservableCollection<ItemDeptStatisticsDTO>(itemDeptStatisticsDtos);
             });
+            }
+            finally
+            {
             ViewModelLocator.MainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
 
 
@@ -65,12 +78,22 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                 {
                     RegisterInfoSearchItemsDto.DeptCode = itemDeptStatisticsDto.ItemDeptCode;
                     ViewModelLocator.MainWindowViewModel.WaitIndicator(true, "数据加载中");
+                    try
+                    {
                     await Task.Run(async () =>
                     {
                         var itemsStatisticsDtos = await _itemsStatisticsClientServices.GetItemsStatisticsDtos(RegisterInfoSearchItemsDto);
                         ItemsStatisticsDtos = new ObservableCollection<ItemsStatisticsDTO>(itemsStatisticsDtos);
                     });
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Windows.MessageBox.Show(ex.Message);
+                    }
+                    finally
+                    {
                     ViewModelLocator.MainWindowViewModel.WaitIndicator(false, "数据加载中");
+                    }
                 });
             }
         }
