@@ -41,12 +41,22 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
         private async Task GetRegistrationTypeStatisticsDtos()
         {
             ViewModelLocator.MainWindowViewModel.WaitIndicator(true, "数据加载中");
+            try
+            {
             await Task.Run(async () =>
             {
                 var registrationTypeStatisticsDtos = await _registrationTypeStatisticsClientServices.GetRegistrationTypeStatistics(RegisterInfoSearchDto);
                 RegistrationTypeStatisticsDtos = new ObservableCollection<RegistrationTypeStatisticsDTO>(registrationTypeStatisticsDtos);
             });
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message);
+            }
+            finally
+            {
             ViewModelLocator.MainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
 
 
