@@ -43,6 +43,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
         private async Task GetWaistHipStatistics()
         {
             ViewModelLocator.MainWindowViewModel.WaitIndicator(true, "数据加载中");
+            try
+            {
             await Task.Run(async () =>
             {
                 var linq= await _waistHipStatisticsClientServices.GetWaistHipStatistics(RegisterInfoSearchDto);
@@ -50,7 +52,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                 CompletionRate = ((double)linq.ToList().Where(q => q.Status == "已完成").ToList().Count() / linq.Count()*100.0).ToDouble(2).ToString()+ "%";
                 return "";
             });
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message);
+            }
+            finally
+            {
             ViewModelLocator.MainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
 
 
