@@ -81,7 +81,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
                         departmentCodeDto.ChargeDoctor = departmentCodeDto.ChargeDoctor?.Trim();
                         DepartmentCodeDto = departmentCodeDto;
 
-                        DeptTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("KSLX"));
+                        DeptTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("KSLX") ?? new List<PECodeDictDTO>());
                     });
             }
         }
@@ -187,7 +187,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             DepartmentCodeDTO departmentCodeDto;
 
             departmentCodeDto = new DepartmentCodeDTO(); 
-            departmentCodeDto.DeptCode= (DepartmentCodeList.Max(q => q.DeptCode.ToInt()) + 1).ToString();
+            departmentCodeDto.DeptCode= (DepartmentCodeList.Select(q => q.DeptCode.ToInt()).DefaultIfEmpty(0).Max() + 1).ToString();
 
             departmentCodeDto.LastReviser = LoginUserInstanceModel.UserId;
             departmentCodeDto.LastModifiedDate = DateTime.Now;
