@@ -273,7 +273,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
 
         private async void Export()
         {
-            await InitOccupationalDiseaseSearch();
             var dateTable =
                 ToDataTable(ReportInformation.MapToList<ReportInformationDTO>());
             System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog
@@ -296,12 +295,23 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
             var mainWindowViewModel = ViewModelLocator.MainWindowViewModel;
 
             mainWindowViewModel.WaitIndicator(true, "数据加载中");
-            ReportInformation = await Task.Run(async () =>
+            try
             {
-                return new ObservableCollection<ReportInformationDTO>(
-                    await _reportInformationClientServices.ReportInformationDTO(RegisterInfoSearchDto));
-            });
-            mainWindowViewModel.WaitIndicator(false, "数据加载中");
+                ReportInformation = await Task.Run(async () =>
+                {
+                    return new ObservableCollection<ReportInformationDTO>(
+                        await _reportInformationClientServices.ReportInformationDTO(RegisterInfoSearchDto));
+                });
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
+            finally
+            {
+                mainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
 
             var registerInfoSearchDto = RegisterInfoSearchDto.MapTo<RegisterInfoDTO>();
             registerInfoSearchDto.MedicalArchiveDto = new MedicalArchiveDTO();
