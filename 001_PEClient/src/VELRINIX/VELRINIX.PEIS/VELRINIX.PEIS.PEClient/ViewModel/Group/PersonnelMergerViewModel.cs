@@ -105,8 +105,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                     model.Sex = 2;
                 }
             }
-            var view = new PersonnelMergerView();
-            view.Close();
+            var view = System.Windows.Application.Current.Windows.OfType<PersonnelMergerView>().FirstOrDefault();
+            view?.Close();
             _medicalArchiveClientServices.UpdateMedicalArchive(MedicalArchiveDtos);
         }
 
