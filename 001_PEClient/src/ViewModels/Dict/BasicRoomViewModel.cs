@@ -55,6 +55,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             {
                 return _saveBasicRoomCmd = new DelegateCommand(async () =>
                 {
+                    if (BasicRoomDto == null) return;
                     BasicRoomDto.ModifiedBy = LoginUserInstanceModel.UserId;
                     BasicRoomDto.ModifiedDate = DateTime.Now;
                     var isave = await _basicRoomClientServices.SaveBasicRoom(BasicRoomDto);
