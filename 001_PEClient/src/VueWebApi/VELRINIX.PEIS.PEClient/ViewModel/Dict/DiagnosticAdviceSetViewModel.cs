@@ -143,7 +143,16 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
             {
                 return _saveDiagnosticAdviceSetCmd = new DelegateCommand(async () =>
                 {
-                    await _medicalAdvicesClientServices.SaveMedicalAdvices(DiseaseSituationDto);
+                    var result = await _medicalAdvicesClientServices.SaveMedicalAdvices(DiseaseSituationDto);
+                    if (result.Success)
+                    {
+                        SearchDiseaseSituation();
+                        "提示".SuccessNotificationWindow("保存成功");
+                    }
+                    else
+                    {
+                        "提示".FailNotificationWindow("保存失败");
+                    }
                 });
             }
         }
