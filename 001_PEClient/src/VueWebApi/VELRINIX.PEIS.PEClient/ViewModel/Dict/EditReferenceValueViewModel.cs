@@ -38,7 +38,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Dict
         {
             CodeDictList = await _codeDictClientServices.GetAllCodeDicts();
             List<SexModel> sexModels = new List<SexModel>();
-            GetPECodeDictDtoByPidPinyin("XB").ForEach(f => {
+            GetPECodeDictDtoByPidPinyin("XB")?.ForEach(f => {
                 sexModels.Add(new SexModel { Name = f.DictName, Value=f.DictCode.ToInt()});
             });
             SexModelList = sexModels;
