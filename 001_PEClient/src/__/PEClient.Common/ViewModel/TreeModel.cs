@@ -30,7 +30,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel
         }
         public List<PECodeDictDTO> GetPECodeDictDtoByPidPinyin(string pinyin)
         {
-            string q1 = CodeDictList.Where(q =>q.PinyinCode == pinyin).FirstOrDefault().Id.ToInt().ToString();
+            var entry = CodeDictList.Where(q =>q.PinyinCode == pinyin).FirstOrDefault();
+            if (entry == null)
+            {
+                return new List<PECodeDictDTO>();
+            }
+            string q1 = entry.Id.ToInt().ToString();
             return CodeDictList.Where(q => q.ParentId == long.Parse(q1)).ToList();
         }
         //递归树
