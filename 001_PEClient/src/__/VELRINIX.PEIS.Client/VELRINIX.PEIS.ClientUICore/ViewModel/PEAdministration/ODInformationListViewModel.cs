@@ -40,9 +40,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
     {
         async void ReadIdCardAsync()
         {
+            CVRIDCardReader driver = null;
             try
             {
-                CVRIDCardReader driver = new CVRIDCardReader();
+                driver = new CVRIDCardReader();
                 driver.Init();
                 IDCardInfo idCardInfo = driver.ReadCard();
                 if (idCardInfo.readSuccess)
@@ -79,7 +80,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                     info.MedicalArchiveDto.ContactNumber = archiveInfo.ContactNumber;
                     info.MedicalArchiveDto.Sex = idCardInfo.sex ;
-                    info.MedicalArchiveDto.Sex = 1;
                     ChargeDetailedDtos = new List<ChargeDetailedDTO>();
                     info.MedicalRecordDetailDtos = new List<MedicalRecordDetailDTO>();
                     info.MedicalRegisterDto.PECode = _patientRegisterClientServices.GeneratePECode();
@@ -107,7 +107,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     Birthday = idCardInfo.birthday.ToDate();
                     GetCodeDictTree(CodeDictList.Where(q => q.ParentId == 0).ToList());
                     ProjectCodeKeepList = new ObservableCollection<PEItemCodeDTO>(_medicalPlanClientServices.GetAllCombinationListDto());
-                    driver.CloseComm();
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
                     {
                         if (MedicalPlanDtos.FirstOrDefault(q => q.MedicalPlanCode == RegisterInfoRecordDto.MedicalPlanTypeDto.MedicalPlanCode) != null)
@@ -162,6 +161,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     NotificationExtensions.WarningNotificationWindow("提示", "读卡失败");
                 }));
 
+            }
+            finally
+            {
+                driver?.CloseComm();
             }
         }
 
@@ -378,24 +381,31 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         }
         async void PrintHealthCertificate()
         {
-            RMIManager.ProxyMode = "DllMode";
+            try
+            {
+                RMIManager.ProxyMode = "DllMode";
 
-            ReportManager manager = new ReportManager();
-            manager.DownloadAllReport();
-            manager.DeployMode = EnumReportDeployMode.Dll;
-            // 准备SQL参数，要打印出来的对象，
+                ReportManager manager = new ReportManager();
+                manager.DownloadAllReport();
+                manager.DeployMode = EnumReportDeployMode.Dll;
+                // 准备SQL参数，要打印出来的对象，
 
-            List<ReportSqlParameter> sqlParameter = new List<ReportSqlParameter>();
-            sqlParameter.Add(new ReportSqlParameter { Name = "tjbh", ReplaceString = true, Value = RegisterInfoRecordDto.MedicalRegisterDto.PECode });
-            PreparedReport pr = manager.BuildPreparedReport("健康证", "", sqlParameter);
+                List<ReportSqlParameter> sqlParameter = new List<ReportSqlParameter>();
+                sqlParameter.Add(new ReportSqlParameter { Name = "tjbh", ReplaceString = true, Value = RegisterInfoRecordDto.MedicalRegisterDto.PECode });
+                PreparedReport pr = manager.BuildPreparedReport("健康证", "", sqlParameter);
 
-            // 打印报告，指定打印机
-            string printer = ConfigurationManager.AppSettings["Printer"];
-            pr.Print(printer);
-            RegisterInfoRecordDto.MedicalRegisterDto.PEDate = DateTime.Now;
-            RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
-            await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
-            await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
+                // 打印报告，指定打印机
+                string printer = ConfigurationManager.AppSettings["Printer"];
+                pr.Print(printer);
+                RegisterInfoRecordDto.MedicalRegisterDto.PEDate = DateTime.Now;
+                RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
+                await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
+                await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
+            }
+            catch (Exception ex)
+            {
+
+            }
         }
         public void SelectRiskFactorNameCmd(string value)
         {
