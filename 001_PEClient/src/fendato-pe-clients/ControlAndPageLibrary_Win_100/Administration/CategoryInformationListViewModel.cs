@@ -236,7 +236,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         }
                                         else
                                         {
-                                            bitmap.Dispatcher.Invoke(new Action(async () =>
+                                            await bitmap.Dispatcher.Invoke(new Func<Task>(async () =>
                                             {
                                                 Bitmap b = new Bitmap(bitmap.PixelWidth, bitmap.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                                                 BitmapData data = b.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, b.Size), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
