@@ -622,7 +622,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     IsUnitEnabled = false;
                     UnitNumberVisibility = Visibility.Collapsed;
                     RegisterInfoDTO registerInfoDTO = RegisterInfoRecordDto.MapTo<RegisterInfoDTO>();
-                    registerInfoDTO.MedicalRegisterDto.UnitNumber = "99999";
+                    if (registerInfoDTO.MedicalRegisterDto != null)
+                        registerInfoDTO.MedicalRegisterDto.UnitNumber = "99999";
                     UnitGroupList = new List<UnitGroupDTO>();
                     RegisterInfoRecordDto = registerInfoDTO;
                 }
