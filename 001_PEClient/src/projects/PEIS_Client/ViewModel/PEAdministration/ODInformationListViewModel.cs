@@ -153,11 +153,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 registerInfoRecord.MedicalArchiveDto.CardNo = SickBasicInfoDTO.IcCardId;
 
                 //根据身份证号算出年龄
-                string dd = SickBasicInfoDTO.IdCardNo.Substring(6, 8);
-                string yy1 = dd.Substring(0, 4);
-                string mm1 = dd.Substring(4, 2);
-                string dd1 = dd.Substring(6, 2);
-                registerInfoRecord.MedicalRegisterDto.Age = AgeEntry.GetAge((yy1 + "/" + mm1 + "/" + dd1).ToDateTime());
+                string idCardNo = SickBasicInfoDTO.IdCardNo ?? "";
+                string dd = idCardNo.Length == 15 ? "19" + idCardNo.Substring(6, 6) : idCardNo.Length >= 14 ? idCardNo.Substring(6, 8) : null;
+                if (dd != null)
+                {
+                    string yy1 = dd.Substring(0, 4);
+                    string mm1 = dd.Substring(4, 2);
+                    string dd1 = dd.Substring(6, 2);
+                    registerInfoRecord.MedicalRegisterDto.Age = AgeEntry.GetAge((yy1 + "/" + mm1 + "/" + dd1).ToDateTime());
+                }
 
                 registerInfoRecord.MedicalRegisterDto.PECode = _patientRegisterClientServices.GeneratePECode();
                 registerInfoRecord.MedicalRegisterDto.RegisterDate = DateTime.Now;
