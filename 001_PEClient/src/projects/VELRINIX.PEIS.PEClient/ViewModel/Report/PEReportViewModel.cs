@@ -107,6 +107,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
         {
             MainWindowViewModel mainWindowViewModel = ViewModelLocator.MainWindowViewModel;
             mainWindowViewModel.WaitIndicator(true, "数据加载中");//loading...
+            try
+            {
             RegisterInfoSearchDto.StartDateTime =
                 (RegisterInfoSearchDto.StartDateTime.ToString("yyyy-MM-dd 00:00:00")).ToDateTime();
             RegisterInfoSearchDto.EndDateTime =
@@ -184,8 +186,16 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 RegisterInfoSearchDtoList.Add(q);
             });
             RegisterInfoSearchDtoList.EndUpdate();
-            mainWindowViewModel.WaitIndicator(false, "数据加载中");
             registerInfoSearchDto.MedicalRegisterDto.PEStatus = RegisterInfoSearchDto.MedicalRegisterDto.PEStatus;
+            }
+            catch (Exception ex)
+            {
+                "提示".FailNotificationWindow("查询错误：" + ex.Message);
+            }
+            finally
+            {
+                mainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
 
         public async Task Init()
