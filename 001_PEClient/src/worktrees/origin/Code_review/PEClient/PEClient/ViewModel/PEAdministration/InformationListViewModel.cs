@@ -40,10 +40,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         private async void ReadIdCardAsync()
         {
+            CVRIDCardReader cvrCardReader = null;
             try
             {
                 //千哲读IC卡3.0
-                CVRIDCardReader cvrCardReader = new CVRIDCardReader();
+                cvrCardReader = new CVRIDCardReader();
                 cvrCardReader.Init();
                 IDCardInfo info = cvrCardReader.ReadCard();//读卡
 
@@ -120,8 +121,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     //所有套装相关的体检项目
                     ProjectCodeKeepList = new ObservableCollection<PEItemCodeDTO>(_medicalPlanClientServices.GetAllCombinationListDto());
 
-                    cvrCardReader.CloseComm();
-
                     //处理选中套餐
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
                     {
@@ -174,6 +173,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 {
                     NotificationExtensions.WarningNotificationWindow("提示", @"读卡失败");
                 }));
+            }
+            finally
+            {
+                cvrCardReader?.CloseComm();
             }
         }
 
@@ -232,6 +235,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         private async void PrintHealthCertificate()
         {
+            try
+            {
             NE.Common.RMI.RMIManager.ProxyMode = "DllMode";
             NE.Reports.ReportManager mgr = new NE.Reports.ReportManager();
             mgr.DownloadAllReport();
@@ -252,6 +257,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
             await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
             await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
+            }
+            catch (Exception exception)
+            {
+                log.Error("打印健康证:" + exception.Message);
+            }
         }
 
 
