@@ -197,7 +197,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
                 readCard.strTelephone = System.Text.Encoding.GetEncoding("GB2312").GetString(telephone, 0, telephone.Length).Replace("\0", "");
                 readCard.strCardno = System.Text.Encoding.GetEncoding("GB2312").GetString(cardno, 0, cardno.Length).Replace("\0", "");
                 readCard.strCardtype = System.Text.Encoding.GetEncoding("GB2312").GetString(cardtype, 0, cardtype.Length).Replace("\0", "");
-                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(home, 0, home.Length).Replace("\0", "");
+                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(company, 0, company.Length).Replace("\0", "");
                 readCard.StrErrmsg = mErrmsg.ToString();
             }
 
@@ -282,7 +282,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
                 readCard.strTelephone = System.Text.Encoding.GetEncoding("GB2312").GetString(telephone, 0, telephone.Length).Replace("\0", "");
                 readCard.strCardno = System.Text.Encoding.GetEncoding("GB2312").GetString(cardno, 0, cardno.Length).Replace("\0", "");
                 readCard.strCardtype = System.Text.Encoding.GetEncoding("GB2312").GetString(cardtype, 0, cardtype.Length).Replace("\0", "");
-                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(home, 0, home.Length).Replace("\0", "");
+                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(company, 0, company.Length).Replace("\0", "");
                 readCard.StrErrmsg = mErrmsg.ToString();
             }
 
