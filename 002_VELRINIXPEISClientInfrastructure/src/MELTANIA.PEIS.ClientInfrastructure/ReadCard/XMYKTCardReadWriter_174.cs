@@ -171,7 +171,7 @@ namespace NE.CardReadWriter.Implement
         public string ReadCardNumber()
         {
             Message = null;
-            StringBuilder pCardno = new StringBuilder(12);
+            StringBuilder pCardno = new StringBuilder(32);
             try
             {
                 if (!this.Open())
