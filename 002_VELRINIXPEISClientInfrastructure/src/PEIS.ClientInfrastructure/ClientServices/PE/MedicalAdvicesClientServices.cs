@@ -65,9 +65,11 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ClientServices.PE
             {
                 return await BasePostInfoAsync<JsonDataResult>(FullService, nameof(SaveMedicalAdvices), ToJsonStr(diseaseSituationDto));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return new JsonDataResult();
+                LogUtil.Error(ex);
+                Console.WriteLine(ex);
+                throw;
             }
         }
 
