@@ -118,9 +118,9 @@ namespace NE.CardReadWriter.Implement
 
                 var ldwOffset = 32;
                 var ldwSize = 16;
-                StringBuilder lscarPass = new StringBuilder();
-                StringBuilder lsDeptID = new StringBuilder();
-                StringBuilder pErrmsg = new StringBuilder();
+                StringBuilder lscarPass = new StringBuilder(500);
+                StringBuilder lsDeptID = new StringBuilder(500);
+                StringBuilder pErrmsg = new StringBuilder(500);
                 var retReadCardRet = fzzpsyktclient.ykt_readopencard4442_local(ldwOffset, ldwSize, lscarPass, lsDeptID, pErrmsg);
                 if (retReadCardRet != 0)
                 {
@@ -176,6 +176,12 @@ namespace NE.CardReadWriter.Implement
                 this.Message = "读卡设备未接入或异常！\r\n" + ex.Message;
                 return null;
             }
+            finally
+            {
+                string msg = this.Message;
+                this.Close();
+                this.Message = msg;
+            }
         }
 
 
@@ -202,17 +208,20 @@ namespace NE.CardReadWriter.Implement
                 long iret = fzzpsyktclient.ykt_readopencardno_local(lswarnctype, lsDeptID, lscarPass, lswarnmsg, lscardNo, lserrmsg, lsErrInfo);
                 if (iret != 0)
                 {
+                    this.Close();
                     this.Message = "读医保卡失败：" + lsErrInfo.ToString();
                     return null;
                 }
                 if (!string.IsNullOrEmpty(lscardNo.ToString()))
                 {
+                    this.Close();
                     return lscardNo.ToString();
 
                 }
             }
             catch (Exception ex)
             {
+                this.Close();
                 this.Message = "读卡设备未接入或异常！\r\n" + ex.Message;
                 return null;
             }
