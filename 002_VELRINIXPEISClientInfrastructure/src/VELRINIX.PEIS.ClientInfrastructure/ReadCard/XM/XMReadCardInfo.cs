@@ -38,7 +38,6 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.XM
             readCard.StrErrmsg = pErrmsg.ToString();
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             readCard.strIssuedeptid = System.Text.Encoding.GetEncoding("gb2312").GetString(pIssuedeptid, 0, pIssuedeptid.Length).Replace("\0", "");
-            readCard.strDeptpass = System.Text.Encoding.GetEncoding("GB2312").GetString(pDeptpass, 0, pDeptpass.Length).Replace("\0", "");
             readCard.strIssuedate = System.Text.Encoding.GetEncoding("GB2312").GetString(pIssuedate, 0, pIssuedate.Length).Replace("\0", "");
             readCard.strIdtype = System.Text.Encoding.GetEncoding("GB2312").GetString(pIdtype, 0, pIdtype.Length).Replace("\0", "");
             readCard.strId = System.Text.Encoding.GetEncoding("GB2312").GetString(pId, 0, pId.Length).Replace("\0", "");
