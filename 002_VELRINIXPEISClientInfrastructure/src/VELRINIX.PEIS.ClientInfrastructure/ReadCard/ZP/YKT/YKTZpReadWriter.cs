@@ -190,7 +190,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.ZP.YKT
 
                 int length = 24;
 
-                StringBuilder pData = new StringBuilder();
+                StringBuilder pData = new StringBuilder(500);
 
                 StringBuilder pWarnmsg = new StringBuilder();
 
@@ -281,7 +281,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.ZP.YKT
 
                 int length = 24;
 
-                StringBuilder pData = new StringBuilder();
+                StringBuilder pData = new StringBuilder(500);
                 StringBuilder pWarnmsg = new StringBuilder();
                 StringBuilder pErrmsg = new StringBuilder();
 
