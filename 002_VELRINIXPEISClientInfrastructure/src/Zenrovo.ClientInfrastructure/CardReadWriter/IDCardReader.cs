@@ -3,27 +3,27 @@ using System.Runtime.InteropServices;
 
 namespace NE.CardReadWriter
 {
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Size = 16)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     public struct IDCARD_ALL
     {
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 30)]
-        public Char name;
+        public string name;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3)]
-        public Char sex;
+        public string sex;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-        public Char people;
+        public string people;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
-        public Char birthday;
+        public string birthday;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 70)]
-        public Char address;
+        public string address;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 36)]
-        public Char number;
+        public string number;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 30)]
-        public Char signdate;
+        public string signdate;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
-        public Char validtermOfStart;
+        public string validtermOfStart;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
-        public Char validtermOfEnd;
+        public string validtermOfEnd;
     }
 
     public interface IIDCardReader
