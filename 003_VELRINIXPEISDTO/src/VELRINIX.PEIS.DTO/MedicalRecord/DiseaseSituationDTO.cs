@@ -31,7 +31,7 @@ namespace VELRINIX.PEIS.DTO
         /// <summary>
         /// 创建人编码(CREATE_BY)
         /// </summary>
-        public DateTime CreateBy { get; set; }
+        public string CreateBy { get; set; }
         /// <summary>
         /// 创建人(CREATOR_NAME)
         /// </summary>
