@@ -103,7 +103,23 @@ namespace VELRINIX.Infrastructure.Common.Files
             catch (Exception ex) when (ex is NotImplementedException || ex is InvalidOperationException || ex is ArgumentException)
             {
                 // 引擎不支持的公式：取缓存的计算结果
-                return formatter.FormatCellValue(cell).Trim();
+                if (cell.CellType != CellType.Formula)
+                {
+                    return formatter.FormatCellValue(cell).Trim();
+                }
+                switch (type)
+                {
+                    case CellType.Numeric:
+                        return formatter.FormatRawCellContents(cell.NumericCellValue, cell.CellStyle.DataFormat, cell.CellStyle.GetDataFormatString()).Trim();
+                    case CellType.String:
+                        return cell.StringCellValue.Trim();
+                    case CellType.Boolean:
+                        return cell.BooleanCellValue ? "TRUE" : "FALSE";
+                    case CellType.Error:
+                        return FormulaError.ForInt(cell.ErrorCellValue).String;
+                    default:
+                        return string.Empty;
+                }
             }
         }
     }
