@@ -186,7 +186,6 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
             {
                 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 readCard.strIssuedeptid = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedeptid, 0, issuedeptid.Length).Replace("\0", "");
-                readCard.strDeptpass = System.Text.Encoding.GetEncoding("GB2312").GetString(deptpass, 0, deptpass.Length).Replace("\0", "");
                 readCard.strIssuedate = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedate, 0, issuedate.Length).Replace("\0", "");
                 readCard.strIdtype = System.Text.Encoding.GetEncoding("GB2312").GetString(idtype, 0, idtype.Length).Replace("\0", "");
                 readCard.strId = System.Text.Encoding.GetEncoding("GB2312").GetString(id, 0, id.Length).Replace("\0", "");
@@ -271,7 +270,6 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
             {
                 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 readCard.strIssuedeptid = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedeptid, 0, issuedeptid.Length).Replace("\0", "");
-                readCard.strDeptpass = System.Text.Encoding.GetEncoding("GB2312").GetString(deptpass, 0, deptpass.Length).Replace("\0", "");
                 readCard.strIssuedate = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedate, 0, issuedate.Length).Replace("\0", "");
                 readCard.strIdtype = System.Text.Encoding.GetEncoding("GB2312").GetString(idtype, 0, idtype.Length).Replace("\0", "");
                 readCard.strId = System.Text.Encoding.GetEncoding("GB2312").GetString(id, 0, id.Length).Replace("\0", "");
