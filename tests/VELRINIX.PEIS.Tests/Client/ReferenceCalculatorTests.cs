@@ -15,6 +15,7 @@ namespace VELRINIX.PEIS.Tests.Client
             new LisDictItemRef { itm_id = "HB", itm_sex = 0, itm_age_u = "14岁", itm_ref_l = "110", itm_ref_u = "160" },
             new LisDictItemRef { itm_id = "HIV", itm_sex = 0, itm_ref_l = "阴性" },
             new LisDictItemRef { itm_id = "RBC", itm_sex = 0, itm_ref_l = "4.0E+12", itm_ref_u = "5.5E+12" },
+            new LisDictItemRef { itm_id = "CTNI", itm_sex = 0, itm_ref_l = "0", itm_ref_u = "1.4E-2" },
             new LisDictItemRef { itm_id = "CT", itm_sex = 0, itm_pos_key = "<=35" },
             new LisDictItemRef { itm_id = "HBSAG", itm_sex = 0, itm_pos_key = ">=0.05" }
         });
@@ -34,6 +35,8 @@ namespace VELRINIX.PEIS.Tests.Client
         [InlineData("HIV", 2, "弱阳性", 2)]
         [InlineData("HIV", 2, "±", 2)]
         [InlineData("RBC", 2, "5.5×10^12", 0)]   // the number before "×" times the power of ten
+        [InlineData("CTNI", 2, "5.0×10^-3", 0)]  // and a negative power of ten
+        [InlineData("CTNI", 2, "2.0×10^-2", 4)]
         [InlineData("CT", 2, "35", 1)]        // a positive key "<=" takes its bound
         [InlineData("HBSAG", 2, "0.05", 1)]   // and so does ">="
         public void Calculate_JudgesTheValueAgainstTheReferenceOfSexAndAge(string item, int sex, string value, int judged)
