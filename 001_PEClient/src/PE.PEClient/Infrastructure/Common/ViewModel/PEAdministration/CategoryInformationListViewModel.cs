@@ -166,11 +166,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var itemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
                     GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
@@ -304,11 +305,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 else
                 {
                     //取消选中
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var itemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
