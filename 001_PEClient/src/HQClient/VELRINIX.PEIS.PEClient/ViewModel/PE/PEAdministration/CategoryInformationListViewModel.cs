@@ -258,6 +258,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             if (SelectedItemsKeep.Where(q => q.ItemNumber == medicalPlan?.ItemCode).Count() == 0)
                             {
                                 var itemCodeDto = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode);
+                                if (itemCodeDto == null) continue;
                                 AllMoney += itemCodeDto.UnitPrice;
                                 itemCodeDto.ProjectType = "套餐";
                                 SelectedItems.Add(itemCodeDto);
