@@ -139,7 +139,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     CombinationOrder = combinationChiProjectCode.DisplayOrder,
                                 };
                                 // 参考值
-                                if (medicalRecordDetailDto.ReferenceRange != null)
+                                if (medicalRecordDetailDto.ReferenceRange == null)
                                 {
                                     if (combinationChiProjectCode.ReferenceUpperLimit > 0 || combinationChiProjectCode.ReferenceLowerLimit > 0)
                                     {
@@ -249,7 +249,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationOrder = combinationChiProjectCode.DisplayOrder,
                                     };
                                     // 参考值
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (combinationChiProjectCode.ReferenceUpperLimit > 0 || combinationChiProjectCode.ReferenceLowerLimit > 0)
                                         {
@@ -338,7 +338,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationOrder = combinationChiProjectCode.DisplayOrder
                                     };
                                     // 参考值
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (combinationChiProjectCode.ReferenceUpperLimit > 0 || combinationChiProjectCode.ReferenceLowerLimit > 0)
                                         {
