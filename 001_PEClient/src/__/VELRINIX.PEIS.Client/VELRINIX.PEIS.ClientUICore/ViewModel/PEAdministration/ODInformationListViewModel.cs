@@ -284,10 +284,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     {
                                         if (FactorList.Children == null)
                                         {
-                                            if (list.FirstOrDefault(q => q.DictCode == Factor) != null)
+                                            if (FactorList.DictCode == Factor)
                                             {
-                                                list.FirstOrDefault(q => q.DictCode == Factor).IsChecked = true;
-                                                RiskFactorsText = RiskFactorsText + list.FirstOrDefault(q => q.DictCode == Factor).Name + ",";
+                                                FactorList.IsChecked = true;
+                                                RiskFactorsText = RiskFactorsText + FactorList.Name + ",";
                                             }
                                         }
                                         else
