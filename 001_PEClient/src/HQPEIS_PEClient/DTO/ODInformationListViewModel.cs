@@ -131,11 +131,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var cancelItemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
                     GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
                 }
@@ -250,13 +251,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var cancelItemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
