@@ -33,7 +33,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         this.CombinationList = new ObservableCollection<PEItemCodeDTO>(this.CombinationList.Where(q => q.Sign == "0").ToList());
                         foreach (var selectedProjectCode in this.RegisterInfoRecordDto.SelectedProjectCodes)
                         {
-                            this.CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == selectedProjectCode.ItemNumber.Trim()).IsChecked = true;
+                            var combinationKeep = this.CombinationKeepList.FirstOrDefault(q => q.ItemNumber.Trim() == selectedProjectCode.ItemNumber.Trim());
+                            if (combinationKeep != null) combinationKeep.IsChecked = true;
                             this.CombinationList = new ObservableCollection<PEItemCodeDTO>(this.CombinationList.OrderByDescending(q => q.IsChecked.ToString()));
                         }
                     }
