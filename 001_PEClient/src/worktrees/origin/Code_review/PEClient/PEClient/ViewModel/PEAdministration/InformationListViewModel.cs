@@ -18,6 +18,7 @@ using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
+using VELRINIX.Infrastructure.Common.Common;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.Dict;
@@ -107,7 +108,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     string year = birthDayStrSpan.Substring(0, 4);
                     string month = birthDayStrSpan.Substring(4, 2);
                     string day = birthDayStrSpan.Substring(6, 2);
-                    registerInfoRecord.MedicalRegisterDto.Age = (DateTime.Now.Year - (year + "/" + month + "/" + day).ToDateTime().Year);
+                    registerInfoRecord.MedicalRegisterDto.Age = AgeEntry.GetAge((year + "/" + month + "/" + day).ToDateTime());
 
                     RegisterInfoRecordDto = registerInfoRecord;
 
@@ -342,7 +343,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 string year = birthDayStrSpan.Substring(0, 4);
                 string month = birthDayStrSpan.Substring(4, 2);
                 string day = birthDayStrSpan.Substring(6, 2);
-                registerInfoRecord.MedicalRegisterDto.Age = (DateTime.Now.Year - (year + "/" + month + "/" + day).ToDateTime().Year);
+                registerInfoRecord.MedicalRegisterDto.Age = AgeEntry.GetAge((year + "/" + month + "/" + day).ToDateTime());
                 SearchItemsList = "";
                 SearchPackageList = "";
                 SearchSelectedItemsList = "";
