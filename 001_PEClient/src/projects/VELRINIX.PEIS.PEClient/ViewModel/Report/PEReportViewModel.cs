@@ -300,7 +300,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
 
         public List<PECodeDictDTO> GetPECodeDictDtoByPidPinyin(string pinyin)
         {
-            var codeDictDto = CodeDictList.Where(q => q.PinyinCode == pinyin).FirstOrDefault().Id.ToInt().ToString();
+            var codeDictDto = CodeDictList.Where(q => q.PinyinCode == pinyin).FirstOrDefault()?.Id.ToInt().ToString();
+            if (codeDictDto == null)
+            {
+                return new List<PECodeDictDTO>();
+            }
             return CodeDictList.Where(q => q.ParentId ==long.Parse(codeDictDto)).ToList();
         }
 
