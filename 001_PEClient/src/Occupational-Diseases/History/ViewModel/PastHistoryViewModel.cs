@@ -54,7 +54,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.OccupationalDiseases.History
         /// <returns></returns>
         public List<PECodeDictDTO> GetPECodeDictDtoByPidPinyin(string pinyin)
         {
-            string codeDictDto = CodeDictList.Where(q => q.PinyinCode == pinyin).FirstOrDefault().Id.ToInt().ToString();
+            string codeDictDto = CodeDictList.Where(q => q.PinyinCode == pinyin).FirstOrDefault()?.Id.ToInt().ToString();
+            if (codeDictDto == null)
+            {
+                return new List<PECodeDictDTO>();
+            }
             return CodeDictList.Where(q => q.ParentId == long.Parse(codeDictDto)).ToList();
 
         }
