@@ -71,7 +71,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
         {
             var codeDictDto = (CodeDictList
               .Where(q => q.PinyinCode == pinyin)
-              .FirstOrDefault()).Id.ToInt().ToString();
+              .FirstOrDefault())?.Id.ToInt().ToString();
+            if (codeDictDto == null)
+            {
+                return new List<PECodeDictDTO>();
+            }
             return CodeDictList
                   .Where(q => q.ParentId == long.Parse(codeDictDto))
                   .ToList();
