@@ -120,9 +120,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     HISContrast = await _hISContrastClientServices.GetHISContrasts();
 
                     WorkTypeList = new ObservableCollection<PECodeDictDTO>(
-                        GetPECodeDictDtoByPidPinyin("GZ"));
+                        GetPECodeDictDtoByPidPinyin("GZ") ?? new List<PECodeDictDTO>());
                     OccupationList = new ObservableCollection<PECodeDictDTO>(
-                        GetPECodeDictDtoByPidPinyin("ZYFL"));
+                        GetPECodeDictDtoByPidPinyin("ZYFL") ?? new List<PECodeDictDTO>());
 
                     RiskFactors = new ObservableCollection<CodeDictTreeModel>();
                     RiskFactorsList = treeSelectlist.Where(q => q.Name == "危害因素")
@@ -248,7 +248,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         public void AllWorkType()
         {
-            WorkTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("GZ"));
+            WorkTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("GZ") ?? new List<PECodeDictDTO>());
         }
 
         /// <summary>
