@@ -518,9 +518,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         //申请单模板
                         HISContrast = await _hISContrastClientServices.GetHISContrasts();
                         //工种
-                        WorkTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("GZ"));
+                        WorkTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("GZ") ?? new List<PECodeDictDTO>());
                         //职业分类
-                        OccupationList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("ZYFL"));
+                        OccupationList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("ZYFL") ?? new List<PECodeDictDTO>());
                         //危害因素
                         RiskFactorsList = treeSelectlist.Where(q => q.Name == "危害因素").FirstOrDefault();
                         //项目
