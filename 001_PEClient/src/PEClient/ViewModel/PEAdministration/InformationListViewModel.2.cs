@@ -88,7 +88,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
         public void AllWorkType()
         {
-            this.WorkTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("GZ"));
+            this.WorkTypeList = new ObservableCollection<PECodeDictDTO>(GetPECodeDictDtoByPidPinyin("GZ") ?? new System.Collections.Generic.List<PECodeDictDTO>());
         }
         #endregion
         #region 单位组
