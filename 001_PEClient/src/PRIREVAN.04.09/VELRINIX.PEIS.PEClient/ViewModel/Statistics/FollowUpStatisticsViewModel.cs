@@ -284,6 +284,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
         {
             var mainWindowViewModel = ViewModelLocator.MainWindowViewModel;
             mainWindowViewModel.WaitIndicator(true, "数据加载中");
+            try
+            {
             await Task.Run(async () =>
             {
                 RegisterInfoSearchDto.StartDateTime = RegisterInfoSearchDto.StartDateTime.ToString("yyyy-MM-dd 00:00:00").ToDateTime();
@@ -346,7 +348,15 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                 FollowUpStatisticsDtos = new ObservableCollection<FollowUpStatisticsDTO>(FollowUpStatisticsDtos.OrderBy(q => q.RegisterDate));
                 #endregion
             });
+            }
+            catch (Exception ex)
+            {
+                NotificationExtensions.FailNotificationWindow("提示", "数据加载失败：" + ex.Message);
+            }
+            finally
+            {
             mainWindowViewModel.WaitIndicator(false, "数据加载中");
+            }
         }
         #endregion
 
