@@ -55,9 +55,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 PEReportDocumentSource = rrrr;
                 rrrr.CreateDocument();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                PEReportDocumentSource = null;
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
 
