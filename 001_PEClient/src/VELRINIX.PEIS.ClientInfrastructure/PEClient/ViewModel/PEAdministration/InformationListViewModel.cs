@@ -63,6 +63,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     if (SelectedItemsKeep.Where(q => q.ItemNumber == medicalPlan?.ItemCode).Count() == 0)
                     {
                         var ProjectCode = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode);
+                        if (ProjectCode == null)
+                        {
+                            continue;
+                        }
                         ProjectCode.ProjectType = "套餐";
                         SelectedItems.Add(ProjectCode);
                         SelectedItemsKeep.Add(ProjectCode);
