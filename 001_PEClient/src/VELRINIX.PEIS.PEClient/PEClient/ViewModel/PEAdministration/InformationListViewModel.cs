@@ -149,10 +149,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     PEItemCodeDTO selectedProjectCode = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(selectedProjectCode);
 
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var itemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
                     GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
@@ -276,10 +277,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     PEItemCodeDTO selectedProjectCode = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(selectedProjectCode);
 
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var itemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
 
