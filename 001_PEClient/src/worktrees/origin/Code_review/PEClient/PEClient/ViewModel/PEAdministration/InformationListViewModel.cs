@@ -339,7 +339,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 registerInfoRecord.MedicalArchiveDto.CardNo = sickBasicInfo.IcCardId;
                 //计算年龄
-                string birthDayStrSpan = sickBasicInfo.IdCardNo.Substring(6, 8);
+                string birthDayStrSpan = sickBasicInfo.IdCardNo.Length == 15 ? "19" + sickBasicInfo.IdCardNo.Substring(6, 6) : sickBasicInfo.IdCardNo.Substring(6, 8);
                 string year = birthDayStrSpan.Substring(0, 4);
                 string month = birthDayStrSpan.Substring(4, 2);
                 string day = birthDayStrSpan.Substring(6, 2);
