@@ -186,7 +186,6 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
             {
                 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 readCard.strIssuedeptid = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedeptid, 0, issuedeptid.Length).Replace("\0", "");
-                readCard.strDeptpass = System.Text.Encoding.GetEncoding("GB2312").GetString(deptpass, 0, deptpass.Length).Replace("\0", "");
                 readCard.strIssuedate = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedate, 0, issuedate.Length).Replace("\0", "");
                 readCard.strIdtype = System.Text.Encoding.GetEncoding("GB2312").GetString(idtype, 0, idtype.Length).Replace("\0", "");
                 readCard.strId = System.Text.Encoding.GetEncoding("GB2312").GetString(id, 0, id.Length).Replace("\0", "");
@@ -197,7 +196,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
                 readCard.strTelephone = System.Text.Encoding.GetEncoding("GB2312").GetString(telephone, 0, telephone.Length).Replace("\0", "");
                 readCard.strCardno = System.Text.Encoding.GetEncoding("GB2312").GetString(cardno, 0, cardno.Length).Replace("\0", "");
                 readCard.strCardtype = System.Text.Encoding.GetEncoding("GB2312").GetString(cardtype, 0, cardtype.Length).Replace("\0", "");
-                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(home, 0, home.Length).Replace("\0", "");
+                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(company, 0, company.Length).Replace("\0", "");
                 readCard.StrErrmsg = mErrmsg.ToString();
             }
 
@@ -271,7 +270,6 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
             {
                 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 readCard.strIssuedeptid = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedeptid, 0, issuedeptid.Length).Replace("\0", "");
-                readCard.strDeptpass = System.Text.Encoding.GetEncoding("GB2312").GetString(deptpass, 0, deptpass.Length).Replace("\0", "");
                 readCard.strIssuedate = System.Text.Encoding.GetEncoding("GB2312").GetString(issuedate, 0, issuedate.Length).Replace("\0", "");
                 readCard.strIdtype = System.Text.Encoding.GetEncoding("GB2312").GetString(idtype, 0, idtype.Length).Replace("\0", "");
                 readCard.strId = System.Text.Encoding.GetEncoding("GB2312").GetString(id, 0, id.Length).Replace("\0", "");
@@ -282,7 +280,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
                 readCard.strTelephone = System.Text.Encoding.GetEncoding("GB2312").GetString(telephone, 0, telephone.Length).Replace("\0", "");
                 readCard.strCardno = System.Text.Encoding.GetEncoding("GB2312").GetString(cardno, 0, cardno.Length).Replace("\0", "");
                 readCard.strCardtype = System.Text.Encoding.GetEncoding("GB2312").GetString(cardtype, 0, cardtype.Length).Replace("\0", "");
-                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(home, 0, home.Length).Replace("\0", "");
+                readCard.strHome = System.Text.Encoding.GetEncoding("GB2312").GetString(company, 0, company.Length).Replace("\0", "");
                 readCard.StrErrmsg = mErrmsg.ToString();
             }
 

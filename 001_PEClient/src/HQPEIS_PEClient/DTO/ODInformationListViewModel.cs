@@ -114,7 +114,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 DepartmentCode = peprojectcode.DepartmentCode,
                                 CombinationOrder = peprojectcode.DisplayOrder
                             };
-                            if (medicalRecordDetailDto.ReferenceRange != null)
+                            if (medicalRecordDetailDto.ReferenceRange == null)
                             {
                                 if (peprojectcode.ReferenceUpperLimit > 0 || peprojectcode.ReferenceLowerLimit > 0)
                                 {
@@ -131,11 +131,12 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var cancelItemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
                     GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
                 }
@@ -233,7 +234,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                 DepartmentCode = peprojectcode.DepartmentCode,
                                 CombinationOrder = peprojectcode.DisplayOrder
                             };
-                            if (medicalRecordDetailDto.ReferenceRange != null)
+                            if (medicalRecordDetailDto.ReferenceRange == null)
                             {
                                 if (peprojectcode.ReferenceUpperLimit > 0 || peprojectcode.ReferenceLowerLimit > 0)
                                 {
@@ -250,13 +251,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var cancelItemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == cancelItemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
@@ -337,7 +339,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             DepartmentCode = peprojectcode.DepartmentCode,
                                             CombinationOrder = peprojectcode.DisplayOrder
                                         };
-                                        if (medicalRecordDetailDto.ReferenceRange != null)
+                                        if (medicalRecordDetailDto.ReferenceRange == null)
                                         {
                                             if (peprojectcode.ReferenceUpperLimit > 0 || peprojectcode.ReferenceLowerLimit > 0)
                                             {

@@ -69,6 +69,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     {
                         //字典中有目标项目,就将项目对象抽出保存到已选列表和备份已选列表中
                         var ProjectCode = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode);
+                        if (ProjectCode == null)
+                        {
+                            continue;
+                        }
                         ProjectCode.ProjectType = "套餐";
                         SelectedItems.Add(ProjectCode);
                         SelectedItemsKeep.Add(ProjectCode);
@@ -135,7 +139,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     CombinationOrder = combinationChiProjectCode.DisplayOrder,
                                 };
                                 // 参考值
-                                if (medicalRecordDetailDto.ReferenceRange != null)
+                                if (medicalRecordDetailDto.ReferenceRange == null)
                                 {
                                     if (combinationChiProjectCode.ReferenceUpperLimit > 0 || combinationChiProjectCode.ReferenceLowerLimit > 0)
                                     {
@@ -245,7 +249,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationOrder = combinationChiProjectCode.DisplayOrder,
                                     };
                                     // 参考值
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (combinationChiProjectCode.ReferenceUpperLimit > 0 || combinationChiProjectCode.ReferenceLowerLimit > 0)
                                         {
@@ -334,7 +338,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationOrder = combinationChiProjectCode.DisplayOrder
                                     };
                                     // 参考值
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (combinationChiProjectCode.ReferenceUpperLimit > 0 || combinationChiProjectCode.ReferenceLowerLimit > 0)
                                         {

@@ -63,6 +63,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     if (SelectedItemsKeep.Where(q => q.ItemNumber == medicalPlan?.ItemCode).Count() == 0)
                     {
                         var ProjectCode = ProjectCodeKeepList.FirstOrDefault(q => q.ItemNumber == medicalPlan.ItemCode);
+                        if (ProjectCode == null)
+                        {
+                            continue;
+                        }
                         ProjectCode.ProjectType = "套餐";
                         SelectedItems.Add(ProjectCode);
                         SelectedItemsKeep.Add(ProjectCode);
@@ -120,7 +124,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                     Result = combinationDetailDto.DefaultResults,
                                     CombinationOrder = combinationDetailDto.DisplayOrder,
                                 };
-                                if (medicalRecordDetailDto.ReferenceRange != null)
+                                if (medicalRecordDetailDto.ReferenceRange == null)
                                 {
                                     if ((combinationDetailDto.ReferenceUpperLimit > 0) ||
                                         (combinationDetailDto.ReferenceLowerLimit > 0))
@@ -218,7 +222,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = combinationDetailDto.DepartmentCode,
                                         CombinationOrder = combinationDetailDto.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if ((combinationDetailDto.ReferenceUpperLimit > 0) ||
                                             (combinationDetailDto.ReferenceLowerLimit > 0))
@@ -300,7 +304,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = combinationDetailDto.DepartmentCode,
                                         CombinationOrder = combinationDetailDto.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if ((combinationDetailDto.ReferenceUpperLimit > 0) ||
                                             (combinationDetailDto.ReferenceLowerLimit > 0))

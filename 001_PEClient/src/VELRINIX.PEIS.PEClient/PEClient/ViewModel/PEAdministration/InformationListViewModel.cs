@@ -127,7 +127,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         CombinationOrder = itemCode.DisplayOrder
                                         
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (itemCode.ReferenceUpperLimit > 0 || itemCode.ReferenceLowerLimit > 0)
                                         {
@@ -146,13 +146,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
-                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
+                    PEItemCodeDTO selectedProjectCode = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(selectedProjectCode);
 
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var itemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
                     GetAllUnitGroupDetails(RegisterInfoRecordDto.MedicalRegisterDto.GroupNumber);
@@ -254,7 +255,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                         DepartmentCode = itemCode.DepartmentCode,
                                         CombinationOrder = itemCode.DisplayOrder
                                     };
-                                    if (medicalRecordDetailDto.ReferenceRange != null)
+                                    if (medicalRecordDetailDto.ReferenceRange == null)
                                     {
                                         if (itemCode.ReferenceUpperLimit > 0 || itemCode.ReferenceLowerLimit > 0)
                                         {
@@ -273,13 +274,14 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 else
                 {
-                    peProjectCodeDto = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
-                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(peProjectCodeDto);
+                    PEItemCodeDTO selectedProjectCode = RegisterInfoRecordDto.SelectedProjectCodes.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    RegisterInfoRecordDto.SelectedProjectCodes.Remove(selectedProjectCode);
 
-                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    var itemNumber = peProjectCodeDto.ItemNumber;
+                    peProjectCodeDto = SelectedItems.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItems.Remove(peProjectCodeDto);
 
-                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == peProjectCodeDto.ItemNumber);
+                    peProjectCodeDto = SelectedItemsKeep.FirstOrDefault(q => q.ItemNumber == itemNumber);
                     SelectedItemsKeep.Remove(peProjectCodeDto);
 
 
@@ -369,7 +371,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                                 DepartmentCode = itemCode.DepartmentCode,
                                                 CombinationOrder = itemCode.DisplayOrder
                                             };
-                                            if (medicalRecordDetailDto.ReferenceRange != null)
+                                            if (medicalRecordDetailDto.ReferenceRange == null)
                                             {
                                                 if (itemCode.ReferenceUpperLimit > 0 || itemCode.ReferenceLowerLimit > 0)
                                                 {

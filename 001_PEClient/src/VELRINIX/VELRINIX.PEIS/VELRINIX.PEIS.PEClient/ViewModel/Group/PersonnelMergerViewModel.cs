@@ -71,7 +71,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
         {
             var codeDictDto = (CodeDictList
               .Where(q => q.PinyinCode == pinyin)
-              .FirstOrDefault()).Id.ToInt().ToString();
+              .FirstOrDefault())?.Id.ToInt().ToString();
+            if (codeDictDto == null)
+            {
+                return new List<PECodeDictDTO>();
+            }
             return CodeDictList
                   .Where(q => q.ParentId == long.Parse(codeDictDto))
                   .ToList();
@@ -105,8 +109,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Group
                     model.Sex = 2;
                 }
             }
-            var view = new PersonnelMergerView();
-            view.Close();
+            var view = System.Windows.Application.Current.Windows.OfType<PersonnelMergerView>().FirstOrDefault();
+            view?.Close();
             _medicalArchiveClientServices.UpdateMedicalArchive(MedicalArchiveDtos);
         }
 

@@ -18,6 +18,7 @@ using VELRINIX.PEIS.DTO;
 using VELRINIX.PEIS.DTO.BookingSystem;
 using VELRINIX.PEIS.DTO.BookingSystem.Charge;
 using VELRINIX.PEIS.DTO.BookingSystem.PE;
+using VELRINIX.Infrastructure.Common.Common;
 using VELRINIX.Infrastructure.Common.Extensions;
 using VELRINIX.PEIS.PEClient.Extensions;
 using VELRINIX.PEIS.PEClient.Model.Dict;
@@ -40,10 +41,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         private async void ReadIdCardAsync()
         {
+            CVRIDCardReader cvrCardReader = null;
             try
             {
                 //千哲读IC卡3.0
-                CVRIDCardReader cvrCardReader = new CVRIDCardReader();
+                cvrCardReader = new CVRIDCardReader();
                 cvrCardReader.Init();
                 IDCardInfo info = cvrCardReader.ReadCard();//读卡
 
@@ -106,7 +108,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                     string year = birthDayStrSpan.Substring(0, 4);
                     string month = birthDayStrSpan.Substring(4, 2);
                     string day = birthDayStrSpan.Substring(6, 2);
-                    registerInfoRecord.MedicalRegisterDto.Age = (DateTime.Now.Year - (year + "/" + month + "/" + day).ToDateTime().Year);
+                    registerInfoRecord.MedicalRegisterDto.Age = AgeEntry.GetAge((year + "/" + month + "/" + day).ToDateTime());
 
                     RegisterInfoRecordDto = registerInfoRecord;
 
@@ -119,8 +121,6 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
 
                     //所有套装相关的体检项目
                     ProjectCodeKeepList = new ObservableCollection<PEItemCodeDTO>(_medicalPlanClientServices.GetAllCombinationListDto());
-
-                    cvrCardReader.CloseComm();
 
                     //处理选中套餐
                     if (RegisterInfoRecordDto.MedicalPlanTypeDto != null)
@@ -174,6 +174,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 {
                     NotificationExtensions.WarningNotificationWindow("提示", @"读卡失败");
                 }));
+            }
+            finally
+            {
+                cvrCardReader?.CloseComm();
             }
         }
 
@@ -232,6 +236,8 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
         /// </summary>
         private async void PrintHealthCertificate()
         {
+            try
+            {
             NE.Common.RMI.RMIManager.ProxyMode = "DllMode";
             NE.Reports.ReportManager mgr = new NE.Reports.ReportManager();
             mgr.DownloadAllReport();
@@ -252,6 +258,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             RegisterInfoRecordDto.MedicalRegisterDto.ArchiveCode = RegisterInfoRecordDto.MedicalArchiveDto.ArchiveCode;
             await _patientRegisterClientServices.UpdatePatientRegister(RegisterInfoRecordDto.MedicalRegisterDto);
             await _patientRegisterClientServices.UpdatePrintingNumber(RegisterInfoRecordDto.MedicalRegisterDto.PECode);
+            }
+            catch (Exception exception)
+            {
+                log.Error("打印健康证:" + exception.Message);
+            }
         }
 
 
@@ -328,11 +339,11 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 }
                 registerInfoRecord.MedicalArchiveDto.CardNo = sickBasicInfo.IcCardId;
                 //计算年龄
-                string birthDayStrSpan = sickBasicInfo.IdCardNo.Substring(6, 8);
+                string birthDayStrSpan = sickBasicInfo.IdCardNo.Length == 15 ? "19" + sickBasicInfo.IdCardNo.Substring(6, 6) : sickBasicInfo.IdCardNo.Substring(6, 8);
                 string year = birthDayStrSpan.Substring(0, 4);
                 string month = birthDayStrSpan.Substring(4, 2);
                 string day = birthDayStrSpan.Substring(6, 2);
-                registerInfoRecord.MedicalRegisterDto.Age = (DateTime.Now.Year - (year + "/" + month + "/" + day).ToDateTime().Year);
+                registerInfoRecord.MedicalRegisterDto.Age = AgeEntry.GetAge((year + "/" + month + "/" + day).ToDateTime());
                 SearchItemsList = "";
                 SearchPackageList = "";
                 SearchSelectedItemsList = "";
