@@ -169,10 +169,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         foreach (var combinationDetail in CombinationDetails.Where(q =>
                                      q.CombinationNumber == ProjectCode.ItemNumber))
                         {
-                            var Project123 =
+                            var detailProjectCode =
                                 ProjectCodeDtos.FirstOrDefault(q =>
                                     q.ItemNumber == combinationDetail.ProjectNumber);
-                            if (Project123 != null)
+                            if (detailProjectCode != null)
                                 if (
                                     RegisterInfoRecordDto.MedicalRecordDetailDtos.FirstOrDefault(q =>
                                         q.ProjectNumber ==
@@ -188,28 +188,28 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             combinationDetail.ProjectNumber,
                                         CombinationCode =
                                             combinationDetail.CombinationNumber.ToString(),
-                                        EntryName = Project123.EntryName,
+                                        EntryName = detailProjectCode.EntryName,
                                         ProjectUnit =
-                                            Project123.ProjectUnit,
+                                            detailProjectCode.ProjectUnit,
                                         IsCombination =
-                                            Project123.Combination, //如果该项目为组合本身
-                                        DisplayOrder = Project123.DisplayOrder,
-                                        DepartmentCode = Project123.DepartmentCode,
+                                            detailProjectCode.Combination, //如果该项目为组合本身
+                                        DisplayOrder = detailProjectCode.DisplayOrder,
+                                        DepartmentCode = detailProjectCode.DepartmentCode,
                                         Result =
-                                            Project123.DefaultResults, //项目缺省的结果,
+                                            detailProjectCode.DefaultResults, //项目缺省的结果,
                                         CombinationOrder =
-                                            Project123.DisplayOrder
+                                            detailProjectCode.DisplayOrder
                                     };
-                                    if (Project123.ReferenceCategory != null)
+                                    if (detailProjectCode.ReferenceCategory != null)
                                     {
-                                        if (Project123.ReferenceUpperLimit > 0 ||
-                                            Project123.ReferenceLowerLimit > 0)
+                                        if (detailProjectCode.ReferenceUpperLimit > 0 ||
+                                            detailProjectCode.ReferenceLowerLimit > 0)
                                         {
                                             medicalRecordDetailDto.ReferenceRange =
-                                                Project123.ReferenceLowerLimit
+                                                detailProjectCode.ReferenceLowerLimit
                                                     .ToString(
                                                         "0.0") + "-" +
-                                                Project123.ReferenceUpperLimit
+                                                detailProjectCode.ReferenceUpperLimit
                                                     .ToString(
                                                         "0.0");
                                         }
@@ -314,10 +314,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         foreach (var combinationDetail in CombinationDetails.Where(q =>
                                      q.CombinationNumber == SelectedProjectCode.ItemNumber))
                         {
-                            PEItemCodeDTO Project123 =
+                            PEItemCodeDTO detailProjectCode =
                                 ProjectCodeDtos.FirstOrDefault(q =>
                                     q.ItemNumber == combinationDetail.ProjectNumber);
-                            if (Project123 != null)
+                            if (detailProjectCode != null)
                                 if (
                                     RegisterInfoRecordDto.MedicalRecordDetailDtos.FirstOrDefault(q =>
                                         q.ProjectNumber ==
@@ -333,28 +333,28 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             combinationDetail.ProjectNumber,
                                         CombinationCode =
                                             combinationDetail.CombinationNumber.ToString(),
-                                        EntryName = Project123.EntryName,
+                                        EntryName = detailProjectCode.EntryName,
                                         ProjectUnit =
-                                            Project123.ProjectUnit,
+                                            detailProjectCode.ProjectUnit,
                                         IsCombination =
-                                            Project123.Combination,
-                                        DisplayOrder = Project123.DisplayOrder,
+                                            detailProjectCode.Combination,
+                                        DisplayOrder = detailProjectCode.DisplayOrder,
                                         Result =
-                                            Project123.DefaultResults,
-                                        DepartmentCode = Project123.DepartmentCode,
+                                            detailProjectCode.DefaultResults,
+                                        DepartmentCode = detailProjectCode.DepartmentCode,
                                         CombinationOrder =
-                                            Project123.DisplayOrder
+                                            detailProjectCode.DisplayOrder
                                     };
-                                    if (Project123.ReferenceCategory != null)
+                                    if (detailProjectCode.ReferenceCategory != null)
                                     {
-                                        if (Project123.ReferenceUpperLimit > 0 ||
-                                            Project123.ReferenceLowerLimit > 0)
+                                        if (detailProjectCode.ReferenceUpperLimit > 0 ||
+                                            detailProjectCode.ReferenceLowerLimit > 0)
                                         {
                                             medicalRecordDetailDto.ReferenceRange =
-                                                Project123.ReferenceLowerLimit
+                                                detailProjectCode.ReferenceLowerLimit
                                                     .ToString(
                                                         "0.0") + "-" +
-                                                Project123.ReferenceUpperLimit
+                                                detailProjectCode.ReferenceUpperLimit
                                                     .ToString(
                                                         "0.0");
                                         }
@@ -431,10 +431,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         foreach (var combinationDetail in CombinationDetails.Where(q =>
                                      q.CombinationNumber == SelectedProjectCode.ItemNumber))
                         {
-                            PEItemCodeDTO Project123 =
+                            PEItemCodeDTO detailProjectCode =
                                 ProjectCodeDtos.FirstOrDefault(q =>
                                     q.ItemNumber == combinationDetail.ProjectNumber);
-                            if (Project123 != null)
+                            if (detailProjectCode != null)
                                 if (
                                     RegisterInfoRecordDto.MedicalRecordDetailDtos.FirstOrDefault(q =>
                                         q.ProjectNumber ==
@@ -450,29 +450,29 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                                             combinationDetail.ProjectNumber,
                                         CombinationCode =
                                             combinationDetail.CombinationNumber.ToString(),
-                                        EntryName = Project123.EntryName,
+                                        EntryName = detailProjectCode.EntryName,
                                         ProjectUnit =
-                                            Project123.ProjectUnit,
+                                            detailProjectCode.ProjectUnit,
                                         IsCombination =
-                                            Project123.Combination,
+                                            detailProjectCode.Combination,
                                         Result =
-                                            Project123.DefaultResults,
-                                        DisplayOrder = Project123.DisplayOrder,
-                                        DepartmentCode = Project123.DepartmentCode,
+                                            detailProjectCode.DefaultResults,
+                                        DisplayOrder = detailProjectCode.DisplayOrder,
+                                        DepartmentCode = detailProjectCode.DepartmentCode,
                                         CombinationOrder =
-                                            Project123.DisplayOrder
+                                            detailProjectCode.DisplayOrder
                                     };
 
-                                    if (Project123.ReferenceCategory != null)
+                                    if (detailProjectCode.ReferenceCategory != null)
                                     {
-                                        if (Project123.ReferenceUpperLimit > 0 ||
-                                            Project123.ReferenceLowerLimit > 0)
+                                        if (detailProjectCode.ReferenceUpperLimit > 0 ||
+                                            detailProjectCode.ReferenceLowerLimit > 0)
                                         {
                                             medicalRecordDetailDto.ReferenceRange =
-                                                Project123.ReferenceLowerLimit
+                                                detailProjectCode.ReferenceLowerLimit
                                                     .ToString(
                                                         "0.0") + "-" +
-                                                Project123.ReferenceUpperLimit
+                                                detailProjectCode.ReferenceUpperLimit
                                                     .ToString(
                                                         "0.0");
                                         }

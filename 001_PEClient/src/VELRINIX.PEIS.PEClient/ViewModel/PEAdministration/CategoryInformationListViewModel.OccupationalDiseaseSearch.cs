@@ -123,10 +123,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         {
                             if (SelectedItemsKeep.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).Count() == 0)
                             {
-                                var ww = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
-                                if (ww != null)
+                                var keptProjectCode = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
+                                if (keptProjectCode != null)
                                 {
-                                    ww.IsChecked = true;
+                                    keptProjectCode.IsChecked = true;
                                 }
                                 CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber).IsChecked = true;
                                 AllMoney += SelectedProjectCode.UnitPrice;
@@ -150,10 +150,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             if (SelectedItemsKeep.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).Count() == 0)
                             {
 
-                                var ww = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
-                                if (ww != null)
+                                var keptProjectCode = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
+                                if (keptProjectCode != null)
                                 {
-                                    ww.IsChecked = true;
+                                    keptProjectCode.IsChecked = true;
                                 }
 
                                 CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber).IsChecked = true;
@@ -220,10 +220,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                         {
                             if (SelectedItemsKeep.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).Count() == 0)
                             {
-                                var ww = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
-                                if (ww != null)
+                                var keptProjectCode = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
+                                if (keptProjectCode != null)
                                 {
-                                    ww.IsChecked = true;
+                                    keptProjectCode.IsChecked = true;
                                 }
                                 if (CombinationList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber) != null)
                                 {
@@ -272,10 +272,10 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             if (SelectedItemsKeep.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).Count() == 0)
                             {
 
-                                var ww = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
-                                if (ww != null)
+                                var keptProjectCode = projectCodeKeepList.Where(q => q.ItemNumber == SelectedProjectCode.ItemNumber).FirstOrDefault();
+                                if (keptProjectCode != null)
                                 {
-                                    ww.IsChecked = true;
+                                    keptProjectCode.IsChecked = true;
                                 }
 
                                 CombinationKeepList.FirstOrDefault(q => q.ItemNumber == SelectedProjectCode.ItemNumber).IsChecked = true;

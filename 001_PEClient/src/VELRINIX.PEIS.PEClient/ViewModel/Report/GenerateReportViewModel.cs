@@ -51,9 +51,9 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                 reportMana.DownloadAllReport();
                 List<ReportSqlParameter> parames = new List<ReportSqlParameter>();
                 parames.Add(new ReportSqlParameter { Name = "tjbh", ReplaceString = true, Value = PECode });
-                var rrrr = reportMana.BuildPreparedReport(ReportTemplate, "", parames).ReportObject as DevExpress.XtraReports.UI.XtraReport;
-                PEReportDocumentSource = rrrr;
-                rrrr.CreateDocument();
+                var report = reportMana.BuildPreparedReport(ReportTemplate, "", parames).ReportObject as DevExpress.XtraReports.UI.XtraReport;
+                PEReportDocumentSource = report;
+                report.CreateDocument();
             }
             catch (Exception ex)
             {
