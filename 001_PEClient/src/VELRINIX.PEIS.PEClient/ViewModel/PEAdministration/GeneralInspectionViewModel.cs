@@ -2047,7 +2047,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             xRep.ExportToPdf(path, options);
 
                             var ftpClient = new FtpClient("ftp://files.example:7001",
-                                "PIES", "<FTP_PASSWORD>"); //上传文件到ftp服务器
+                                System.Configuration.ConfigurationManager.AppSettings["FtpUserName"], System.Configuration.ConfigurationManager.AppSettings["FtpPassword"]); //上传文件到ftp服务器
                             var filename = "";
                             var safeFileName = "";
                             filename = path;
@@ -2215,7 +2215,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 DataSource = "体检系统",
                 InputUserID = LoginUserInstanceModel.UserId,
                 InputUserName = LoginUserInstanceModel.UserName,
-                Token = "<EMR_TOKEN>",
+                Token = System.Configuration.ConfigurationManager.AppSettings["EMRToken"],
                 VisitTime = MedicalRegisterDto.PEDate.ToString("yyyy-MM-dd HH:mm:ss")
             };
             importEMRModel.ExtProperty = string.Format(importEMRModel.ExtProperty, "3170001",
@@ -2246,7 +2246,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                 DataSource = "体检系统",
                 InputUserID = LoginUserInstanceModel.UserId,
                 InputUserName = LoginUserInstanceModel.UserName,
-                Token = "<EMR_TOKEN>",
+                Token = System.Configuration.ConfigurationManager.AppSettings["EMRToken"],
                 VisitTime = MedicalRegisterDto.PEDate.ToString("yyyy-MM-dd HH:mm:ss")
             };
             importEMRModel2.ExtProperty = string.Format(importEMRModel2.ExtProperty,
@@ -2750,7 +2750,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
             reqFTP.Method = WebRequestMethods.Ftp.UploadFile;         //操作命令  
             reqFTP.UseBinary = true;                                  //指定数据传输类型     
             reqFTP.UsePassive = false;
-            reqFTP.Credentials = new NetworkCredential("PIES", "<FTP_PASSWORD>"); //ftp用户名和密码
+            reqFTP.Credentials = new NetworkCredential(System.Configuration.ConfigurationManager.AppSettings["FtpUserName"], System.Configuration.ConfigurationManager.AppSettings["FtpPassword"]); //ftp用户名和密码
         }
 
         private FtpWebRequest reqFTP;

@@ -420,7 +420,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                                         DataSource = "体检系统", //系统来源，数据源，和EMR保持一致
                                         InputUserID = LoginUserInstanceModel.UserId, //操作者ID
                                         InputUserName = LoginUserInstanceModel.UserName, //操作者姓名
-                                        Token = "YOUR_EMR_TOKEN", //KEY
+                                        Token = ConfigurationManager.AppSettings["EMRToken"], //KEY
                                         VisitTime = registerInfoSearchDto.PEDate.ToString("yyyy-MM-dd HH:mm:ss") //visit_time
                                     };
 
@@ -443,7 +443,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Report
                                         DataSource = "体检系统",//系统来源，数据源，和EMR保持一致
                                         InputUserID = LoginUserInstanceModel.UserId,//操作者ID
                                         InputUserName = LoginUserInstanceModel.UserName,//操作者姓名
-                                        Token = "YOUR_EMR_TOKEN", //KEY
+                                        Token = ConfigurationManager.AppSettings["EMRToken"], //KEY
                                         VisitTime = registerInfoSearchDto.PEDate.ToString("yyyy-MM-dd HH:mm:ss"),//visit_time
                                     };
 
