@@ -17,7 +17,8 @@ namespace VELRINIX.PEIS.Tests.Client
             new LisDictItemRef { itm_id = "RBC", itm_sex = 0, itm_ref_l = "4.0E+12", itm_ref_u = "5.5E+12" },
             new LisDictItemRef { itm_id = "CTNI", itm_sex = 0, itm_ref_l = "0", itm_ref_u = "1.4E-2" },
             new LisDictItemRef { itm_id = "CT", itm_sex = 0, itm_pos_key = "<=35" },
-            new LisDictItemRef { itm_id = "HBSAG", itm_sex = 0, itm_pos_key = ">=0.05" }
+            new LisDictItemRef { itm_id = "HBSAG", itm_sex = 0, itm_pos_key = ">=0.05" },
+            new LisDictItemRef { itm_id = "ANTI", itm_sex = 0, itm_pos_key = "1" }
         });
 
         [Theory]
@@ -39,6 +40,8 @@ namespace VELRINIX.PEIS.Tests.Client
         [InlineData("CTNI", 2, "2.0×10^-2", 4)]
         [InlineData("CT", 2, "35", 1)]        // a positive key "<=" takes its bound
         [InlineData("HBSAG", 2, "0.05", 1)]   // and so does ">="
+        [InlineData("ANTI", 2, "0.5", 0)]     // a plain number: a value below it is negative
+        [InlineData("ANTI", 2, "2", 1)]       // and a value above it positive
         public void Calculate_JudgesTheValueAgainstTheReferenceOfSexAndAge(string item, int sex, string value, int judged)
         {
             var result = Calculator.Calculate(new ReferenceCalculateArg { ItemID = item, Sex = sex, AgeHour = 30 * 365 * 24, Value = value });

@@ -169,9 +169,11 @@ namespace VELRINIX.PEIS.PEClient.Reference
                     }
                 }
 
+                //纯数字的阳性关键字：高于它是阳性
                 if (decimal.TryParse(itemRef.itm_pos_key, out tmpValue))
                 {
                     itemRefCriKey = tmpValue;
+                    itemRefPosKey = null;
                 }
                 else if (!String.IsNullOrEmpty(itemRef.itm_pos_key) && itemRef.itm_pos_key.ToLower().Contains("e"))
                 {
@@ -179,6 +181,7 @@ namespace VELRINIX.PEIS.PEClient.Reference
                     if (double.TryParse(itemRef.itm_pos_key, out tmpValue2))
                     {
                         itemRefCriKey = (decimal)tmpValue2;
+                        itemRefPosKey = null;
                     }
                 }
 
