@@ -617,7 +617,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.Statistics
                 RaisePropertyChanged(nameof(PETypeList));
             }
         }
-        private string _peType = "1";
+        private string _peType = "0";
 
         /// <summary>
         /// 体检类型
