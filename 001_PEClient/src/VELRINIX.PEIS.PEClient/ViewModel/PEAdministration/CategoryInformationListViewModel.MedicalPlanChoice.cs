@@ -240,7 +240,7 @@ namespace VELRINIX.PEIS.PEClient.ViewModel.PEAdministration
                             SelectedProjectCode.ProjectType = "套餐";
                             CombinationKeepList.FirstOrDefault(q =>
                                 q.ItemNumber.Trim() == SelectedProjectCode.ItemNumber.Trim())
-                                .IsChecked = true;
+                                ?.IsChecked = false;
                             ObservableCollection<PEItemCodeDTO>
                                 combinationListEntity =
                                     new ObservableCollection<PEItemCodeDTO>(CombinationList);
