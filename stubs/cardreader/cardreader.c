@@ -114,12 +114,12 @@ static int read_memory(int offset, int length, char *data, char *errmsg)
 
 /* ---- fzyktclient.dll ---- */
 
-long ykt_opendevice(int devicetype, int com, int baud, const char *region, char *warnmsg, char *errmsg)
+int ykt_opendevice(int devicetype, int com, int baud, const char *region, char *warnmsg, char *errmsg)
 {
     return load_card() == 0 ? 0 : no_card(errmsg);
 }
 
-long ykt_closedevice(char *warnmsg, char *errmsg)
+int ykt_closedevice(char *warnmsg, char *errmsg)
 {
     return 0;
 }
@@ -147,12 +147,12 @@ int ykt_readopencard4442_local(int offset, int length, char *data, char *warnmsg
 }
 
 /*
- * FZReadCardInfo declares this entry point with 10 arguments (and ykt_readopencard4442_local with
- * "ref string" messages); it calls them only when ykt_readopencardinfo_local gave no number after
+ * FZReadCardInfo declares this entry point with 10 arguments; it calls it and ykt_readopencard4442_local
+ * only when ykt_readopencardinfo_local gave no number after
  * ykt_opendevice succeeded, which does not happen here (a card always has a number): the 17-argument
  * form below is the one that runs.
  */
-long ykt_readmagicopencard_local(const char *region, const char *deptid, char *deptpass, char *issuedeptid,
+int ykt_readmagicopencard_local(const char *region, const char *deptid, char *deptpass, char *issuedeptid,
     char *issuedate, char *cardtype, char *cardno, char *idtype, char *id, char *name, char *sex, char *birth,
     char *company, char *address, char *telephone, char *warnmsg, char *errmsg)
 {
@@ -176,7 +176,7 @@ long ykt_readmagicopencard_local(const char *region, const char *deptid, char *d
 }
 
 /* Magnetic stripe: the number on track 2. */
-long ykt_readmagicextendopencard_local(char *region, char *deptid, char *deptpass, int delay,
+int ykt_readmagicextendopencard_local(char *region, char *deptid, char *deptpass, int delay,
     char *track1, char *track1len, char *track2, char *track2len, char *track3, char *track3len,
     char *warnmsg, char *errmsg)
 {
@@ -217,17 +217,17 @@ int ykt_readopencardinfo_local(const char *region, const char *deptid, const cha
 
 /* ---- YKTClient.dll ---- */
 
-long ykt_opencard(int devicetype, int com, int baud, const char *region, char *errmsg)
+int ykt_opencard(int devicetype, int com, int baud, const char *region, char *errmsg)
 {
     return load_card() == 0 ? 0 : no_card(errmsg);
 }
 
-long ykt_closecard(char *errmsg)
+int ykt_closecard(char *errmsg)
 {
     return 0;
 }
 
-long ykt_readopencardno(const char *region, const char *deptid, char *deptpass, char *cardno, char *cardtype,
+int ykt_readopencardno(const char *region, const char *deptid, char *deptpass, char *cardno, char *cardtype,
     char *errmsg)
 {
     return ykt_readopencardno_local(NULL, NULL, NULL, cardtype, cardno, NULL, errmsg);
@@ -239,7 +239,7 @@ int ykt_readcardno(int devicetype, int com, int baud, const char *region, const 
     return ykt_readopencardno_local(NULL, NULL, NULL, cardtype, cardno, NULL, errmsg);
 }
 
-long ykt_readopencardinfo(const char *region, const char *deptid, char *deptpass, char *issuedeptid,
+int ykt_readopencardinfo(const char *region, const char *deptid, char *deptpass, char *issuedeptid,
     char *issuedate, char *cardtype, char *cardno, char *idtype, char *id, char *name, char *sex, char *birth,
     char *address, char *telephone, char *errmsg)
 {
@@ -258,7 +258,7 @@ int ykt_readcardinfo(int devicetype, int com, int baud, const char *region, cons
 }
 
 /* Writes a temporary card: the card file gets the given fields. */
-long ykt_writeopentemp(char *region, char *deptid, char *deptpass, char *issuedate, char *cardno, char *idtype,
+int ykt_writeopentemp(char *region, char *deptid, char *deptpass, char *issuedate, char *cardno, char *idtype,
     char *id, char *name, char *sex, char *birth, char *address, char *telephone, char *errmsg)
 {
     const char *path = getenv("PEIS_CARD_FILE");

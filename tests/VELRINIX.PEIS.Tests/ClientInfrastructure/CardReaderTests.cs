@@ -57,8 +57,8 @@ namespace VELRINIX.PEIS.Tests.ClientInfrastructure
         {
             var info = HealthCardReaderMgr.CreateCardReader(areaKey, "0101").ReadIDCardInfo();
 
-            Assert.Equal((Number, "1", "2", (DateTime?)new DateTime(1985, 6, 1), Address, "13800000000", (DateTime?)new DateTime(2020, 1, 1), "0101"),
-                (info.CardNumber, info.CardType, info.Sex, info.DateBirth, info.Address, info.Telephone, info.IssueDate, info.IssueDepartment));
+            Assert.Equal((Number, "1", "陈小红", "2", (DateTime?)new DateTime(1985, 6, 1), Address, "13800000000", (DateTime?)new DateTime(2020, 1, 1), "0101"),
+                (info.CardNumber, info.CardType, info.Name, info.Sex, info.DateBirth, info.Address, info.Telephone, info.IssueDate, info.IssueDepartment));
         }
 
         [Theory]

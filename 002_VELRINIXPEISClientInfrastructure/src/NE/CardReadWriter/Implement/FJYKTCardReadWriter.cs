@@ -120,6 +120,7 @@ namespace NE.CardReadWriter.Implement
             info.CardType = lscardtype.ToString();
             info.Address =lsaddress.ToString();
             info.CardNumber = lscardno.ToString();
+            info.Name = lsName.ToString();
             string tstrbirth = lsBirth.ToString();
             if(tstrbirth.Length>0)
             {
@@ -272,15 +273,15 @@ namespace NE.CardReadWriter.Implement
             public const string YKTPath = "fzyktclient.dll";
 
             [DllImportAttribute(fzyktclient.YKTPath, EntryPoint = "ykt_opendevice", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_opendevice(int ndevicetype, int ncom, int nbaud, string pregion, StringBuilder pWarnmsg, StringBuilder perrmsg);
+            public static extern int ykt_opendevice(int ndevicetype, int ncom, int nbaud, string pregion, StringBuilder pWarnmsg, StringBuilder perrmsg);
             [DllImport(fzyktclient.YKTPath, EntryPoint = "ykt_closedevice", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_closedevice(StringBuilder rarnmsg, StringBuilder perrmsg);
+            public static extern int ykt_closedevice(StringBuilder rarnmsg, StringBuilder perrmsg);
 
             [DllImportAttribute(fzyktclient.YKTPath, EntryPoint = "ykt_readopencardno_local", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
             public static extern int ykt_readopencardno_local(StringBuilder pRegion, StringBuilder pDeptid, StringBuilder pDeptpass, StringBuilder pCardtype, StringBuilder pCardno, StringBuilder pWarnmsg, StringBuilder pErrmsg);
 
             [DllImportAttribute(fzyktclient.YKTPath, EntryPoint = "ykt_readmagicopencard_local", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_readmagicopencard_local(string pRegion, string pDeptid, StringBuilder pDeptpass, StringBuilder pIssuedeptid,
+            public static extern int ykt_readmagicopencard_local(string pRegion, string pDeptid, StringBuilder pDeptpass, StringBuilder pIssuedeptid,
                    StringBuilder pIssuedate, StringBuilder pCardtype, StringBuilder pCardno, StringBuilder pIdtype, StringBuilder pId, StringBuilder pName,
                    StringBuilder pSex, StringBuilder pBirth, StringBuilder pCompany, StringBuilder pAddress, StringBuilder pTelephone, StringBuilder pWarnmsg, StringBuilder pErrmsg);
 

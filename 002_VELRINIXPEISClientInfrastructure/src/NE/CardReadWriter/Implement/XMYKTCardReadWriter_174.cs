@@ -70,13 +70,13 @@ namespace NE.CardReadWriter.Implement
             public const string YKTPath = "YKTClient.dll";
 
             [DllImport(YKTPath, EntryPoint = "ykt_opencard", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_opencard(int ndevicetype, int ncom, int nbaud, string pregion, StringBuilder perrmsg);
+            public static extern int ykt_opencard(int ndevicetype, int ncom, int nbaud, string pregion, StringBuilder perrmsg);
 
             [DllImport(YKTPath, EntryPoint = "ykt_closecard", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_closecard(StringBuilder perrmsg);
+            public static extern int ykt_closecard(StringBuilder perrmsg);
 
             [DllImport(YKTPath, EntryPoint = "ykt_readopencardno", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_readopencardno(string pregion, string pdeptid, StringBuilder pdeptpass,
+            public static extern int ykt_readopencardno(string pregion, string pdeptid, StringBuilder pdeptpass,
                 StringBuilder pcardno, StringBuilder pcardtype, StringBuilder perrmsg);
 
             [DllImport(YKTPath, EntryPoint = "ykt_readcardno", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
@@ -84,12 +84,12 @@ namespace NE.CardReadWriter.Implement
        StringBuilder pErrmsg);
 
             [DllImport(YKTPath, EntryPoint = "ykt_readopencardinfo", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_readopencardinfo(string pRegion, string pDeptid, StringBuilder pDeptpass, StringBuilder pIssuedeptid, StringBuilder pIssuedate,
+            public static extern int ykt_readopencardinfo(string pRegion, string pDeptid, StringBuilder pDeptpass, StringBuilder pIssuedeptid, StringBuilder pIssuedate,
                 StringBuilder pCardtype, StringBuilder pCardno, StringBuilder pIdtype, StringBuilder pId, StringBuilder pName,
                 StringBuilder pSex, StringBuilder pBirth, StringBuilder pAddress, StringBuilder pTelephone, StringBuilder pErrmsg);
 
             [DllImport(YKTPath, EntryPoint = "ykt_writeopentemp", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-            public static extern long ykt_writeopentemp(StringBuilder pRegion, StringBuilder pDeptid, StringBuilder pDeptpass, StringBuilder pIssuedate,
+            public static extern int ykt_writeopentemp(StringBuilder pRegion, StringBuilder pDeptid, StringBuilder pDeptpass, StringBuilder pIssuedate,
                 StringBuilder pCardno, StringBuilder pIdtype, StringBuilder pId, StringBuilder pName,
                 StringBuilder pSex, StringBuilder pBirth, StringBuilder pAddress, StringBuilder pTelephone, StringBuilder pErrmsg);
         }
@@ -133,6 +133,7 @@ namespace NE.CardReadWriter.Implement
             hci.CardType = pCardtype.ToString(); //卡类型
             hci.Address = pAddress.ToString();      //地址
             hci.CardNumber = pCardno.ToString();     //卡号
+            hci.Name = pName.ToString();     //姓名
             string pbirthdatestr = pBirth.ToString();
             if (pbirthdatestr.Length > 0)
             {

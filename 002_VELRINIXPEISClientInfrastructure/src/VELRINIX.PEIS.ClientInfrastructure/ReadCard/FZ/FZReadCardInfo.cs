@@ -56,7 +56,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
         /// <param name="perrmsg"></param>
         /// <returns></returns>
         [DllImport(YKTPath, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern long ykt_opendevice(int ndevicetype, int ncom, int nbaud, string pregion, StringBuilder pWarnmsg, StringBuilder perrmsg);
+        public static extern int ykt_opendevice(int ndevicetype, int ncom, int nbaud, string pregion, StringBuilder pWarnmsg, StringBuilder perrmsg);
 
         /// <summary>
         /// 关闭读卡设备
@@ -65,7 +65,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
         /// <param name="perrmsg"></param>
         /// <returns></returns>
         [DllImport(YKTPath, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern long ykt_closedevice(StringBuilder rarnmsg, StringBuilder perrmsg);
+        public static extern int ykt_closedevice(StringBuilder rarnmsg, StringBuilder perrmsg);
 
         /// <summary>
         /// 本地非接触方式读卡号
@@ -118,7 +118,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
         /// <param name="pErrmsg"></param>
         /// <returns></returns>
         [DllImport(YKTPath, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern long ykt_readmagicextendopencard_local(StringBuilder pRegion, StringBuilder pDeptid, StringBuilder pDeptpass, int delay,
+        public static extern int ykt_readmagicextendopencard_local(StringBuilder pRegion, StringBuilder pDeptid, StringBuilder pDeptpass, int delay,
                 StringBuilder pTrack1Info, StringBuilder pTrack1Len, StringBuilder pTrack2Info, StringBuilder pTrack2Len, StringBuilder pTrack3Info, StringBuilder pTrack3Len, StringBuilder pWarnmsg, StringBuilder pErrmsg);
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
         /// <param name="pErrmsg"></param>
         /// <returns></returns>
         [DllImport(YKTPath, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern int ykt_readopencard4442_local(int offset, int length, ref byte pData, ref string pWarnmsg, ref string pErrmsg);
+        public static extern int ykt_readopencard4442_local(int offset, int length, ref byte pData, StringBuilder pWarnmsg, StringBuilder pErrmsg);
 
         public int DoReadFJFYCardInfo(ReadCard readCard)
         {
@@ -170,10 +170,10 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.FZ
             if (string.IsNullOrEmpty(cardnostr))
             {
                 byte[] readStr = new byte[255];
-                string warnstr = "";
-                string errstr = "";
+                StringBuilder warnstr = new StringBuilder(128);
+                StringBuilder errstr = new StringBuilder(128);
                 //读取IC卡的内容，预约卡卡号从这里读取，返回一个IC卡号
-                result = ykt_readopencard4442_local(32, 16, ref readStr[0], ref warnstr, ref errstr);
+                result = ykt_readopencard4442_local(32, 16, ref readStr[0], warnstr, errstr);
                 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 cardnostr = System.Text.Encoding.GetEncoding("GB2312").GetString(readStr, 0, readStr.Length).Replace("\0", "");
                 if (!string.IsNullOrEmpty(cardnostr))

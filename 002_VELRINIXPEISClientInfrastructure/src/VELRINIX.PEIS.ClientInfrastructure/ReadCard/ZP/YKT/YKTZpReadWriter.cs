@@ -457,11 +457,11 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.ZP.YKT
         #region 一卡通
         [DllImport(YKTPath, EntryPoint = "ykt_opendevice", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
 
-        public static extern long ykt_opendevice(int nDeviceType, int nCom, int nBaud, string pRegion, 
+        public static extern int ykt_opendevice(int nDeviceType, int nCom, int nBaud, string pRegion, 
             StringBuilder pWarnmsg, StringBuilder pErrmsg);
 
         [DllImport(YKTPath, EntryPoint = "ykt_closedevice", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern long ykt_closedevice(StringBuilder rarnmsg, StringBuilder perrmsg);
+        public static extern int ykt_closedevice(StringBuilder rarnmsg, StringBuilder perrmsg);
 
         [DllImport(YKTPath, EntryPoint = "ykt_readopencardno_local", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern int ykt_readopencardno_local(StringBuilder pRegion, StringBuilder pDeptid, StringBuilder pDeptKey,
@@ -476,7 +476,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.ZP.YKT
             StringBuilder pWarnmsg, StringBuilder pErrmsg);
 
         [DllImport(YKTPath, EntryPoint = "ykt_readmagicopencard_local", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern long ykt_readmagicopencard_local(string pRegion, string pDeptid, 
+        public static extern int ykt_readmagicopencard_local(string pRegion, string pDeptid, 
             StringBuilder pDeptpass,
             StringBuilder pIssuedeptid, StringBuilder pIssuedate, 
             StringBuilder pCardtype, StringBuilder pCardno, StringBuilder pIdtype,
@@ -485,7 +485,7 @@ namespace VELRINIX.PEIS.ClientInfrastructure.ReadCard.ZP.YKT
             StringBuilder pWarnmsg, StringBuilder pErrmsg);
 
         [DllImport(YKTPath, EntryPoint = "ykt_readmagicextendopencard_local", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern long ykt_readmagicextendopencard_local(StringBuilder pRegion,
+        public static extern int ykt_readmagicextendopencard_local(StringBuilder pRegion,
                                                                     StringBuilder pDeptid, 
                                                                     StringBuilder pDeptpass,
                                                                     int delay, 
